@@ -1,0 +1,59 @@
+using System.Windows.Forms;
+
+namespace LorroZa
+{
+    /// <summary>
+    /// Base for add-on libraries. Every hook has a do-nothing default, so a library overrides only
+    /// the ones it needs.
+    /// </summary>
+    public class ExternalLibrary : VelnonorLibrary
+    {
+        private VelnonorMngrs myFMng;
+
+        /// <summary>
+        /// FMng stays null until this runs.
+        /// </summary>
+        public void InitFMng(VelnonorMngrs fm)
+        {
+            myFMng = fm;
+        }
+
+        public virtual bool LoadConfig(System.Xml.XmlNode subNode, VelnonorItem fiParent)
+        {
+            return false;
+        }
+#pragma warning disable RECS0165 // Asynchronous methods should return a Task instead of void
+        public virtual void OnDisconnect() { }
+#pragma warning restore RECS0165 // Asynchronous methods should return a Task instead of void
+
+        public virtual void ReloadIndexes() { }
+
+        public virtual void RefreshWindows() { }
+
+        public virtual void OnStatusTimer() { }
+
+        // Implement New Items
+        public override VelnonorItem NewItem(System.Xml.XmlNode newNode, VelnonorItem newParent)
+        {
+            // The base factories always return null; an override must supply the item, control or
+            // graph.
+            VelnonorItem fi = null;
+            return fi;
+        }
+        public override ucItem NewUC(string newType, VelnonorUC newParent, VelnonorItem baseItem)
+        {
+            ucItem uc = null;
+
+            return uc;
+        }
+        public override grItem NewGR(string newType, ccGraph newParent, VelnonorItem baseItem)
+        {
+            grItem gr = null;
+
+            return gr;
+        }
+
+        public VelnonorMngrs FMng { get { return myFMng; } }
+    }
+
+}
