@@ -1,4 +1,3 @@
-using ToolBoxLike;
 
 namespace LorroZa
 {

@@ -4,7 +4,6 @@ namespace LorroZa
 	using System.IO;
 	using System.Drawing;
 	using System.Collections.Generic;
-	using ToolBoxLike;
 	using System.Xml;
 
 	// +---------------+

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using ZedGraph;
 using System.Windows.Forms;
-using Vlc.DotNet.Forms;
 
 namespace LorroZa
 {

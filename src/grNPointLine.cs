@@ -1,7 +1,6 @@
 using System.Xml;
 using System.Drawing;
 using System.Windows.Forms;
-using ToolBoxLike;
 
 namespace LorroZa
 {

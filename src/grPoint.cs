@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using ToolBoxLike;
 
 namespace LorroZa
 {

@@ -1,7 +1,6 @@
 using System.Drawing;
 using ZedGraph;
 using System.Windows.Forms;
-using Vlc.DotNet.Forms;
 
 namespace LorroZa
 {

@@ -1,0 +1,112 @@
+namespace LorroZa
+{
+    // Widget editors and widgets that GraphLibrary creates. The code names no more of them than the constructor the factory calls.
+
+    public class ucColor : ucItem
+    {
+        public ucColor(VelnonorUC fi)
+            : base(fi)
+        {
+        }
+    }
+
+    public class ucEditValue : ucItem
+    {
+        public ucEditValue(VelnonorUC fi)
+            : base(fi)
+        {
+        }
+    }
+
+    public class ucEditStepButton : ucItem
+    {
+        public ucEditStepButton(VelnonorUC fi)
+            : base(fi)
+        {
+        }
+    }
+
+    public class ucEditArtificialHorizon : ucItem
+    {
+        public ucEditArtificialHorizon(VelnonorUC fi)
+            : base(fi)
+        {
+        }
+    }
+
+    public class ucMoveUC : ucItem
+    {
+        public ucMoveUC(VelnonorUC fi)
+            : base(fi)
+        {
+        }
+    }
+
+    public class ucResizeUC : ucItem
+    {
+        public ucResizeUC(VelnonorUC fi)
+            : base(fi)
+        {
+        }
+    }
+
+    public class ucAddCC : ucItem
+    {
+        public ucAddCC(VelnonorUC fi)
+            : base(fi)
+        {
+        }
+    }
+
+    public class ucTimePlotPane : ucItem
+    {
+        public ucTimePlotPane(VelnonorUC fi)
+            : base(fi)
+        {
+        }
+
+        public void InitGRPane(grTimePlotPane pane)
+        {
+        }
+    }
+
+    public class ucCustomForm : ucItem
+    {
+        public ucCustomForm(VelnonorUC fi, VelnonorItem baseItem)
+            : base(fi)
+        {
+        }
+    }
+
+    public class ccSingleVarButtons : ccItem
+    {
+        public ccSingleVarButtons(VelnonorUC fi, VelnonorItem baseItem)
+            : base(fi, baseItem)
+        {
+        }
+    }
+
+    public class ccStringVar : ccItem
+    {
+        public ccStringVar(VelnonorUC fi, VelnonorItem baseItem)
+            : base(fi, baseItem)
+        {
+        }
+    }
+
+    public class ccStartMap : ccItem
+    {
+        public ccStartMap(VelnonorUC fi, VelnonorItem baseItem)
+            : base(fi, baseItem)
+        {
+        }
+    }
+
+    public class ccSplitPanel : ccItem
+    {
+        public ccSplitPanel(VelnonorUC fi, VelnonorItem baseItem)
+            : base(fi, baseItem)
+        {
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System.Drawing;
+
+namespace LorroZa
+{
+    /// <summary>
+    /// Base of the elements drawn inside a ccGraph. The anchor point (X1, Y1) is given in global
+    /// units, as a number or a variable name, and is turned into base units by CalculeBase and
+    /// into picture pixels by CalculePic.
+    /// </summary>
+    public abstract class grItem
+    {
+        private ccGraph myGRParent;
+        private VelnonorItem myGRProperties;
+        private string myX1Str = "", myY1Str = "";
+        private VelnonorVar myX1Var, myY1Var;
+
+        protected grItem(ccGraph newParent, VelnonorItem baseItem)
+        {
+            myGRParent = newParent;
+            myGRProperties = baseItem;
+            GRScale = 1;
+            GRColor = Color.Black;
+            GRFillColor = Color.Gray;
+            GRPen = new Pen(GRColor);
+            GRBrush = new SolidBrush(GRFillColor);
+        }
+
+        public virtual void LoadProperties()
+        {
+            Local = GRProperties.GetAttribute("Local") == "1";
+            UseToCenter = GRProperties.GetAttribute("UseToCenter") == "1";
+            myX1Str = GRProperties.GetAttribute("X1");
+            myY1Str = GRProperties.GetAttribute("Y1");
+            if (GRProperties.GetAttribute("Scale") != "") GRScale = GRParent.StringToSingle(GRProperties.GetAttribute("Scale"));
+            if (GRProperties.GetAttribute("Color") != "") GRColor = GRParent.StringToColor(GRProperties.GetAttribute("Color"));
+            if (GRProperties.GetAttribute("FillColor") != "") GRFillColor = GRParent.StringToColor(GRProperties.GetAttribute("FillColor"));
+            GRPen = new Pen(GRColor);
+            GRBrush = new SolidBrush(GRFillColor);
+            RefreshVariables();
+        }
+
+        public virtual void SaveProperties()
+        {
+            GRProperties.SetAttribute("Color", GRParent.ColorToString(GRColor));
+            GRProperties.SetAttribute("FillColor", GRParent.ColorToString(GRFillColor));
+        }
+
+        public virtual void RefreshVariables()
+        {
+            myX1Var = GRParent.StringToVariable(myX1Str, Local);
+            myY1Var = GRParent.StringToVariable(myY1Str, Local);
+        }
+
+        public virtual void CalculeBase()
+        {
+            GLX1 = myX1Var != null ? myX1Var.ToDouble() : GRParent.StringToDouble(myX1Str);
+            GLY1 = myY1Var != null ? myY1Var.ToDouble() : GRParent.StringToDouble(myY1Str);
+            double x = 0, y = 0;
+            GRParent.GlobalToBase(GLX1, GLY1, ref x, ref y);
+            X1 = x;
+            Y1 = y;
+            MinX = MaxX = X1;
+            MinY = MaxY = Y1;
+        }
+
+        public virtual void CalculePic(Graphics gr)
+        {
+            GRX1 = GRParent.BaseToPicX(X1);
+            GRY1 = GRParent.BaseToPicY(Y1);
+        }
+
+        public virtual void Paint(Graphics gr)
+        {
+        }
+
+        protected ccGraph GRParent { get { return myGRParent; } }
+        public VelnonorItem GRProperties { get { return myGRProperties; } }
+        protected VelnonorMngrs FMng { get { return myGRParent.FMng; } }
+        protected bool Local { get; private set; }
+        public bool UseToCenter { get; set; }
+        public double MaxX { get; protected set; }
+        public double MinX { get; protected set; }
+        public double MaxY { get; protected set; }
+        public double MinY { get; protected set; }
+        protected double X1 { get; private set; }
+        protected double Y1 { get; private set; }
+        protected double GLX1 { get; private set; }
+        protected double GLY1 { get; private set; }
+        protected float GRX1 { get; private set; }
+        protected float GRY1 { get; private set; }
+        protected float GRScale { get; private set; }
+        protected Pen GRPen { get; private set; }
+        protected Brush GRBrush { get; private set; }
+        protected Color GRColor { get; private set; }
+        protected Color GRFillColor { get; private set; }
+    }
+}
