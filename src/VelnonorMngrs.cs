@@ -59,7 +59,7 @@ namespace LorroZa
 
             // The configuration lives in one file beside the program; a missing file is created
             // as an empty Root and the items below are added to it.
-            myConfigFile = Path.Combine(Application.StartupPath, "LorroZa.xml");
+            myConfigFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LorroZa.xml");
             XmlDocument doc = new XmlDocument();
             try
             {
@@ -366,7 +366,7 @@ namespace LorroZa
         }
         public Expedition Expedition { get { return myExpedition; } }
         public ExternalLibrary CustomLibrary { get { return myCustomLibrary; } }
-        public string HelpPath { get { return Application.StartupPath; } }
+        public string HelpPath { get { return AppDomain.CurrentDomain.BaseDirectory; } }
         #endregion
     }
 }

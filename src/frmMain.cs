@@ -427,7 +427,7 @@ namespace LorroZa
             if (myDiskVar != null)
             {
                 // Check if the disk is getting full
-                if (Convert.ToDouble(myDiskVar.Value) > 90)
+                if (myDiskVar.ToDouble() > 90)
                 {
                     // Invert colors of the label to flick color
                     Color color = DiskLabel.BackColor;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 
@@ -11,59 +12,68 @@ namespace LorroZa
     /// </summary>
     public class ucMsgLog : ucItem
     {
-        const int MAX_TEXT = 100000;
+        const int MAX_LINES = 1000;
 
-        private TextBox txtLog;
+        private ListBox lbLog;
         private CheckBox chkSave;
-        private string myText = "";
-        private object myLock = new object();
+        private List<string> myLines = new List<string>();
+        private int myNew;
 
         public ucMsgLog(VelnonorUC fi)
             : base(fi)
         {
-            txtLog = new TextBox();
-            txtLog.Multiline = true;
-            txtLog.ReadOnly = true;
-            txtLog.ScrollBars = ScrollBars.Both;
-            txtLog.WordWrap = false;
-            txtLog.Dock = DockStyle.Fill;
+            lbLog = new ListBox();
+            lbLog.Dock = DockStyle.Fill;
+            lbLog.HorizontalScrollbar = true;
             chkSave = new CheckBox();
             chkSave.Text = "Save to " + UCName + ".log";
             chkSave.Dock = DockStyle.Bottom;
-            Controls.Add(txtLog);
+            Controls.Add(lbLog);
             Controls.Add(chkSave);
             Size = new System.Drawing.Size(500, 300);
         }
 
         /// <summary>
-        /// May be called from any thread; the text box is updated on the UI thread.
+        /// May be called from any thread; the list is updated on the UI thread. Only the last
+        /// MAX_LINES lines are kept.
         /// </summary>
         public void Append(string strMsg)
         {
-            lock (myLock)
+            lock (myLines)
             {
-                myText += strMsg;
-                if (myText.Length > MAX_TEXT) myText = myText.Substring(myText.Length - MAX_TEXT);
+                string[] lines = strMsg.TrimEnd('\r', '\n').Split('\n');
+                myLines.AddRange(lines);
+                myNew += lines.Length;
+                if (myLines.Count > MAX_LINES) myLines.RemoveRange(0, myLines.Count - MAX_LINES);
                 if (Saving)
                 {
-                    try { File.AppendAllText(Path.Combine(Application.StartupPath, UCName + ".log"), strMsg); }
+                    try { File.AppendAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, UCName + ".log"), strMsg); }
                     catch { }
                 }
             }
-            if (Showing && IsHandleCreated) BeginInvoke(new MethodInvoker(ShowText));
+            if (Showing && IsHandleCreated) BeginInvoke(new MethodInvoker(ShowLines));
         }
 
-        private void ShowText()
+        private void ShowLines()
         {
-            lock (myLock) txtLog.Text = myText;
-            txtLog.SelectionStart = txtLog.TextLength;
-            txtLog.ScrollToCaret();
+            lbLog.BeginUpdate();
+            lock (myLines)
+            {
+                for (int i = myLines.Count - Math.Min(myNew, myLines.Count); i < myLines.Count; i++)
+                    lbLog.Items.Add(myLines[i]);
+                myNew = 0;
+            }
+            while (lbLog.Items.Count > MAX_LINES) lbLog.Items.RemoveAt(0);
+            lbLog.EndUpdate();
+            lbLog.TopIndex = Math.Max(0, lbLog.Items.Count - 1);
         }
 
         public override void OnLoad()
         {
             base.OnLoad();
-            ShowText();
+            lbLog.Items.Clear();
+            lock (myLines) myNew = myLines.Count;
+            ShowLines();
         }
 
         public bool Saving

@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# Builds the client, the server stand-in and the tests, then runs the tests under Mono and Xvfb.
+set -euo pipefail
+cd "$(dirname "$0")"
+dotnet build tests/LorroZa.Tests/LorroZa.Tests.csproj -nologo -v q
+runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+MONO_IOMAP=all xvfb-run -a -s "-screen 0 1024x768x24" mono "$runner" tests/LorroZa.Tests/bin/Debug/net48/LorroZa.Tests.dll -noshadow -parallel none
