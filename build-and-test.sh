@@ -4,4 +4,5 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build tests/LorroZa.Tests/LorroZa.Tests.csproj -nologo -v q
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-MONO_IOMAP=all xvfb-run -a -s "-screen 0 1024x768x24" mono "$runner" tests/LorroZa.Tests/bin/Debug/net48/LorroZa.Tests.dll -noshadow -parallel none
+MONO_IOMAP=all xvfb-run -a -s "-screen 0 1024x768x24" mono "$runner" tests/LorroZa.Tests/bin/Debug/net48/LorroZa.Tests.dll -noshadow -parallel none | tee /tmp/lorroza-tests.txt
+sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/echo "$((\1-\2-\3-\4)) passed, $((\2+\3)) failed"/p' /tmp/lorroza-tests.txt | sh

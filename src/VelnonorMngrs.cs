@@ -76,6 +76,16 @@ namespace LorroZa
 
             myVelnonorVars = new VelnonorVarList("VelnonorVars", this);
             myLocalVars = new VelnonorItem("VelnonorItem", "LocalVars", this);
+            // Local variables live only in this program; the configuration gives their names
+            // and first values.
+            VelnonorItem fiLocals = ConfigItem("LocalVars");
+            for (int i = 0; i < fiLocals.Count; i++)
+            {
+                VelnonorVar fv = new VelnonorVar("VelnonorVar", fiLocals[i].ItemName, myLocalVars);
+                fv.IsLocal = true;
+                fv.SetValue(fiLocals[i].GetAttribute("Value"));
+                myLocalVars.AddChild(fv);
+            }
             myTimePlotList = new List<VelnonorPPList>();
             myTimePlotTime = new XDate(DateTime.Now);
 

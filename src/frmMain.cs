@@ -558,7 +558,7 @@ namespace LorroZa
                 }
                 else
                 {
-                    myFMng.TimePlotTime = new XDate(mm,dd,yy,h,m,time);
+                    myFMng.TimePlotTime = new XDate(2000 + yy, mm, dd, h, m, time);
                 }
                 // XDate is a value type, so tempTime and tempTime2 are copies, and shifting them
                 // leaves TimePlotTime unchanged.
