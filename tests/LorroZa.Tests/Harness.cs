@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -75,7 +76,9 @@ namespace LorroZa.Tests
                 FieldInfo msg = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (msg != null) text += "|" + msg.GetValue(f);
                 Dialogs.Add(text);
-                f.Close();
+                Button no = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "No");
+                if (no != null) no.PerformClick();
+                else f.Close();
             }
         }
 
