@@ -108,7 +108,7 @@ namespace LorroZa
                 }
                 catch (Exception e)
                 {
-                    if (udp != myUdpClient) return;
+                    if (udp != myUdpClient || myFMng.WinMain.IsDisposed) return;
                     myFMng.WinMain.BeginInvoke(new MethodInvoker(delegate { myFMng.StatusMsg("UdpConn", e.Message); }));
                 }
             }

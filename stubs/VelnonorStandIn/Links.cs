@@ -74,6 +74,7 @@ namespace VelnonorStandIn
 		{
 			udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
 			tcp = new TcpListener(IPAddress.Loopback, port);
+			tcp.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 			tcp.Start();
 			new Thread(UdpLoop) { IsBackground = true }.Start();
 			new Thread(AcceptLoop) { IsBackground = true }.Start();

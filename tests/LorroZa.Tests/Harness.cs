@@ -181,6 +181,7 @@ namespace LorroZa.Tests
             }
             catch (Exception) { }
             if (!myProcess.HasExited) myProcess.Kill();
+            myProcess.WaitForExit();
         }
     }
 }
