@@ -475,18 +475,6 @@ namespace LorroZa
         }
     }
 
-    public class ucChooseExped : ucItem
-    {
-        public ucChooseExped(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-
-        public void InitChooseExped(VelnonorVarList vars, VelnonorItem list, VelnonorLog exchanger, string[] cols, int[] widths, bool bMulti)
-        {
-        }
-    }
-
     public class ucExpedReadOptions : ucItem
     {
         public ucExpedReadOptions(VelnonorUC fi)
