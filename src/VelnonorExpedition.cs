@@ -215,6 +215,8 @@ namespace LorroZa
 				{
 					myExpedRead.SaveXmlToFile();
 					myExpedRead.LoadVarsIndex();
+					// A running exchanger gives the server its new list, in the order of the frames.
+					if (myExpedRead.Enabled) myExpedRead.Enabled = true;
 				}
 			}
 		}

@@ -862,8 +862,7 @@ namespace LorroZa
         {
             SaveXml(true);
             XmlDocument doc = XmlNode.OwnerDocument;
-            // strip the header file:/// Uri.LocalPath disappeard from .Net 3.5
-            string str = doc.BaseURI.Remove(0, 8); // at last is better than Uri.LocalPath
+            string str = new Uri(doc.BaseURI).LocalPath;
             doc.Save(str);
         }
 

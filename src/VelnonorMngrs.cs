@@ -148,6 +148,15 @@ namespace LorroZa
             if (myWinMain.MainMenu == null) myWinMain.LoadConfig(ConfigItem("Menu").XmlNode);
             myWinMain.OnConnect();
 
+            // The Expedition exchange, when the configuration names its settings file and library
+            // (beside the program unless a full path is given). It is made on the first connect,
+            // when the status line is there to tell of a library that does not load.
+            VelnonorItem fiExped = myConfigRoot["Expedition"];
+            if (myExpedition == null && fiExped != null)
+                myExpedition = new Expedition(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fiExped.GetAttribute("_File")),
+                    Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fiExped.GetAttribute("_Dll")), this);
+            if (myExpedition != null) myWinMain.AddExpeditionMenu();
+
             myFComm.SendCommand(ItemName, "Vars", "VELNONOR.4.ls");
 
             // Windows that had a tab come back in their stored order.
@@ -177,6 +186,9 @@ namespace LorroZa
         /// </summary>
         public void OnDisconnect()
         {
+            // The exchangers stop (ExpedRead takes its stream off the server) until the next
+            // variable list starts them again.
+            if (myExpedition != null) myExpedition.Enabled = false;
             myFComm.UserDisconnect();
             if (myUdpConn != null) myUdpConn.Stop();
             if (myCustomLibrary != null) myCustomLibrary.OnDisconnect();
