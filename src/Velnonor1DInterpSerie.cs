@@ -10,22 +10,22 @@ namespace LorroZa
     {
         #region External function imports
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z24Get1DLinearInterpolationPKcPjj", CharSet = CharSet.Auto)]
-        private static extern IntPtr Get1DLinearInterpolation_32(byte[] pBuf, ref UInt16 buffLen, UInt16 nX);
+        private static extern IntPtr Get1DLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt16 nX);
 
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z24Get1DSplineInterpolationPKcPjbffj", CharSet = CharSet.Auto)]
-        private static extern IntPtr Get1DSplineInterpolation_32(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt16 nX);
+        private static extern IntPtr Get1DSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 nX);
 
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z23Get1DPolarInterpolationPKcPjbffj", CharSet = CharSet.Auto)]
-        private static extern IntPtr Get1DPolarInterpolation_32(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt16 nX);
+        private static extern IntPtr Get1DPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 nX);
 
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z24Get1DLinearInterpolationPKcPjj", CharSet = CharSet.Auto)]
-        private static extern IntPtr Get1DLinearInterpolation_64(byte[] pBuf, ref UInt16 buffLen, UInt32 nX);
+        private static extern IntPtr Get1DLinearInterpolation_64(byte[] pBuf, ref UInt32 buffLen, UInt32 nX);
 
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z24Get1DSplineInterpolationPKcPjbffj", CharSet = CharSet.Auto)]
-        private static extern IntPtr Get1DSplineInterpolation_64(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt32 nX);
+        private static extern IntPtr Get1DSplineInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 nX);
 
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z23Get1DPolarInterpolationPKcPjbffj", CharSet = CharSet.Auto)]
-        private static extern IntPtr Get1DPolarInterpolation_64(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt32 nX);
+        private static extern IntPtr Get1DPolarInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 nX);
         #endregion
         public Velnonor1DInterpSerie(string strName, VelnonorItem fiParent) : base(strName, fiParent) { }
 
@@ -44,9 +44,8 @@ namespace LorroZa
                 xPoints = (tempList.Length - 1) * xFactor;
                 ASCIIEncoding asciiEncoding = new ASCIIEncoding();
                 Byte[] inBytes = asciiEncoding.GetBytes(strSerie);
-                // The native call sets this to the byte length of its result. Being UInt16, it
-                // cannot describe more than 65535 bytes.
-                UInt16 outBufLen = 0;
+                // The native call sets this to the byte length of its result (unsigned int*).
+                UInt32 outBufLen = 0;
                 IntPtr finalIp;
 
                 //interpolate

@@ -17,22 +17,22 @@ namespace LorroZa
         /// truncated by the casts below.
         /// </summary>
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z27Get2DRowLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowLinearInterpolation_32(byte[] pBuf, ref UInt16 buffLen, UInt16 Row, UInt16 nY);
+        extern static private IntPtr Get2DRowLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt16 Row, UInt16 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z27Get2DRowSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowDSplineInterpolation_32(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
+        extern static private IntPtr Get2DRowDSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z26Get2DRowPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowPolarInterpolation_32(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
+        extern static private IntPtr Get2DRowPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
 
         /// <summary>
         /// The 64-bit library exports the same entry names; IntPtr.Size picks which pair is called
         /// at run time.
         /// </summary>
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z27Get2DRowLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowLinearInterpolation_64(byte[] pBuf, ref UInt16 buffLen, UInt32 Row, UInt32 nY);
+        extern static private IntPtr Get2DRowLinearInterpolation_64(byte[] pBuf, ref UInt32 buffLen, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z27Get2DRowSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowDSplineInterpolation_64(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
+        extern static private IntPtr Get2DRowDSplineInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z26Get2DRowPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowPolarInterpolation_64(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
+        extern static private IntPtr Get2DRowPolarInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
 
         public Velnonor2DInterpVertSerie(string strName, VelnonorItem fiParent) : base(strName, fiParent)
         {
@@ -55,7 +55,7 @@ namespace LorroZa
                 byte[] inBuf = asciiEncoding.GetBytes(strSerie);
 
                 IntPtr Unmanagedpointer;
-                UInt16 buffLen = 0;
+                UInt32 buffLen = 0;
                 // IntPtr.Size is 8 only in a 64-bit process, where the 32-bit library could not be
                 // loaded.
                 if (IntPtr.Size == 8)
@@ -96,8 +96,7 @@ namespace LorroZa
                     }
                 }
 
-                // buffLen is a UInt16 written by the native call, so at most 65535 bytes of result
-                // are copied.
+                // buffLen, written by the native call, is the byte length of the result.
                 byte[] buf = new byte[buffLen];
 
                 unsafe

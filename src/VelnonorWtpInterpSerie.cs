@@ -13,18 +13,18 @@ namespace LorroZa
     class VelnonorWtpInterpSerie : VelnonorInterpSerie
     {
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z25GetWTPLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWtpLinearInterpolation_32(byte[] pBuf, ref UInt16 buffLen, UInt16 nX, UInt16 nY);
+        extern static private IntPtr GetWtpLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt16 nX, UInt16 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z25GetWTPSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWtpSplineInterpolation_32(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt16 nX, UInt16 nY);
+        extern static private IntPtr GetWtpSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 nX, UInt16 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z24GetWTPPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWtpPolarInterpolation_32(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt16 nX, UInt16 nY);
+        extern static private IntPtr GetWtpPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 nX, UInt16 nY);
 
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z25GetWTPLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWtpLinearInterpolation_64(byte[] pBuf, ref UInt16 buffLen, UInt32 nX, UInt32 nY);
+        extern static private IntPtr GetWtpLinearInterpolation_64(byte[] pBuf, ref UInt32 buffLen, UInt32 nX, UInt32 nY);
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z25GetWTPSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWtpSplineInterpolation_64(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt32 nX, UInt32 nY);
+        extern static private IntPtr GetWtpSplineInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 nX, UInt32 nY);
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z24GetWTPPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWtpPolarInterpolation_64(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt32 nX, UInt32 nY);
+        extern static private IntPtr GetWtpPolarInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 nX, UInt32 nY);
 
         public VelnonorWtpInterpSerie(string strName, VelnonorItem fiParent ) : base( strName, fiParent )
         {
@@ -50,7 +50,7 @@ namespace LorroZa
 
                 // Y por fin llamo a la funcion
                 IntPtr Unmanagedpointer;
-                UInt16 buffLen = 0;
+                UInt32 buffLen = 0;
                 // A 64-bit process must call the x64 library; the 32-bit imports pass counts as
                 // UInt16.
                 if (IntPtr.Size == 8)
@@ -93,7 +93,7 @@ namespace LorroZa
                     }
                 }
 
-                // buffLen, set by the native call, limits the copy to at most 65535 bytes.
+                // buffLen, set by the native call, is the length of the copy.
                 byte[] buf = new byte[ buffLen ];
 
                 unsafe

@@ -12,21 +12,21 @@ namespace LorroZa
     class VelnonorWtpInterpVertSerie : VelnonorInterpSerie
     {
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z28GetWTPRowLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWTPRowLinearInterpolation_32(byte[] pBuf, ref UInt16 buffLen, UInt16 Row, UInt16 nY);
+        extern static private IntPtr GetWTPRowLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt16 Row, UInt16 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z28GetWTPRowSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWTPRowSplineInterpolation_32(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
+        extern static private IntPtr GetWTPRowSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z27GetWTPRowPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWTPRowPolarInterpolation_32(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
+        extern static private IntPtr GetWTPRowPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
 
         /// <summary>
         /// The x64 library exports the same names and takes the column and count as UInt32.
         /// </summary>
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z28GetWTPRowLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWTPRowLinearInterpolation_64(byte[] pBuf, ref UInt16 buffLen, UInt32 Row, UInt32 nY);
+        extern static private IntPtr GetWTPRowLinearInterpolation_64(byte[] pBuf, ref UInt32 buffLen, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z28GetWTPRowSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWTPRowSplineInterpolation_64(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
+        extern static private IntPtr GetWTPRowSplineInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z27GetWTPRowPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWTPRowPolarInterpolation_64(byte[] pBuf, ref UInt16 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
+        extern static private IntPtr GetWTPRowPolarInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
 
         public VelnonorWtpInterpVertSerie(string strName, VelnonorItem fiParent ) : base( strName, fiParent )
         {
@@ -51,7 +51,7 @@ namespace LorroZa
                 byte[] inBuf = asciiEncoding.GetBytes(strSerie);
 
                 IntPtr Unmanagedpointer;
-                UInt16 buffLen = 0;
+                UInt32 buffLen = 0;
                 // IntPtr.Size is 8 only in a 64-bit process, which needs the x64 library.
                 if (IntPtr.Size == 8)
                 {
@@ -92,8 +92,7 @@ namespace LorroZa
                     }
                 }
 
-                // buffLen is a UInt16 written by the native call, so the copy is capped at 65535
-                // bytes.
+                // buffLen, written by the native call, is the byte length of the result.
                 byte[] buf = new byte[ buffLen ];
 
                 unsafe
