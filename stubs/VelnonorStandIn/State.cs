@@ -31,7 +31,7 @@ namespace VelnonorStandIn
 		public UdpClient Listener;   // SpVarLogUDPClient while started
 	}
 
-	class ServerState
+	partial class ServerState
 	{
 		public const string Unknown = "Unknow Command";   // sic: the client looks for this exact text
 		static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
@@ -65,6 +65,7 @@ namespace VelnonorStandIn
 							Text = c.Attributes["Value"] != null ? c.Attributes["Value"].Value : "0" });
 				}
 			}
+			LoadTables(doc);
 			SampleSystem();
 		}
 
@@ -85,6 +86,7 @@ namespace VelnonorStandIn
 					return words.Length == 2 ? NewObject(words[0], words[1], "VELNONOR", true) : Unknown;
 				if (!cmd.StartsWith("VELNONOR.", StringComparison.Ordinal)) return Unknown;
 				cmd = cmd.Substring(9);
+				string buffer = Buffer(cmd, args); if (buffer != null) return buffer;
 
 				if (cmd == "get.deviceID") return DeviceId();
 				if (cmd == "1.ls") return Libraries();
