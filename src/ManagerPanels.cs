@@ -110,19 +110,6 @@ namespace LorroZa
         }
     }
 
-    public class ucTable : ucItem
-    {
-        public ucTable(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-
-        public ucTable(VelnonorUC fi, VelnonorItem baseItem)
-            : base(fi)
-        {
-        }
-    }
-
     public class ucIDList : ucItem
     {
         public ucIDList(VelnonorUC fi)

@@ -34,6 +34,7 @@ namespace LorroZa
 
         private VelnonorVarList myVelnonorVars;
         private VelnonorItem myLocalVars;
+        private VelnonorItem myCalcMng;
         private List<VelnonorPPList> myTimePlotList;
         private XDate myTimePlotTime;
         private uint mySeconds;
@@ -76,6 +77,7 @@ namespace LorroZa
 
             myVelnonorVars = new VelnonorVarList("VelnonorVars", this);
             myLocalVars = new VelnonorItem("VelnonorItem", "LocalVars", this);
+            myCalcMng = new VelnonorItem("SpCalcMng", "CalcMng", this);
             // Local variables live only in this program; the configuration gives their names
             // and first values.
             VelnonorItem fiLocals = ConfigItem("LocalVars");
@@ -158,6 +160,7 @@ namespace LorroZa
             if (myExpedition != null) myWinMain.AddExpeditionMenu();
 
             myFComm.SendCommand(ItemName, "Vars", "VELNONOR.4.ls");
+            myFComm.SendCommand(ItemName, "CalcMng", "VELNONOR.0.ls.type SpCalcMng");
 
             // Windows that had a tab come back in their stored order.
             VelnonorItem fiTabs = TabWindows;
@@ -204,6 +207,28 @@ namespace LorroZa
                 myWinMain.LoadDynamicMenu(strResponse, strId.Substring(5));
             else if (strId == "Vars")
                 LoadVariables(strResponse);
+            else if (strId == "CalcMng")
+                LoadCalcMng(strResponse);
+            else if (strId == "CalcMng.xml")
+                myCalcMng = new VelnonorItem(strResponse, (VelnonorItem)this);
+        }
+
+        /// <summary>
+        /// The reply to "ls.type SpCalcMng" names the server's calculation manager; its XML, which
+        /// holds the calculation objects and their variables, becomes CalcMng.
+        /// </summary>
+        private void LoadCalcMng(string strLs)
+        {
+            string[] ss = strLs.Split('\n');
+            for (int i = 0; i < ss.Length; i++)
+            {
+                string[] tmp = ss[i].Split('\t');
+                if (tmp.Length > 2 && ss[i].Length > 0 && Char.IsNumber(ss[i][0]))
+                {
+                    myFComm.SendCommand(ItemName, "CalcMng.xml", "VELNONOR.0." + tmp[1] + ".get.buffer");
+                    return;
+                }
+            }
         }
 
         /// <summary>
@@ -378,7 +403,7 @@ namespace LorroZa
         public VelnonorItem Templates { get { return ConfigItem("Templates"); } }
         public VelnonorItem CalcPos { get { return ConfigItem("CalcPos"); } }
         public VelnonorItem TCatInputs { get { return ConfigItem("TCatInputs"); } }
-        public VelnonorItem CalcMng { get { return ConfigItem("CalcMng"); } }
+        public VelnonorItem CalcMng { get { return myCalcMng; } }
         public VelnonorItem StreamChannels { get { return ConfigItem("StreamChannels"); } }
         public VelnonorItem Diagnosis { get { return myConfigRoot["Diagnosis"]; } }
         public VelnonorItem Menu
