@@ -225,7 +225,7 @@ namespace LorroZa
                 string[] tmp = ss[i].Split('\t');
                 if (tmp.Length > 2 && ss[i].Length > 0 && Char.IsNumber(ss[i][0]))
                 {
-                    myFComm.SendCommand(ItemName, "CalcMng.xml", "VELNONOR.0." + tmp[1] + ".get.buffer");
+                    myFComm.SendCommand(ItemName, "CalcMng.xml", "VELNONOR.0." + tmp[1] + ".ls");
                     return;
                 }
             }

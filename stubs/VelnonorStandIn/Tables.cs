@@ -1,8 +1,7 @@
 // Stand-in for the VELNONOR server (which commands other machines and is not rebuilt here), used to run and test LorroZa.
 //
-// The tables of the calculation variables (curves, polars, WTP tables) and the XML of the objects. A variable's
-// table is the text of its element in the state's Variables: lines split by '\n', fields by '\t'.
-//   VELNONOR.0.<object>.get.buffer                 the object's XML
+// The tables of the calculation variables (curves, polars, WTP tables). A variable's table is the text of its
+// element in the state's Variables: lines split by '\n', fields by '\t'.
 //   VELNONOR.4.<variable>.get.buffer               the variable's table
 //   VELNONOR.4.<variable>.reload.buffer <table>    replaces it: the same lines and fields, numbers where it had numbers
 using System;
@@ -27,16 +26,11 @@ namespace VelnonorStandIn
 			}
 		}
 
-		// The reply to a buffer command, or null for other commands.
+		// The reply to a table command, or null for other commands.
 		string Buffer(string cmd, string args)
 		{
 			const string get = ".get.buffer", reload = ".reload.buffer";
 			string table;
-			if (cmd.StartsWith("0.", StringComparison.Ordinal) && cmd.EndsWith(get, StringComparison.Ordinal))
-			{
-				var o = FindObject(cmd.Substring(2, cmd.Length - 2 - get.Length));
-				return o == null ? Unknown : "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + o.Xml;
-			}
 			if (!cmd.StartsWith("4.", StringComparison.Ordinal)) return null;
 			if (cmd.EndsWith(get, StringComparison.Ordinal))
 				return tables.TryGetValue(cmd.Substring(2, cmd.Length - 2 - get.Length), out table) ? table : Unknown;
