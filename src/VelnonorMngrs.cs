@@ -254,6 +254,9 @@ namespace LorroZa
             if (myCustomLibrary != null) myCustomLibrary.ReloadIndexes();
             for (int j = 0; j < myTimePlotList.Count; j++)
                 myTimePlotList[j].ListVar = GetVariable(myTimePlotList[j].ListName, myTimePlotList[j].ListLocal);
+            // Open dashboards look their variables up again by name.
+            for (int j = 0; j < Count; j++)
+                if (this[j] is VelnonorForm && ((VelnonorForm)this[j]).UC is ccItem) ((ccItem)((VelnonorForm)this[j]).UC).RefreshWindow();
         }
 
         public VelnonorVar GetVariable(string strName, bool bLocal)

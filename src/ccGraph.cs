@@ -154,11 +154,16 @@ namespace LorroZa
             // The scale is a divisor in MoveAt, UpdateMaxMin and ApplyCenterZoom, so a stored 0 is
             // replaced by 1. An empty attribute keeps the current value.
             if (myGlobalPosScale == 0) myGlobalPosScale = 1;
+            // The view follows and frames the items flagged UseToCenter (ApplyCenterZoom).
+            myIsAutoCenter = StringToBool(UCProperties.GetAttribute("AutoCenter"));
+            myIsAutoZoom = StringToBool(UCProperties.GetAttribute("AutoZoom"));
         }
 
         public override void SaveProperties()
         {
             UCProperties.SetAttribute("GlobalPosScale", Convert.ToString(myGlobalPosScale, FMng.Format));
+            UCProperties.SetAttribute("AutoCenter", BoolToString(myIsAutoCenter));
+            UCProperties.SetAttribute("AutoZoom", BoolToString(myIsAutoZoom));
 
             // Graphic items write their own attributes before the base class saves this item.
             for (int i = 0; i < myGRList.Count; i++)

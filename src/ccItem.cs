@@ -104,7 +104,7 @@ namespace LorroZa
         /// </summary>
         private bool ItemParentIsWidget()
         {
-            return UCParent != null && UCParent.UC != this;
+            return UCParent != null && !(UCParent is VelnonorForm);
         }
 
         protected virtual void LoadChildrens()

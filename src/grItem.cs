@@ -34,15 +34,32 @@ namespace LorroZa
             if (GRProperties.GetAttribute("Scale") != "") GRScale = GRParent.StringToSingle(GRProperties.GetAttribute("Scale"));
             if (GRProperties.GetAttribute("Color") != "") GRColor = GRParent.StringToColor(GRProperties.GetAttribute("Color"));
             if (GRProperties.GetAttribute("FillColor") != "") GRFillColor = GRParent.StringToColor(GRProperties.GetAttribute("FillColor"));
-            GRPen = new Pen(GRColor);
+            // The outline pen: colour, width in pixels (1 when not given), dash style and caps.
+            float fWidth = GRParent.StringToSingle(GRProperties.GetAttribute("PenWidth"));
+            GRPen = new Pen(GRColor, fWidth > 0 ? fWidth : 1);
+            GRPen.DashStyle = GRParent.StringToDashStyle(GRProperties.GetAttribute("DashStyle"));
+            GRPen.StartCap = GRParent.StringToLineCap(GRProperties.GetAttribute("StartCap"));
+            GRPen.EndCap = GRParent.StringToLineCap(GRProperties.GetAttribute("EndCap"));
             GRBrush = new SolidBrush(GRFillColor);
-            RefreshVariables();
+            // Only the anchor's own variables: a derived RefreshVariables may need what its
+            // LoadProperties has not read yet (grNPointLine's arrays).
+            myX1Var = GRParent.StringToVariable(myX1Str, Local);
+            myY1Var = GRParent.StringToVariable(myY1Str, Local);
         }
 
         public virtual void SaveProperties()
         {
+            GRProperties.SetAttribute("X1", myX1Str);
+            GRProperties.SetAttribute("Y1", myY1Str);
+            GRProperties.SetAttribute("Local", GRParent.BoolToString(Local));
+            GRProperties.SetAttribute("UseToCenter", GRParent.BoolToString(UseToCenter));
+            GRProperties.SetAttribute("Scale", GRScale.ToString(FMng.Format));
             GRProperties.SetAttribute("Color", GRParent.ColorToString(GRColor));
             GRProperties.SetAttribute("FillColor", GRParent.ColorToString(GRFillColor));
+            GRProperties.SetAttribute("PenWidth", GRPen.Width.ToString(FMng.Format));
+            GRProperties.SetAttribute("DashStyle", GRPen.DashStyle.ToString());
+            GRProperties.SetAttribute("StartCap", GRPen.StartCap.ToString());
+            GRProperties.SetAttribute("EndCap", GRPen.EndCap.ToString());
         }
 
         public virtual void RefreshVariables()

@@ -38,10 +38,28 @@ namespace LorroZa
         public override void LoadProperties()
         {
             base.LoadProperties();
+            // Value holds a variable name or a fixed text; Format is the number format of a
+            // variable's value.
+            myValueStr = GRProperties.GetAttribute("Value");
+            if (GRProperties.GetAttribute("Format") != "") myValueFormat = GRProperties.GetAttribute("Format");
+            myValueVar = GRParent.StringToVariable(myValueStr, Local);
+            myValue = myValueStr;
         }
         public override void SaveProperties()
         {
+            GRProperties.SetAttribute("Value", myValueStr);
+            GRProperties.SetAttribute("Format", myValueFormat);
             base.SaveProperties();
+        }
+        public override void RefreshVariables()
+        {
+            base.RefreshVariables();
+            myValueVar = GRParent.StringToVariable(myValueStr, Local);
+        }
+        public override void CalculeBase()
+        {
+            base.CalculeBase();
+            if (myValueVar != null) myValue = myValueVar.ToDouble().ToString(myValueFormat, FMng.Format);
         }
         /// <summary>
         /// Pinta el valor en el Picture.
@@ -50,12 +68,11 @@ namespace LorroZa
         public override void Paint(System.Drawing.Graphics gr)
         {
             base.Paint(gr);
-            string myTextTemp = "TEXT";
             // Rotates by -Ang0 about the anchor so the text is drawn there. It must be paired with
             // InvertRotateAt using the same angle and point after drawing.
             GRParent.RotateAt(-GRParent.Ang0, GRX1, GRY1);
             // DrawString places the top-left corner of the text at the anchor (GRX1, GRY1).
-            gr.DrawString(myTextTemp, this.GRParent.Font, new System.Drawing.SolidBrush(GRColor), GRX1, GRY1);
+            gr.DrawString(myValue, this.GRParent.Font, new System.Drawing.SolidBrush(GRColor), GRX1, GRY1);
             GRParent.InvertRotateAt(-GRParent.Ang0, GRX1, GRY1);
         }
     }
