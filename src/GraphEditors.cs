@@ -58,18 +58,6 @@ namespace LorroZa
         }
     }
 
-    public class ucTimePlotPane : ucItem
-    {
-        public ucTimePlotPane(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-
-        public void InitGRPane(grTimePlotPane pane)
-        {
-        }
-    }
-
     public class ucCustomForm : ucItem
     {
         public ucCustomForm(VelnonorUC fi, VelnonorItem baseItem)
@@ -94,7 +82,10 @@ namespace LorroZa
         }
     }
 
-    public class ccStartMap : ccItem
+    /// <summary>
+    /// The map of a start: a race map (coast, grid, boats and marks) under its own type.
+    /// </summary>
+    public class ccStartMap : ccRaceMap
     {
         public ccStartMap(VelnonorUC fi, VelnonorItem baseItem)
             : base(fi, baseItem)

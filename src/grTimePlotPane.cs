@@ -673,6 +673,8 @@ namespace LorroZa
             myUC.InitGRPane(this);
             if (DialogResult.OK == myFrm.Form.ShowDialog())
             {
+                // Channel 1's colour and local flag are the item's own, which the base reads.
+                base.LoadProperties();
                 InitAttributes();                
             }
         }
