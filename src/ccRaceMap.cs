@@ -401,7 +401,8 @@ namespace LorroZa
                     PaintAngleMode(btAngBoat.BackgroundImage, 0f);
                     break;
                 case AngleMode.Custom:
-                    PaintAngleMode(btAngCustom.BackgroundImage, myCustomAngle);
+                    Ang0 = -myCustomAngle;
+                    PaintAngleMode(btAngCustom.BackgroundImage, Ang0);
                     chkAng.Text = ((int)myCustomAngle).ToString(FMng.Format);
                     break;
                 default:
@@ -827,7 +828,7 @@ namespace LorroZa
         private void btAngBoat_Click(object sender, EventArgs e)
         {
             myAngleMode = AngleMode.Course;
-            if (myCseVar != null) Ang0 = myCseVar.ToFloat();
+            if (myCseVar != null) Ang0 = -myCseVar.ToFloat();
             else Ang0 = 0f;
             PaintAngleMode(btAngBoat.BackgroundImage, Ang0);
             chkAng.Text = "";
