@@ -33,7 +33,7 @@ namespace LorroZa
             myName = new ListViewItem();
             myType = new ListViewItem.ListViewSubItem();
             myName.SubItems.Add(myType);
-            myName.Name = "Name";
+            myName.Name = myName.SubItems[0].Name = "Name";
             myName.Text = newName;
             myType.Name = "Type";
             myType.Text = newType;
@@ -109,7 +109,7 @@ namespace LorroZa
             {
                 myName = new ListViewItem();
                 myType = new ListViewItem.ListViewSubItem();
-                myName.Name = "Name";
+                myName.Name = myName.SubItems[0].Name = "Name";
                 myName.Text = "Root";
                 myType.Name = "Type";
                 myType.Text = "";
@@ -222,7 +222,7 @@ namespace LorroZa
             myName = new ListViewItem();
             myType = new ListViewItem.ListViewSubItem();
             myName.SubItems.Add(myType);
-            myName.Name = "Name";
+            myName.Name = myName.SubItems[0].Name = "Name";
             myName.Text = pNode.Name;
             myType.Name = "Type";
             myType.Text = "";

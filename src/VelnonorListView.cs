@@ -148,7 +148,7 @@ namespace LorroZa
                                 // added as a named subitem in column order.
                                 if (j == mySortIndex)
                                 {
-                                    w.Name = z.Name;
+                                    w.Name = w.SubItems[0].Name = z.Name;
                                     w.Text = z.Text;
                                 }
                                 else
@@ -160,7 +160,7 @@ namespace LorroZa
                             {
                                 if (j == mySortIndex)
                                 {
-                                    w.Name = this.Columns[j].Name;
+                                    w.Name = w.SubItems[0].Name = this.Columns[j].Name;
                                     // "-_" marks a value the entry does not have; UpdateValues
                                     // relies on the same marker to skip rows with no Name.
                                     w.Text = "-_";
