@@ -10,54 +10,6 @@ namespace LorroZa
         }
     }
 
-    public class ucEditValue : ucItem
-    {
-        public ucEditValue(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-    }
-
-    public class ucEditStepButton : ucItem
-    {
-        public ucEditStepButton(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-    }
-
-    public class ucEditArtificialHorizon : ucItem
-    {
-        public ucEditArtificialHorizon(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-    }
-
-    public class ucMoveUC : ucItem
-    {
-        public ucMoveUC(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-    }
-
-    public class ucResizeUC : ucItem
-    {
-        public ucResizeUC(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-    }
-
-    public class ucAddCC : ucItem
-    {
-        public ucAddCC(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-    }
-
     public class ucCustomForm : ucItem
     {
         public ucCustomForm(VelnonorUC fi, VelnonorItem baseItem)

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace LorroZa
@@ -16,6 +18,12 @@ namespace LorroZa
         private int myFrequency;
         private bool myLoaded;
         private DateTime myPressTime = DateTime.MaxValue;
+        private ToolStripMenuItem myAddMenu;
+        private ToolStripMenuItem myDockMenu;
+        private ToolStripMenuItem myAnchorMenu;
+        private ToolStripMenuItem myFontMenu;
+        private ToolStripMenuItem myMoveMenu;
+        private ToolStripMenuItem mySizeMenu;
 
         public ccItem()
         {
@@ -25,19 +33,34 @@ namespace LorroZa
             : base(fi)
         {
             UCProperties = baseItem;
+            // Derived widgets insert their own entries at index 2, after these two.
             contextMenu = new ContextMenuStrip();
-            ToolStripMenuItem bringFrontMenu = new ToolStripMenuItem("Bring to front");
-            bringFrontMenu.Click += new EventHandler(bringFrontMenu_Click);
-            contextMenu.Items.Add(bringFrontMenu);
+            contextMenu.Items.Add("Bring to front", null, new EventHandler(bringFrontMenu_Click));
             contextMenu.Items.Add(new ToolStripSeparator());
-            ToolStripMenuItem addMenu = new ToolStripMenuItem("Add");
-            addMenu.Name = "addMenu";
-            contextMenu.Items.Add(addMenu);
+            myAddMenu = NewMenu("Add", new EventHandler(addMenu_Click));
+            myAddMenu.Name = "addMenu";
+            myDockMenu = NewMenu("Dock", null);
+            foreach (DockStyle d in new DockStyle[] { DockStyle.None, DockStyle.Top, DockStyle.Bottom, DockStyle.Left, DockStyle.Right, DockStyle.Fill })
+                myDockMenu.DropDownItems.Add(d.ToString(), null, new EventHandler(dockMenu_Click)).Tag = d;
+            myAnchorMenu = NewMenu("Anchor", null);
+            foreach (AnchorStyles a in new AnchorStyles[] { AnchorStyles.Top, AnchorStyles.Bottom, AnchorStyles.Left, AnchorStyles.Right })
+                myAnchorMenu.DropDownItems.Add(a.ToString(), null, new EventHandler(anchorMenu_Click)).Tag = a;
+            myFontMenu = NewMenu("Font...", new EventHandler(fontMenu_Click));
+            myMoveMenu = NewMenu("Move...", new EventHandler(moveMenu_Click));
+            mySizeMenu = NewMenu("Size...", new EventHandler(sizeMenu_Click));
+            contextMenu.Opening += new CancelEventHandler(contextMenu_Opening);
             ContextMenuStrip = contextMenu;
             FontEnabled = AnchorEnabled = LocationEnabled = SizeEnabled = true;
             myFrequency = 1;
             myTimer = new Timer();
             myTimer.Tick += new EventHandler(OnTimer);
+        }
+
+        private ToolStripMenuItem NewMenu(string strText, EventHandler onClick)
+        {
+            ToolStripMenuItem mi = new ToolStripMenuItem(strText, null, onClick);
+            contextMenu.Items.Add(mi);
+            return mi;
         }
 
         private void OnTimer(object sender, EventArgs e)
@@ -46,6 +69,7 @@ namespace LorroZa
             if (GetAlarm() > 0) Blink();
         }
 
+        #region Life cycle
         /// <summary>
         /// Loads the properties and the children once; later calls only refresh.
         /// </summary>
@@ -59,17 +83,17 @@ namespace LorroZa
                 LoadChildrens();
             }
             else RefreshWindow();
-            if (myTimer != null)
-            {
-                myTimer.Interval = 1000 / Math.Max(1, Math.Min(1000, myFrequency));
-                myTimer.Enabled = true;
-            }
+            if (myTimer != null) myTimer.Enabled = true;
         }
 
+        /// <summary>
+        /// Stops the refresh and stores the last layout of this widget and its children.
+        /// </summary>
         public override void OnClose()
         {
             if (myTimer != null) myTimer.Enabled = false;
             for (int i = 0; i < CCList.Count; i++) CCList[i].OnClose();
+            if (myLoaded) SaveProperties();
             base.OnClose();
         }
 
@@ -77,34 +101,54 @@ namespace LorroZa
         {
             string strFrequency = UCProperties.GetAttribute("Frequency");
             if (strFrequency != "") myFrequency = Convert.ToInt32(strFrequency);
-            if (ItemParentIsWidget())
-            {
-                int i;
-                if (int.TryParse(UCProperties.GetAttribute("Top"), out i)) Top = i;
-                if (int.TryParse(UCProperties.GetAttribute("Left"), out i)) Left = i;
-            }
-            int w, h;
-            if (int.TryParse(UCProperties.GetAttribute("Width"), out w)) Width = w;
-            if (int.TryParse(UCProperties.GetAttribute("Height"), out h)) Height = h;
+            if (myTimer != null) myTimer.Interval = 1000 / Math.Max(1, Math.Min(1000, myFrequency));
+            LoadLayout();
         }
 
+        /// <summary>
+        /// The window stores the place and size of its root widget itself.
+        /// </summary>
         public virtual void SaveProperties()
         {
-            if (ItemParentIsWidget())
-            {
-                UCProperties.SetAttribute("Top", Top.ToString());
-                UCProperties.SetAttribute("Left", Left.ToString());
-            }
+            if (!IsChild()) return;
+            UCProperties.SetAttribute("Top", Top.ToString());
+            UCProperties.SetAttribute("Left", Left.ToString());
             UCProperties.SetAttribute("Width", Width.ToString());
             UCProperties.SetAttribute("Height", Height.ToString());
         }
 
         /// <summary>
-        /// The root widget of a window takes its place from the window, a child from its item.
+        /// The font goes first because the widgets' FontChanged handlers resize them.
         /// </summary>
-        private bool ItemParentIsWidget()
+        private void LoadLayout()
         {
-            return UCParent != null && !(UCParent is VelnonorForm);
+            string s = UCProperties.GetAttribute("Font");
+            if (s != "") Font = (Font)TypeDescriptor.GetConverter(typeof(Font)).ConvertFromInvariantString(s);
+            s = UCProperties.GetAttribute("ForeColor");
+            if (s != "") ForeColor = ColorTranslator.FromHtml(s);
+            s = UCProperties.GetAttribute("BackColor");
+            if (s != "") BackColor = ColorTranslator.FromHtml(s);
+            s = UCProperties.GetAttribute("Dock");
+            if (s != "") Dock = (DockStyle)Enum.Parse(typeof(DockStyle), s);
+            s = UCProperties.GetAttribute("Anchor");
+            if (s != "") Anchor = (AnchorStyles)Enum.Parse(typeof(AnchorStyles), s);
+            int i;
+            if (IsChild())
+            {
+                if (int.TryParse(UCProperties.GetAttribute("Top"), out i)) Top = i;
+                if (int.TryParse(UCProperties.GetAttribute("Left"), out i)) Left = i;
+            }
+            if (int.TryParse(UCProperties.GetAttribute("Width"), out i)) Width = i;
+            if (int.TryParse(UCProperties.GetAttribute("Height"), out i)) Height = i;
+        }
+
+        /// <summary>
+        /// The root widget of a window (whose parent is the VelnonorForm) takes its place from
+        /// the window; a child takes it from its item.
+        /// </summary>
+        private bool IsChild()
+        {
+            return !(UCParent is VelnonorForm);
         }
 
         protected virtual void LoadChildrens()
@@ -152,6 +196,75 @@ namespace LorroZa
         public virtual void Blink()
         {
         }
+        #endregion
+
+        #region Context menu
+        private void contextMenu_Opening(object sender, CancelEventArgs e)
+        {
+            myAddMenu.Visible = AddEnabled;
+            myDockMenu.Visible = DockEnabled;
+            myAnchorMenu.Visible = AnchorEnabled;
+            myFontMenu.Visible = FontEnabled;
+            myMoveMenu.Visible = LocationEnabled;
+            mySizeMenu.Visible = SizeEnabled;
+            foreach (ToolStripMenuItem mi in myDockMenu.DropDownItems) mi.Checked = Dock == (DockStyle)mi.Tag;
+            foreach (ToolStripMenuItem mi in myAnchorMenu.DropDownItems) mi.Checked = (Anchor & (AnchorStyles)mi.Tag) != 0;
+        }
+
+        /// <summary>
+        /// Opens a GraphLibrary editor on this widget as a dialog, as ccArtificialHorizon does.
+        /// </summary>
+        protected DialogResult EditWith(string strType)
+        {
+            VelnonorForm frm = new VelnonorForm(strType, strType, FMng);
+            frm.UC.InitUC(this);
+            frm.Form.Text = "Editing " + UCName;
+            DialogResult dr = frm.Form.ShowDialog();
+            frm.Form.Dispose();
+            return dr;
+        }
+
+        private void addMenu_Click(object sender, EventArgs e)
+        {
+            EditWith("ucAddCC");
+        }
+
+        private void dockMenu_Click(object sender, EventArgs e)
+        {
+            Dock = (DockStyle)((ToolStripItem)sender).Tag;
+            UCProperties.SetAttribute("Dock", Dock.ToString());
+            SaveProperties();
+        }
+
+        private void anchorMenu_Click(object sender, EventArgs e)
+        {
+            Anchor ^= (AnchorStyles)((ToolStripItem)sender).Tag;
+            UCProperties.SetAttribute("Anchor", Anchor.ToString());
+        }
+
+        private void fontMenu_Click(object sender, EventArgs e)
+        {
+            using (FontDialog fd = new FontDialog())
+            {
+                fd.Font = Font;
+                if (fd.ShowDialog() != DialogResult.OK) return;
+                Font = fd.Font;
+            }
+            UCProperties.SetAttribute("Font", TypeDescriptor.GetConverter(typeof(Font)).ConvertToInvariantString(Font));
+            SaveProperties();
+        }
+
+        private void moveMenu_Click(object sender, EventArgs e)
+        {
+            SaveProperties();
+            if (EditWith("ucMoveUC") == DialogResult.OK) LoadLayout();
+        }
+
+        private void sizeMenu_Click(object sender, EventArgs e)
+        {
+            SaveProperties();
+            if (EditWith("ucResizeUC") == DialogResult.OK) LoadLayout();
+        }
 
         public void bringFrontMenu_Click(object sender, EventArgs e)
         {
@@ -178,6 +291,7 @@ namespace LorroZa
                 contextMenu.Show(this, x, y);
             ResetCounting();
         }
+        #endregion
 
         public int Frequency
         {

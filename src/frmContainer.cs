@@ -92,6 +92,8 @@ namespace LorroZa
 		private void frmContainer_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			if(myItem == null) return;
+			// The panel stores its last state first, so the save below holds it.
+			myItem.UC.OnClose();
 			if(myItem.UC.UCProperties != null)
 			  {
 				// Size and position are stored only in the normal state, so the last normal layout
@@ -115,7 +117,6 @@ namespace LorroZa
 				  }
 			  }
 			if(e.CloseReason == CloseReason.MdiFormClosing) myItem.TabDelete = false;
-			myItem.UC.OnClose();
 			if(myItem != null)
 			   {
 				// The panel is removed from Controls first so that disposing this form does not
