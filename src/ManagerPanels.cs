@@ -2,18 +2,6 @@ namespace LorroZa
 {
     // Panels of server objects and dialogs that ManagerLibrary creates. The code names no more of them than the constructor the factory calls.
 
-    public class ucChooseLog : ucItem
-    {
-        public ucChooseLog(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-
-        public void InitFavorites()
-        {
-        }
-    }
-
     public class ucShell : ucItem
     {
         public ucShell(VelnonorUC fi)
@@ -129,14 +117,6 @@ namespace LorroZa
     public class ucFFTRaw : ucItem
     {
         public ucFFTRaw(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-    }
-
-    public class ucKeypad : ucItem
-    {
-        public ucKeypad(VelnonorUC fi)
             : base(fi)
         {
         }
@@ -442,22 +422,6 @@ namespace LorroZa
     {
         public ucBckMng(VelnonorUC fi)
             : base(fi)
-        {
-        }
-    }
-
-    public class ucEditCustomWin : ucItem
-    {
-        public ucEditCustomWin(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-
-        public void InitPlotForm()
-        {
-        }
-
-        public void InitCustomItem(VelnonorItem item)
         {
         }
     }

@@ -254,9 +254,12 @@ namespace LorroZa
             if (myCustomLibrary != null) myCustomLibrary.ReloadIndexes();
             for (int j = 0; j < myTimePlotList.Count; j++)
                 myTimePlotList[j].ListVar = GetVariable(myTimePlotList[j].ListName, myTimePlotList[j].ListLocal);
-            // Open dashboards look their variables up again by name.
+            // Open dashboards look their variables up again.
             for (int j = 0; j < Count; j++)
-                if (this[j] is VelnonorForm && ((VelnonorForm)this[j]).UC is ccItem) ((ccItem)((VelnonorForm)this[j]).UC).RefreshWindow();
+            {
+                VelnonorForm ff = this[j] as VelnonorForm;
+                if (ff != null && ff.UC is ccItem) ((ccItem)ff.UC).RefreshWindow();
+            }
         }
 
         public VelnonorVar GetVariable(string strName, bool bLocal)
@@ -363,19 +366,44 @@ namespace LorroZa
         #endregion
 
         #region Dialogs of the dashboards
+        /// <summary>
+        /// The keypad's value, or strValue when it is cancelled.
+        /// </summary>
         public string GetKeypadValue(string strTitle, string strValue, TextBoxNum.TextNumType type)
         {
+            VelnonorForm frm = new VelnonorForm("ucKeypad", "Keypad", this);
+            ((ucKeypad)frm.UC).InitKeypad(strValue, type);
+            frm.Form.Text = strTitle;
+            if (frm.Form.ShowDialog() == DialogResult.OK) strValue = ((ucKeypad)frm.UC).Value;
+            frm.Form.Dispose();
             return strValue;
         }
 
+        /// <summary>
+        /// Edits the variable settings of a widget's UCProperties.
+        /// </summary>
         public DialogResult EditValue(ccItem item)
         {
-            return DialogResult.Cancel;
+            VelnonorForm frm = new VelnonorForm("ucEditValue", "EditValue", this);
+            frm.UC.InitUC(item);
+            frm.Form.Text = "Editing " + item.UCName;
+            DialogResult dr = frm.Form.ShowDialog();
+            frm.Form.Dispose();
+            return dr;
         }
 
+        /// <summary>
+        /// Lets the user choose items of list (shown in the columns cols); on OK the log's
+        /// comments name the chosen ones.
+        /// </summary>
         public DialogResult ChooseLog(VelnonorItem list, VelnonorLog log, string[] cols, int[] widths)
         {
-            return DialogResult.Cancel;
+            VelnonorForm frm = new VelnonorForm("ucChooseLog", "ChooseLog", this);
+            ((ucChooseLog)frm.UC).InitChooseLog(list, log, cols, widths);
+            frm.Form.Text = "Choose " + log.ItemName;
+            DialogResult dr = frm.Form.ShowDialog();
+            frm.Form.Dispose();
+            return dr;
         }
         #endregion
 
