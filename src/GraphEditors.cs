@@ -10,27 +10,16 @@ namespace LorroZa
         }
     }
 
-    public class ucCustomForm : ucItem
+    /// <summary>
+    /// Root of a user window from a DynLocals entry: a panel of widgets. The window places and
+    /// sizes it, so only adding widgets and the font are offered.
+    /// </summary>
+    public class ucCustomForm : ccPanel
     {
         public ucCustomForm(VelnonorUC fi, VelnonorItem baseItem)
-            : base(fi)
-        {
-        }
-    }
-
-    public class ccSingleVarButtons : ccItem
-    {
-        public ccSingleVarButtons(VelnonorUC fi, VelnonorItem baseItem)
             : base(fi, baseItem)
         {
-        }
-    }
-
-    public class ccStringVar : ccItem
-    {
-        public ccStringVar(VelnonorUC fi, VelnonorItem baseItem)
-            : base(fi, baseItem)
-        {
+            DockEnabled = AnchorEnabled = LocationEnabled = SizeEnabled = false;
         }
     }
 
@@ -40,14 +29,6 @@ namespace LorroZa
     public class ccStartMap : ccRaceMap
     {
         public ccStartMap(VelnonorUC fi, VelnonorItem baseItem)
-            : base(fi, baseItem)
-        {
-        }
-    }
-
-    public class ccSplitPanel : ccItem
-    {
-        public ccSplitPanel(VelnonorUC fi, VelnonorItem baseItem)
             : base(fi, baseItem)
         {
         }

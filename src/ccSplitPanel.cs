@@ -1,0 +1,70 @@
+using System;
+using System.Windows.Forms;
+
+namespace LorroZa
+{
+    /// <summary>
+    /// Container of two panels side by side, as ccLayoutPanel routes its children into its flow
+    /// panel: the first child widget fills the left panel, the others go to the right one.
+    /// </summary>
+    public class ccSplitPanel : ccItem
+    {
+        private SplitContainer mySplit;
+
+        public ccSplitPanel(VelnonorUC fi, VelnonorItem baseItem)
+            : base(fi, baseItem)
+        {
+            mySplit = new SplitContainer();
+            mySplit.Dock = DockStyle.Fill;
+            mySplit.Panel1.MouseDown += new MouseEventHandler(ccSplitPanel_MouseDown);
+            mySplit.Panel1.MouseUp += new MouseEventHandler(ccSplitPanel_MouseUp);
+            mySplit.Panel2.MouseDown += new MouseEventHandler(ccSplitPanel_MouseDown);
+            mySplit.Panel2.MouseUp += new MouseEventHandler(ccSplitPanel_MouseUp);
+            Controls.Add(mySplit);
+            Size = new System.Drawing.Size(300, 150);
+            AddEnabled = true;
+            DockEnabled = true;
+        }
+
+        public override void LoadProperties()
+        {
+            base.LoadProperties();
+            string s = UCProperties.GetAttribute("SplitterDistance");
+            if (s != "") mySplit.SplitterDistance = Convert.ToInt32(s);
+        }
+
+        public override void SaveProperties()
+        {
+            UCProperties.SetAttribute("SplitterDistance", mySplit.SplitterDistance.ToString());
+            base.SaveProperties();
+        }
+
+        public override void AddCC(ccItem newItem)
+        {
+            base.AddCC(newItem);
+            (CCList.Count == 1 ? mySplit.Panel1 : mySplit.Panel2).Controls.Add(newItem);
+        }
+
+        public override void DelCC(ccItem newItem)
+        {
+            base.DelCC(newItem);
+            if (newItem.Parent != null) newItem.Parent.Controls.Remove(newItem);
+        }
+
+        protected override void LoadChildrens()
+        {
+            base.LoadChildrens();
+            for (int i = 0; i < CCList.Count; i++) (i == 0 ? mySplit.Panel1 : mySplit.Panel2).Controls.Add(CCList[i]);
+        }
+
+        private void ccSplitPanel_MouseDown(object sender, MouseEventArgs e)
+        {
+            StartCounting();
+        }
+
+        private void ccSplitPanel_MouseUp(object sender, MouseEventArgs e)
+        {
+            ShowMenu(e.X, e.Y);
+        }
+    }
+}
