@@ -61,6 +61,7 @@ namespace LorroZa
 
             // Index 2 requires at least two items already in contextMenu, or Insert throws.
             contextMenu.Items.Insert(2, editVariablesMenu);
+            contextMenu.Items.Insert(3, exportToolStripMenuItem);
                        
             AddEnabled = false;
             DockEnabled = true;
@@ -595,9 +596,10 @@ namespace LorroZa
                 lv1.Columns.Clear();
                 myVelnonorVars.Clear();
                 // Clearing the previous flag and test values makes the next update treat the
-                // current ones as a change.
+                // current ones as a change. The rows are gone, so none is open until LoadEvents.
                 myPrevFlag = 0;
                 myPrevTest = "";
+                myTestLine = -1;
                 VelnonorItem newVarList = new VelnonorItem("VelnonorItem", "VarList", UCProperties);
                 UCProperties.AddChild(newVarList);
                 for (int i = 0; i < logAux.Comments.Count; i++)
@@ -686,8 +688,8 @@ namespace LorroZa
                 oldItem.SetAttribute("AvgValue", cItem.UCProperties.GetAttribute("AvgValue"));
                 oldItem.SetAttribute("StartTimeVar", cItem.UCProperties.GetAttribute("StartTimeVar"));
                 oldItem.SetAttribute("EndTimeVar", cItem.UCProperties.GetAttribute("EndTimeVar"));
-                oldItem.SetAttribute("StartTimeIsLocal", cItem.UCProperties.GetAttribute("StartTimeIsLocal"));
-                oldItem.SetAttribute("EndTimeIsLocal", cItem.UCProperties.GetAttribute("EndTimeIsLocal"));
+                oldItem.SetAttribute("StartTimeVar_IsLocal", cItem.UCProperties.GetAttribute("StartTimeVar_IsLocal"));
+                oldItem.SetAttribute("EndTimeVar_IsLocal", cItem.UCProperties.GetAttribute("EndTimeVar_IsLocal"));
                 
                 SaveProperties();
                 // The variable is replaced at the same index, so myVelnonorVars stays aligned with the
