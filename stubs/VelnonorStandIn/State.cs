@@ -17,6 +17,8 @@ namespace VelnonorStandIn
 	{
 		public string Name, Type, Text;
 		public bool Overridden;   // set by a client or on the console: wins over the measured value
+		public string AlarmOf;    // an alarm variable: 1 while the variable AlarmOf is outside [Min, Max], else 0
+		public double Min, Max;
 	}
 
 	class ServerObject
@@ -62,7 +64,10 @@ namespace VelnonorStandIn
 						objects.Add(new ServerObject { Name = c.Name, Type = type, Parent = "VELNONOR", Xml = c.OuterXml });
 					else if (n.Name == "Variables")
 						variables.Add(new Variable { Name = c.Name, Type = type,
-							Text = c.Attributes["Value"] != null ? c.Attributes["Value"].Value : "0" });
+							Text = c.Attributes["Value"] != null ? c.Attributes["Value"].Value : "0",
+							AlarmOf = c.Attributes["AlarmOf"] != null ? c.Attributes["AlarmOf"].Value : null,
+							Min = c.Attributes["Min"] != null ? double.Parse(c.Attributes["Min"].Value, Inv) : double.MinValue,
+							Max = c.Attributes["Max"] != null ? double.Parse(c.Attributes["Max"].Value, Inv) : double.MaxValue });
 				}
 			}
 			LoadTables(doc);
@@ -273,6 +278,11 @@ namespace VelnonorStandIn
 		double Value(Variable v)
 		{
 			double d;
+			if (v.AlarmOf != null && !v.Overridden && Find(v.AlarmOf) != null)
+			{
+				d = Value(Find(v.AlarmOf));
+				return d < v.Min || d > v.Max ? 1 : 0;
+			}
 			if (!v.Overridden)
 			{
 				DateTime now = DateTime.Now;
