@@ -75,10 +75,15 @@ namespace LorroZa
             Close();
         }
 
+        /// <summary>
+        /// The port is forgotten before it is closed, so the receiving thread woken by the close
+        /// sees it is no longer wanted and ends without a message.
+        /// </summary>
         private void Close()
         {
-            if (myUdpClient != null) myUdpClient.Close();
+            UdpClient udp = myUdpClient;
             myUdpClient = null;
+            if (udp != null) udp.Close();
         }
 
         /// <summary>
