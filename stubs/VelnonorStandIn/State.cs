@@ -31,6 +31,7 @@ namespace VelnonorStandIn
 		public bool Started;
 		public int CountFrame;
 		public UdpClient Listener;   // SpVarLogUDPClient while started
+		public List<string[]> Links = new List<string[]>();   // SpSailmonNet: slot name, linked variable ("-_" none), unit
 	}
 
 	partial class ServerState
@@ -61,7 +62,7 @@ namespace VelnonorStandIn
 					if (c.NodeType != XmlNodeType.Element) continue;
 					string type = c.Attributes["Type"] != null ? c.Attributes["Type"].Value : "";
 					if (n.Name == "Objects")
-						objects.Add(new ServerObject { Name = c.Name, Type = type, Parent = "VELNONOR", Xml = c.OuterXml });
+						LoadObject(c, "VELNONOR");
 					else if (n.Name == "Variables")
 						variables.Add(new Variable { Name = c.Name, Type = type,
 							Text = c.Attributes["Value"] != null ? c.Attributes["Value"].Value : "0",
@@ -175,6 +176,8 @@ namespace VelnonorStandIn
 				return words.Length == 2 ? NewObject(words[0], words[1], name, false) : Unknown;
 			var o = FindObject(name);
 			if (o == null) return Unknown;
+			string more = DeviceCommand(o, verb, args);
+			if (more != null) return more;
 			switch (verb)
 			{
 				case "save":
