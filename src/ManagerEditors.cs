@@ -34,14 +34,6 @@ namespace LorroZa
         }
     }
 
-    public class ucAttrNetWithUC : ucAttrNetwork
-    {
-        public ucAttrNetWithUC(VelnonorUC fi, bool bHost, bool bTime)
-            : base(fi, bHost, bTime)
-        {
-        }
-    }
-
     public class ucAttrHyperionMng : ucAttributes
     {
         public ucAttrHyperionMng(VelnonorUC fi)
@@ -117,14 +109,6 @@ namespace LorroZa
     public class ucAttrStreamDev : ucAttributes
     {
         public ucAttrStreamDev(string strType, VelnonorUC fi, bool b1)
-            : base(fi)
-        {
-        }
-    }
-
-    public class ucAttrStreamDevUC : ucAttributes
-    {
-        public ucAttrStreamDevUC(string strType, VelnonorUC fi)
             : base(fi)
         {
         }

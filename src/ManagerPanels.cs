@@ -18,26 +18,26 @@ namespace LorroZa
         }
     }
 
-    public class ucSerialMng : ucItem
+    public class ucSerialMng : ucLogMng
     {
         public ucSerialMng(VelnonorUC fi)
-            : base(fi)
+            : base(fi, "ucSerial")
         {
         }
     }
 
-    public class ucStreamDevMng : ucItem
+    public class ucStreamDevMng : ucLogMng
     {
         public ucStreamDevMng(VelnonorUC fi)
-            : base(fi)
+            : base(fi, "ucStreamDev")
         {
         }
     }
 
-    public class ucNetworkMng : ucItem
+    public class ucNetworkMng : ucLogMng
     {
         public ucNetworkMng(VelnonorUC fi)
-            : base(fi)
+            : base(fi, "ucNetwork")
         {
         }
     }
@@ -45,14 +45,6 @@ namespace LorroZa
     public class ucCalcMng : ucItem
     {
         public ucCalcMng(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-    }
-
-    public class ucLogMng : ucItem
-    {
-        public ucLogMng(VelnonorUC fi)
             : base(fi)
         {
         }
@@ -186,15 +178,7 @@ namespace LorroZa
         }
     }
 
-    public class ucLog : ucItem
-    {
-        public ucLog(VelnonorUC fi)
-            : base(fi)
-        {
-        }
-    }
-
-    public class ucNetwork : ucItem
+    public class ucNetwork : ucLog
     {
         public ucNetwork(VelnonorUC fi)
             : base(fi)
@@ -202,7 +186,7 @@ namespace LorroZa
         }
     }
 
-    public class ucStreamDev : ucItem
+    public class ucStreamDev : ucLog
     {
         public ucStreamDev(VelnonorUC fi)
             : base(fi)
@@ -210,7 +194,7 @@ namespace LorroZa
         }
     }
 
-    public class ucSerial : ucItem
+    public class ucSerial : ucLog
     {
         public ucSerial(VelnonorUC fi)
             : base(fi)

@@ -35,6 +35,7 @@ namespace LorroZa
         private VelnonorVarList myVelnonorVars;
         private VelnonorItem myLocalVars;
         private VelnonorItem myCalcMng;
+        private VelnonorItem myStreamChannels;
         private List<VelnonorPPList> myTimePlotList;
         private XDate myTimePlotTime;
         private uint mySeconds;
@@ -78,6 +79,7 @@ namespace LorroZa
             myVelnonorVars = new VelnonorVarList("VelnonorVars", this);
             myLocalVars = new VelnonorItem("VelnonorItem", "LocalVars", this);
             myCalcMng = new VelnonorItem("SpCalcMng", "CalcMng", this);
+            myStreamChannels = new VelnonorItem("VelnonorItem", "StreamChannels", this);
             // Local variables live only in this program; the configuration gives their names
             // and first values.
             VelnonorItem fiLocals = ConfigItem("LocalVars");
@@ -161,6 +163,7 @@ namespace LorroZa
 
             myFComm.SendCommand(ItemName, "Vars", "VELNONOR.4.ls");
             myFComm.SendCommand(ItemName, "CalcMng", "VELNONOR.0.ls.type SpCalcMng");
+            myFComm.SendCommand(ItemName, "StreamMng", "VELNONOR.0.ls.type SpStreamDevMng");
 
             // Windows that had a tab come back in their stored order.
             VelnonorItem fiTabs = TabWindows;
@@ -208,27 +211,45 @@ namespace LorroZa
             else if (strId == "Vars")
                 LoadVariables(strResponse);
             else if (strId == "CalcMng")
-                LoadCalcMng(strResponse);
+                AskObjects(strResponse, "CalcMng.xml");
             else if (strId == "CalcMng.xml")
                 myCalcMng = new VelnonorItem(strResponse, (VelnonorItem)this);
+            else if (strId == "StreamMng")
+            {
+                myStreamChannels.ClearChilds();
+                AskObjects(strResponse, "StreamDevs");
+            }
+            else if (strId == "StreamDevs")
+                LoadStreamDevs(strResponse);
         }
 
         /// <summary>
-        /// The reply to "ls.type SpCalcMng" names the server's calculation manager; its XML, which
-        /// holds the calculation objects and their variables, becomes CalcMng.
+        /// Asks for the XML of each object an "ls.type" reply lists (lines "index\tname\ttype"):
+        /// the calculation manager, whose XML holds the calculation objects and their variables and
+        /// becomes CalcMng, and the stream device managers.
         /// </summary>
-        private void LoadCalcMng(string strLs)
+        private void AskObjects(string strLs, string strTag)
         {
             string[] ss = strLs.Split('\n');
             for (int i = 0; i < ss.Length; i++)
             {
                 string[] tmp = ss[i].Split('\t');
                 if (tmp.Length > 2 && ss[i].Length > 0 && Char.IsNumber(ss[i][0]))
-                {
-                    myFComm.SendCommand(ItemName, "CalcMng.xml", "VELNONOR.0." + tmp[1] + ".ls");
-                    return;
-                }
+                    myFComm.SendCommand(ItemName, strTag, "VELNONOR.0." + tmp[1] + ".ls");
             }
+        }
+
+        /// <summary>
+        /// StreamChannels holds the server's stream devices, each with its channels, from the XML
+        /// of their managers.
+        /// </summary>
+        private void LoadStreamDevs(string strXml)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(strXml);
+            VelnonorItem fi = NewItem(doc.DocumentElement, myStreamChannels);
+            for (int i = 0; i < fi.Count; i++)
+                myStreamChannels.AddChild(fi[i]);
         }
 
         /// <summary>
@@ -435,7 +456,7 @@ namespace LorroZa
         public VelnonorItem CalcPos { get { return ConfigItem("CalcPos"); } }
         public VelnonorItem TCatInputs { get { return ConfigItem("TCatInputs"); } }
         public VelnonorItem CalcMng { get { return myCalcMng; } }
-        public VelnonorItem StreamChannels { get { return ConfigItem("StreamChannels"); } }
+        public VelnonorItem StreamChannels { get { return myStreamChannels; } }
         public VelnonorItem Diagnosis { get { return myConfigRoot["Diagnosis"]; } }
         public VelnonorItem Menu
         {

@@ -1,125 +1,91 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace LorroZa
 {
     /// <summary>
-    /// Links the slots of an exchanger to variables: the left list shows the slots (the entries
-    /// of the Expedition list, slot i = entry i) with the variable each one holds, the right list
-    /// the variables. OK writes the links back as the exchanger's comments, one variable name per
-    /// slot and "-_" for a slot with none.
+    /// Links the slots of an exchanger (Expedition's variables, a device's data slots) to
+    /// variables: slot i of the list takes the variable named by comment i of the exchanger, "-_"
+    /// when none. OK writes one comment per slot back into the exchanger.
     /// </summary>
     public class ucChooseExped : ucItem
     {
-        private VelnonorListView lvSlots;
-        private VelnonorListView lvVars;
-        private Timer myTimer;
-        private VelnonorItem mySlots;
         private VelnonorVarList myVars;
         private VelnonorLog myExchanger;
-        private bool myShowValues;
+        private List<string> myLinks = new List<string>();
+
+        private ListView lvSlots;
+        private VelnonorListView lvVars;
+        private TextBox txtFilter;
+        private Button btLink;
+        private Button btUnlink;
+        private Button btOK;
+        private Button btCancel;
 
         public ucChooseExped(VelnonorUC fi)
             : base(fi)
         {
-            // The size comes first, as the anchors keep the distances to the edges it gives.
-            Size = new Size(680, 450);
-            lvSlots = new VelnonorListView();
-            lvSlots.SetBounds(8, 8, 320, 400);
-            lvSlots.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left;
-            lvVars = new VelnonorListView();
-            lvVars.SetBounds(336, 8, 336, 400);
-            lvVars.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            Controls.Add(lvSlots);
-            Controls.Add(lvVars);
-            string[] saButtons = { "Link", "Unlink", "OK", "Cancel" };
-            EventHandler[] ehButtons = { btLink_Click, btUnlink_Click, btOK_Click, btCancel_Click };
-            for (int i = 0; i < saButtons.Length; i++)
-            {
-                Button bt = new Button();
-                bt.Text = saButtons[i];
-                bt.SetBounds(8 + i * 88, 416, 80, 26);
-                bt.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-                bt.Click += ehButtons[i];
-                Controls.Add(bt);
-            }
-            // The values of the variables are refreshed while the dialog is open.
-            myTimer = new Timer();
-            myTimer.Interval = 500;
-            myTimer.Tick += new EventHandler(OnTimer);
+            InitializeComponent();
         }
 
         /// <summary>
-        /// bMulti lets several slots be chosen at once, to link or unlink them together.
+        /// cols and widths are the columns of the variable list (sub-item names of the variables).
+        /// Every caller passes true as the last argument.
         /// </summary>
-        public void InitChooseExped(VelnonorVarList vars, VelnonorItem list, VelnonorLog exchanger, string[] cols, int[] widths, bool bMulti)
+        public void InitChooseExped(VelnonorVarList vars, VelnonorItem list, VelnonorLog exchanger, string[] cols, int[] widths, bool bFlag)
         {
             myVars = vars;
             myExchanger = exchanger;
-            mySlots = new VelnonorItem("VelnonorItem", "Slots", UCParent);
-            for (int i = 0; i < list.Count; i++)
-            {
-                // The names come from a fixed-size buffer: the text ends at the first NUL.
-                string strName = list[i].ItemName;
-                if (strName.IndexOf('\0') > -1) strName = strName.Substring(0, strName.IndexOf('\0'));
-                VelnonorItem fiSlot = new VelnonorItem("#comment", strName, mySlots);
-                fiSlot.SetAttribute("Id", i.ToString());
-                fiSlot.SetAttribute("Var", i < exchanger.Comments.Count ? exchanger.Comments[i].ItemName : "-_");
-                mySlots.AddChild(fiSlot);
-                NameRow(fiSlot.ItemView);
-            }
-            lvSlots.SetVelnonorItem(mySlots);
-            lvSlots.AddColumn("Id", 40);
-            lvSlots.AddColumn("Name", 120);
-            lvSlots.AddColumn("Var", 140);
-            lvSlots.FilterIndex = "Id";
-            lvSlots.Multiple = bMulti;
-            lvSlots.UpdateList();
-            NameRows(lvSlots);
-
-            for (int i = 0; i < vars.Count; i++)
-                NameRow(vars[i].ItemView);
+            int iWidth = 25;
             lvVars.SetVelnonorItem(vars);
             for (int i = 0; i < cols.Length; i++)
+            {
                 lvVars.AddColumn(cols[i], widths[i]);
+                iWidth += widths[i];
+            }
             lvVars.UpdateList();
-            NameRows(lvVars);
-            myShowValues = Array.IndexOf(cols, "Value") > -1;
-            myTimer.Enabled = true;
+            lvSlots.Items.Clear();
+            myLinks.Clear();
+            for (int i = 0; i < list.Count; i++)
+            {
+                myLinks.Add(i < exchanger.Comments.Count ? exchanger.Comments[i].ItemName : "-_");
+                lvSlots.Items.Add(list[i].ItemName.TrimEnd('\0')).SubItems.Add(myLinks[i]);
+            }
+            Size = new Size(lvVars.Left + iWidth + 6, Height);
         }
 
-        private void SetSlots(string strVar)
+        private void Link(string strVar)
         {
-            int[] iaSlots = lvSlots.Selection;
-            for (int i = 0; i < iaSlots.Length; i++)
-                if (iaSlots[i] > -1) mySlots[iaSlots[i]].SetAttribute("Var", strVar);
-            lvSlots.ClearSelection();
-            NameRows(lvSlots);
-            lvSlots.UpdateValues();
+            if (lvSlots.SelectedIndices.Count == 0) return;
+            int i = lvSlots.SelectedIndices[0];
+            myLinks[i] = strVar;
+            lvSlots.Items[i].SubItems[1].Text = strVar;
         }
 
         private void btLink_Click(object sender, EventArgs e)
         {
-            int[] iaVars = lvVars.Selection;
-            if (iaVars.Length > 0 && iaVars[0] > -1) SetSlots(myVars[iaVars[0]].ItemName);
+            int[] sel = lvVars.Selection;
+            if (sel.Length > 0 && sel[0] > -1) Link(myVars[sel[0]].ItemName);
         }
 
         private void btUnlink_Click(object sender, EventArgs e)
         {
-            SetSlots("-_");
+            Link("-_");
         }
 
-        /// <summary>
-        /// The comments run up to the last linked slot.
-        /// </summary>
+        private void txtFilter_TextChanged(object sender, EventArgs e)
+        {
+            lvVars.FilterString = txtFilter.Text;
+            lvVars.UpdateList();
+        }
+
         private void btOK_Click(object sender, EventArgs e)
         {
-            int iLast = mySlots.Count - 1;
-            while (iLast > -1 && mySlots[iLast].GetAttribute("Var") == "-_") iLast--;
             myExchanger.ClearComments();
-            for (int i = 0; i <= iLast; i++)
-                myExchanger.AddComment(new VelnonorItem("#comment", mySlots[i].GetAttribute("Var"), myExchanger));
+            for (int i = 0; i < myLinks.Count; i++)
+                myExchanger.AddComment(new VelnonorItem("#comment", myLinks[i], myExchanger));
             CloseControl(DialogResult.OK);
         }
 
@@ -128,34 +94,54 @@ namespace LorroZa
             CloseControl(DialogResult.Cancel);
         }
 
-        private void OnTimer(object sender, EventArgs e)
+        private void InitializeComponent()
         {
-            NameRows(lvSlots);
-            NameRows(lvVars);
-            // Reading the values that are shown keeps them coming from the server.
-            for (int i = 0; myShowValues && i < myVars.Count; i++)
-                myVars[i].ToDouble();
-            lvVars.UpdateValues();
+            lvSlots = new ListView();
+            lvVars = new VelnonorListView();
+            txtFilter = new TextBox();
+            btLink = new Button();
+            btUnlink = new Button();
+            btOK = new Button();
+            btCancel = new Button();
+            SuspendLayout();
+            Size = new Size(560, 400);
+            lvSlots.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left;
+            lvSlots.Location = new Point(6, 6);
+            lvSlots.Size = new Size(230, 346);
+            lvSlots.View = View.Details;
+            lvSlots.FullRowSelect = true;
+            lvSlots.GridLines = true;
+            lvSlots.HideSelection = false;
+            lvSlots.MultiSelect = false;
+            lvSlots.Columns.Add("Slot", 110);
+            lvSlots.Columns.Add("Variable", 110);
+            txtFilter.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            txtFilter.Location = new Point(242, 6);
+            txtFilter.Size = new Size(312, 20);
+            txtFilter.TextChanged += new EventHandler(txtFilter_TextChanged);
+            lvVars.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            lvVars.Location = new Point(242, 32);
+            lvVars.Size = new Size(312, 320);
+            lvVars.HideSelection = false;
+            lvVars.DoubleClick += new EventHandler(btLink_Click);
+            AddButton(btLink, "Link", 6, AnchorStyles.Left, btLink_Click);
+            AddButton(btUnlink, "Unlink", 87, AnchorStyles.Left, btUnlink_Click);
+            AddButton(btOK, "OK", 398, AnchorStyles.Right, btOK_Click);
+            AddButton(btCancel, "Cancel", 479, AnchorStyles.Right, btCancel_Click);
+            Controls.Add(lvSlots);
+            Controls.Add(txtFilter);
+            Controls.Add(lvVars);
+            ResumeLayout(false);
         }
 
-        private static void NameRows(ListView lv)
+        private void AddButton(Button bt, string strText, int x, AnchorStyles side, EventHandler click)
         {
-            foreach (ListViewItem w in lv.Items) NameRow(w);
-        }
-
-        /// <summary>
-        /// The lists find every column, the first one too, by its sub-item's name; under Mono an
-        /// item's Name is not its first sub-item's, as it is on .NET.
-        /// </summary>
-        private static void NameRow(ListViewItem w)
-        {
-            w.SubItems[0].Name = w.Name;
-        }
-
-        public override void OnClose()
-        {
-            myTimer.Enabled = false;
-            base.OnClose();
+            bt.Anchor = AnchorStyles.Bottom | side;
+            bt.Location = new Point(x, 360);
+            bt.Size = new Size(75, 30);
+            bt.Text = strText;
+            bt.Click += click;
+            Controls.Add(bt);
         }
     }
 }

@@ -48,7 +48,7 @@ namespace LorroZa.Tests
                 Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && f.Controls.OfType<ucChooseExped>().Any());
                 if (form == null) { main.BeginInvoke(drive); return; }
                 Control uc = form.Controls.OfType<ucChooseExped>().First();
-                VelnonorListView[] lists = uc.Controls.OfType<VelnonorListView>().ToArray();
+                ListView[] lists = uc.Controls.OfType<ListView>().ToArray();
                 for (int i = 0; i < links.Length; i += 2)
                 {
                     lists[0].Items[(int)links[i]].Selected = true;
