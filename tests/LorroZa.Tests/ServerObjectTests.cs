@@ -1,0 +1,283 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using LorroZa;
+using Xunit;
+
+namespace LorroZa.Tests
+{
+    /// <summary>
+    /// Jobs of the server objects: the Setup managers, the host of an object's attribute editor,
+    /// the editors and the variable chooser.
+    /// </summary>
+    public class ServerObjectTests
+    {
+        static T Get<T>(object o, string strField)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(strField, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                if (f != null) return (T)f.GetValue(o);
+            }
+            throw new MissingFieldException(strField);
+        }
+
+        static Button Btn(Control c, string strText)
+        {
+            return c.Controls.OfType<Button>().FirstOrDefault(b => b.Text == strText) ??
+                c.Controls.Cast<Control>().Select(x => Btn(x, strText)).FirstOrDefault(b => b != null);
+        }
+
+        static ucAttributes Editor(ucItem host)
+        {
+            return host.Controls.OfType<ucAttributes>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Opens the host of an object as its manager does, but not modal.
+        /// </summary>
+        static ucLog Open(frmMain main, string strHost, string strName)
+        {
+            VelnonorForm ff = new VelnonorForm(strHost, strName, main.FMng);
+            ff.Form.Text = strName;
+            ff.Form.Show();
+            Assert.True(Ui.Pump(() => Editor(ff.UC) != null), strName);
+            return (ucLog)ff.UC;
+        }
+
+        [Fact]
+        public void SetupManagerListsItsObjectsAndOpensTheirHost()
+        {
+            using (new StandIn())
+                Ui.Run(() =>
+                {
+                    frmMain main = Ui.Start();
+                    Assert.True(Ui.Connected(main));
+                    Assert.True(Ui.Pump(() => Ui.Item(main.VelnonorMenu, "Networks") != null));
+                    Ui.Item(main.VelnonorMenu, "Networks").PerformClick();
+                    ucItem mng = (ucItem)main.MdiChildren.First(f => f.Text == "Networks").Controls[0];
+                    VelnonorListView lv = Get<VelnonorListView>(mng, "lvItems");
+                    Assert.True(Ui.Pump(() => lv.Items.Count == 2));
+                    Assert.Equal(new[] { "TcpStream1", "Sailmon1" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
+                    lv.SelectItem(1);
+                    typeof(ucLogMng).GetMethod("lvItems_DoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mng, new object[] { lv, EventArgs.Empty });
+                    Assert.Contains(Ui.Dialogs, d => d.StartsWith("Sailmon1|"));
+
+                    // An object whose type has no editor gets no OK.
+                    VelnonorForm ff = new VelnonorForm("ucLog", "Updates", main.FMng);
+                    ff.Form.Show();
+                    Assert.True(Ui.Pump(() => Get<VelnonorItem>(ff.UC, "myItem") != null));
+                    Assert.False(Btn(ff.UC, "OK").Enabled);
+                    main.FMng.OnDisconnect();
+                });
+        }
+
+        [Fact]
+        public void EditorsShowChangeAndKeepTheServerObjects()
+        {
+            var cases = new[]
+            {
+                new { Host = "ucNetwork", Name = "TcpStream1", Field = "txtPort", Old = "10110", New = "10111", Bad = "0" },
+                new { Host = "ucSerial", Name = "SerialStream1", Field = "txtReadTimeout", Old = "500", New = "600", Bad = "" },
+                new { Host = "ucSerial", Name = "N2K1", Field = "cmbComName", Old = "/dev/ttyUSB0", New = "/dev/ttyUSB1", Bad = " " },
+                new { Host = "ucNetwork", Name = "Sailmon1", Field = "txtHost", Old = "127.0.0.1", New = "localhost", Bad = "" },
+            };
+            using (new StandIn())
+                Ui.Run(() =>
+                {
+                    frmMain main = Ui.Start();
+                    Assert.True(Ui.Connected(main));
+                    foreach (var c in cases)
+                    {
+                        ucLog host = Open(main, c.Host, c.Name);
+                        Control field = Get<Control>(Editor(host), c.Field);
+                        Assert.Equal(c.Old, field.Text);
+                        field.Text = c.Bad;
+                        Btn(host, "OK").PerformClick();
+                        Assert.Contains(Ui.Dialogs, d => d.Contains("Some values are not correct"));
+                        Assert.False(host.IsDisposed, c.Name);
+                        field.Text = c.New;
+                        Btn(host, "Cancel").PerformClick();
+
+                        host = Open(main, c.Host, c.Name);
+                        field = Get<Control>(Editor(host), c.Field);
+                        Assert.Equal(c.Old, field.Text);
+                        field.Text = c.New;
+                        Btn(host, "OK").PerformClick();
+
+                        host = Open(main, c.Host, c.Name);
+                        Assert.Equal(c.New, Get<Control>(Editor(host), c.Field).Text);
+                        if (c.Name == "TcpStream1")
+                            Assert.Equal(new[] { "", "Hub1_OutStream" }, Get<ComboBox>(Editor(host), "cmbInputStream").Items.Cast<string>());
+                        Btn(host, "Cancel").PerformClick();
+                    }
+                    main.FMng.OnDisconnect();
+                });
+        }
+
+        [Fact]
+        public void EditNetClosesTheEditorAndOpensTheDeviceWindow()
+        {
+            using (new StandIn())
+                Ui.Run(() =>
+                {
+                    frmMain main = Ui.Start();
+                    Assert.True(Ui.Connected(main));
+                    ucLog host = Open(main, "ucSerial", "N2K1");
+                    Btn(host, "Edit Net").PerformClick();
+                    Assert.True(host.IsDisposed);
+                    Assert.IsType<ucSerialN2KInOut>(main.MdiChildren.Single(f => f.Text == "N2K1").Controls[0]);
+                    main.FMng.OnDisconnect();
+                });
+        }
+
+        [Fact]
+        public void SailmonRelinksAVariableThroughTheChooser()
+        {
+            using (new StandIn())
+                Ui.Run(() =>
+                {
+                    frmMain main = Ui.Start();
+                    Assert.True(Ui.Connected(main));
+                    ucLog host = Open(main, "ucNetwork", "Sailmon1");
+                    VelnonorLog links = Get<VelnonorLog>(Editor(host), "myExpedWrite");
+                    Assert.True(Ui.Pump(() => links.Comments.Count == 4));
+                    Assert.Equal("-_", links.Comments[2].ItemName);
+
+                    // The chooser is modal: it is driven from the first idle moment it is shown.
+                    bool linked = false;
+                    EventHandler idle = (s, e) =>
+                    {
+                        Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Text == "Sailmon1 Link Vars");
+                        if (f == null || linked) return;
+                        linked = true;
+                        ucChooseExped chooser = (ucChooseExped)f.Controls[0];
+                        Get<ListView>(chooser, "lvSlots").Items[2].Selected = true;
+                        VelnonorListView vars = Get<VelnonorListView>(chooser, "lvVars");
+                        vars.SelectItem(vars.Items.Cast<ListViewItem>().ToList().FindIndex(i => i.Text == "TWA"));
+                        Btn(chooser, "Link").PerformClick();
+                        Btn(chooser, "OK").PerformClick();
+                    };
+                    Application.Idle += idle;
+                    // Should the test's dialog closer win the race, the chooser is only cancelled: try again.
+                    for (int i = 0; i < 5 && links.Comments[2].ItemName != "TWA"; i++)
+                    {
+                        linked = false;
+                        Btn(host, "Link Vars").PerformClick();
+                    }
+                    Application.Idle -= idle;
+                    Assert.Equal("TWA", links.Comments[2].ItemName);
+                    Btn(host, "OK").PerformClick();
+
+                    host = Open(main, "ucNetwork", "Sailmon1");
+                    links = Get<VelnonorLog>(Editor(host), "myExpedWrite");
+                    Assert.True(Ui.Pump(() => links.Comments.Count == 4));
+                    Assert.Equal(new[] { "BSP", "TWS", "TWA", "Heading" }, Enumerable.Range(0, 4).Select(i => links.Comments[i].ItemName));
+                    main.FMng.OnDisconnect();
+                });
+        }
+
+        [Fact]
+        public void NetworkAndSerialEditorsCheckTheFieldsTheyShow()
+        {
+            Ui.Run(() =>
+            {
+                VelnonorMngrs fm = Ui.Start(bAuto: false).FMng;
+                VelnonorUC uc = new VelnonorUC("ucNetwork", "Dev", fm);
+                VelnonorItem item = new VelnonorItem("SpMCOMUDP", "Dev", fm);
+                ucAttrNetwork udp = (ucAttrNetwork)fm.NewAttr("SpMCOMUDP", uc);
+                udp.InitAttr(item);
+                Assert.False(udp.IsCorrect());
+                udp.Port = "70000";
+                Assert.False(udp.IsCorrect());
+                udp.Port = "5000";
+                Assert.True(udp.IsCorrect());
+                udp.UpdateItem(item);
+                Assert.Equal("5000", item.GetAttribute("_Port"));
+                Assert.Equal("", item.GetAttribute("_IP"));
+
+                ucAttrNetwork dummy = (ucAttrNetwork)fm.NewAttr("SpUDPDummy", uc);
+                dummy.InitAttr(new VelnonorItem("SpUDPDummy", "Dev", fm));
+                Assert.Equal("50001", dummy.Port);
+                Assert.False(dummy.IsCorrect());
+
+                item.SetAttribute("_IP", "boat");
+                item.SetAttribute("_TimeOut", "soon");
+                ucAttrNetwork tcpIn = (ucAttrNetwork)fm.NewAttr("SpTCPStreamIn", uc);
+                tcpIn.InitAttr(item);
+                Assert.False(tcpIn.IsCorrect());
+                item.SetAttribute("_TimeOut", "100");
+                tcpIn.InitAttr(item);
+                Assert.True(tcpIn.IsCorrect());
+
+                VelnonorItem port = new VelnonorItem("SpCDL_MDL", "Dev", fm);
+                foreach (string[] a in new[] { new[] { "_ComName", "/dev/ttyS1" }, new[] { "_BaudRate", "9600" }, new[] { "_ByteSize", "7" }, new[] { "_Parity", "EVEN" }, new[] { "_StopBits", "3" } })
+                    port.SetAttribute(a[0], a[1]);
+                ucAttrSerialSettings serial = (ucAttrSerialSettings)fm.NewAttr("SpCDL_MDL", uc);
+                serial.InitAttr(port);
+                Assert.False(serial.IsCorrect());
+                port.SetAttribute("_StopBits", "2");
+                serial.InitAttr(port);
+                Assert.True(serial.IsCorrect());
+                VelnonorItem copy = new VelnonorItem("SpCDL_MDL", "Copy", fm);
+                serial.UpdateItem(copy);
+                Assert.Equal(new[] { "/dev/ttyS1", "9600", "7", "EVEN", "2" },
+                    new[] { "_ComName", "_BaudRate", "_ByteSize", "_Parity", "_StopBits" }.Select(copy.GetAttribute));
+            });
+        }
+
+        [Fact]
+        public void EditNetTwinsOpenTheDeviceWindowOnlyForAKnownObject()
+        {
+            Ui.Run(() =>
+            {
+                frmMain main = Ui.Start(bAuto: false);
+                foreach (var t in new[] { Tuple.Create("SpSmartScanRawUDP", "Raw1", typeof(ucSmartScanRaw)), Tuple.Create("SpGenericN2KDev", "Gen1", typeof(ucSerialN2KInOut)) })
+                {
+                    VelnonorForm ff = new VelnonorForm("ucNetwork", t.Item2, main.FMng);
+                    ff.Form.Show();
+                    ucAttributes attr = main.FMng.NewAttr(t.Item1, ff);
+                    attr.InitAttr(new VelnonorItem(t.Item1, t.Item2, main.FMng));
+                    Assert.False(Btn(attr, "Edit Net").Enabled);
+                    XmlDocument doc = new XmlDocument();
+                    doc.LoadXml("<" + t.Item2 + " Type=\"" + t.Item1 + "\"/>");
+                    attr.InitAttr(new VelnonorItem(doc.DocumentElement, main.FMng));
+                    Btn(attr, "Edit Net").PerformClick();
+                    Assert.True(ff.Form.IsDisposed);
+                    Assert.IsType(t.Item3, main.MdiChildren.Single(f => f.Text == t.Item2).Controls[0]);
+                }
+            });
+        }
+
+        [Fact]
+        public void ChooserWritesOneLinkPerSlot()
+        {
+            Ui.Run(() =>
+            {
+                VelnonorMngrs fm = Ui.Start(bAuto: false).FMng;
+                foreach (string v in new[] { "AWS", "TWS" }) fm.VelnonorVars.AddChild(new VelnonorVar("double", v, fm.VelnonorVars));
+                VelnonorItem list = new VelnonorItem("VelnonorItem", "Expedition_List", fm);
+                foreach (string s in new[] { "Bsp\0\0", "Twa\0", "Tws" }) list.AddChild(new VelnonorItem("#comment", s, list));
+                VelnonorLog exchanger = new VelnonorLog("", "ExpedWrite", fm);
+                exchanger.AddComment(new VelnonorItem("#comment", "AWS", exchanger));
+
+                VelnonorForm ff = new VelnonorForm("ucChooseExped", "ChooseExped", fm);
+                ucChooseExped chooser = (ucChooseExped)ff.UC;
+                chooser.InitChooseExped(fm.VelnonorVars, list, exchanger, new[] { "Name", "Value", "Type" }, new[] { 140, 70, 100 }, true);
+                ff.Form.Show();
+                ListView slots = Get<ListView>(chooser, "lvSlots");
+                Assert.Equal(new[] { "Bsp", "AWS", "Twa", "-_" }, new[] { 0, 1 }.SelectMany(i => new[] { slots.Items[i].Text, slots.Items[i].SubItems[1].Text }));
+                slots.Items[1].Selected = true;
+                Get<VelnonorListView>(chooser, "lvVars").SelectItem(1);
+                Btn(chooser, "Link").PerformClick();
+                slots.Items[0].Selected = true;
+                Btn(chooser, "Unlink").PerformClick();
+                Btn(chooser, "OK").PerformClick();
+                Assert.Equal(new[] { "-_", "TWS", "-_" }, Enumerable.Range(0, exchanger.Comments.Count).Select(i => exchanger.Comments[i].ItemName));
+                Assert.True(ff.Form.IsDisposed);
+            });
+        }
+    }
+}
