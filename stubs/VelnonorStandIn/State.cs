@@ -182,8 +182,6 @@ namespace VelnonorStandIn
 			{
 				case "save":
 					return "OK";
-				case "ls":   // the object's XML
-					return "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + o.Xml;
 				case "reload.buffer":
 					try { new XmlDocument().LoadXml(args); }
 					catch (XmlException e) { return "Error: bad XML: " + e.Message; }
