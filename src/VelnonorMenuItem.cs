@@ -101,11 +101,15 @@ namespace LorroZa
 			iRes = base.InsertChild(iPos, newItem);
 			if (iRes > -1 && newItem.ItemType == "StaticMenu") 
 			{
+				// Only StaticMenu children have an entry, so the entry goes after those that come
+				// before it in the tree.
+				int iEntry = 0;
+				for (int i = 0; i < iPos && i < Count; i++)
+					if (this[i].ItemType == "StaticMenu") iEntry++;
+				iPos = iEntry;
 				if (newItem.GetAttribute("MenuText") == "-")
 				{
 					ToolStripSeparator mSep = new ToolStripSeparator();
-					// iPos is used both for the tree and the drop-down, so the two lists must stay
-					// aligned.
 					myMenuItem.DropDownItems.Insert(iPos, mSep);
 				}
 				else

@@ -26,7 +26,7 @@ namespace LorroZa.Tests
             string strLabel = " Type='ccLabelVar' Frequency='10' Width='60' Height='18' ";
             File.WriteAllText(Path.Combine(Dir, "LorroZa.xml"), "<Root><Profiles AutoConnect='1' LastProfile='Local'><Local OldTCP='0'><TCP _IP='127.0.0.1' _Port='50017' _Pass='Velnonor'/>" +
                 "<UDP _Port='55055'/></Local></Profiles><LocalVars><Gain Value='2.5'/><Start/><End/></LocalVars>" +
-                "<Menu><Dash Type='StaticMenu'><DashMenu Type='DynamicMenu' VelnonorType='ucCustomForm' DynLocals='1'/></Dash></Menu>" +
+                "<Menu><Dash Type='StaticMenu'><LogMenu Type='DynamicMenu' VelnonorType='SpLogMng'/><DashMenu Type='DynamicMenu' VelnonorType='ucCustomForm' DynLocals='1'/></Dash></Menu>" +
                 "<DynLocals><Board Type='ucCustomForm' MenuText='Board' Save='LocalXml' Width='700' Height='450'>" +
                 "<Bsp" + strLabel + "VarName='BSP' VarDecimals='2' AlarmVar='BSP_Alarm' Top='5' Left='5'/>" +
                 "<Gain" + strLabel + "VarName='Gain' VarLocal='1' VarDecimals='2' Top='30' Left='5'/>" +
