@@ -23,6 +23,7 @@ namespace LorroZa
         private Button btUnlink;
         private Button btOK;
         private Button btCancel;
+        private Timer myTimer;
 
         public ucChooseExped(VelnonorUC fi)
             : base(fi)
@@ -54,6 +55,22 @@ namespace LorroZa
                 lvSlots.Items.Add(list[i].ItemName.TrimEnd('\0')).SubItems.Add(myLinks[i]);
             }
             Size = new Size(lvVars.Left + iWidth + 6, Height);
+            myTimer.Enabled = Array.IndexOf(cols, "Value") > -1;
+        }
+
+        /// <summary>
+        /// The values shown are read, which keeps them coming from the server.
+        /// </summary>
+        private void myTimer_Tick(object sender, EventArgs e)
+        {
+            for (int i = 0; i < myVars.Count; i++) myVars[i].ToDouble();
+            lvVars.UpdateValues();
+        }
+
+        public override void OnClose()
+        {
+            myTimer.Enabled = false;
+            base.OnClose();
         }
 
         private void Link(string strVar)
@@ -103,6 +120,9 @@ namespace LorroZa
             btUnlink = new Button();
             btOK = new Button();
             btCancel = new Button();
+            myTimer = new Timer();
+            myTimer.Interval = 500;
+            myTimer.Tick += new EventHandler(myTimer_Tick);
             SuspendLayout();
             Size = new Size(560, 400);
             lvSlots.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left;
