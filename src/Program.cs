@@ -9,7 +9,6 @@ namespace LorroZa
         static void Main()
         {
             Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new frmMain());
         }
     }
