@@ -62,6 +62,22 @@ namespace LorroZa.Tests
         static void Mouse(object o, string strMethod, int x) =>
             ((MethodInfo)Member(o, strMethod)).Invoke(o, new object[] { o, new MouseEventArgs(MouseButtons.Left, 1, x, 50, 0) });
 
+        /// <summary>
+        /// Runs open and answers the modal dialog it shows, as DashboardTests does.
+        /// </summary>
+        static void Answer(Action open, Action<Form> answer) =>
+            typeof(DashboardTests).GetMethod("Answer", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { open, answer });
+
+        static T In<T>(Form f, Func<T, bool> which) where T : Control => f.Controls[0].Controls.OfType<T>().First(which);
+
+        /// <summary>
+        /// Presses the keypad's keys for strValue, then OK.
+        /// </summary>
+        static void Keypad(Form f, string strValue)
+        {
+            foreach (string k in strValue.Select(c => c.ToString()).Concat(new[] { "OK" })) In<Button>(f, b => b.Text == k).PerformClick();
+        }
+
         static byte[] Bytes(ccGraph g)
         {
             using (MemoryStream ms = new MemoryStream())
@@ -164,6 +180,57 @@ namespace LorroZa.Tests
         }
 
         [Fact]
+        public void TimePlotVariablesGivePanesOfTheChosenVariablesFromTheSharedHistory()
+        {
+            using (StandIn server = new StandIn())
+                Ui.Run(() =>
+                {
+                    frmMain main;
+                    ccTimePlot plot = Child<ccTimePlot>(Open(out main));
+                    Answer(() => plot.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Variables").PerformClick(), f =>
+                    {
+                        // Selecting a row toggles it, as a click does.
+                        foreach (ListViewItem i in In<VelnonorListView>(f, l => true).Items)
+                            if (i.Text == "TWS" || i.Text == "AWA")
+                            {
+                                i.Selected = false;
+                                i.Selected = true;
+                            }
+                        In<Button>(f, b => b.Text == "OK").PerformClick();
+                    });
+                    grTimePlotPane[] panes = plot.GRList.Cast<grTimePlotPane>().ToArray();
+                    Assert.Equal(new[] { "BSP", "Heading", "AWA" }, panes.Select(p => p.GRProperties.ItemName));
+                    Assert.Equal(new[] { "AWA", "BSP", "Heading" }, plot.Controls.OfType<Label>().Select(l => l.Text).OrderBy(t => t));
+                    Assert.Equal(Color.Blue, plot.Controls.OfType<Label>().First(l => l.Text == "BSP").ForeColor);
+                    Assert.Same(main.FMng.GetMainList("AWA", false), panes[2].MainList);
+                    server.Type("AWA -20");
+                    Assert.True(Ui.Pump(() => panes[2].ViewList.Count > 0 && panes[2].ViewList.YVal == -20), "plotted");
+                });
+        }
+
+        [Fact]
+        public void KeypadSetsTheTimeRangeTheFixedAngleAndTheCustomZoom()
+        {
+            using (new StandIn())
+                Ui.Run(() =>
+                {
+                    frmMain main;
+                    Control window = Open(out main);
+                    ccTimePlot plot = Child<ccTimePlot>(window);
+                    ccRaceMap map = Child<ccRaceMap>(window);
+                    // The click has unchecked the range button when its handler runs.
+                    Field<CheckBox>(plot, "chkTime").Checked = false;
+                    Answer(() => Ui.Raise(plot, "chkTime_Click"), f => Keypad(f, "5"));
+                    Assert.Equal("5m", Field<CheckBox>(plot, "chkTime").Text);
+                    Assert.Equal(5, (plot.MaxXPlot - plot.MinXPlot) * 24 * 60, 3);
+                    Answer(() => Ui.Raise(map, "btAngCustom_Click"), f => Keypad(f, "90"));
+                    Assert.Equal(-90f, map.Ang0);
+                    Answer(() => Ui.Raise(map, "btZoomCustom_Click"), f => Keypad(f, "0.5"));
+                    Assert.Equal(1852, map.BaseWidth, 3);
+                });
+        }
+
+        [Fact]
         public void TimePlotPaneIsEditedThroughItsDialog()
         {
             using (StandIn server = new StandIn())
@@ -174,26 +241,17 @@ namespace LorroZa.Tests
                     grTimePlotPane pane = (grTimePlotPane)plot.GRList[0];
                     Label label = plot.Controls.OfType<Label>().First(l => l.Text == "BSP");
                     bool bKept = false;
-                    Timer t = new Timer { Interval = 1 };
-                    t.Tick += (s, e) =>
+                    Answer(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(label, new object[] { EventArgs.Empty }), f =>
                     {
-                        ucTimePlotPane uc = Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.OfType<ucTimePlotPane>()).FirstOrDefault();
-                        if (uc == null) return;
+                        ucTimePlotPane uc = f.Controls.OfType<ucTimePlotPane>().First();
                         Field<TextBox[]>(uc, "txtColor")[0].Text = "Purple";
                         Field<ComboBox[]>(uc, "cmbName")[1].Text = "AWS";
                         Field<TextBox>(uc, "txtMax").Text = "x";
                         Ui.Raise(uc, "btOK_Click");
-                        bKept = uc.FindForm().Visible;
+                        bKept = f.Visible;
                         Field<TextBox>(uc, "txtMax").Text = "20";
                         Ui.Raise(uc, "btOK_Click");
-                    };
-                    // The harness closes dialogs too; a dialog it closed first is opened again.
-                    for (int i = 0; i < 3 && pane.GRProperties.GetAttribute("Name2") == ""; i++)
-                    {
-                        t.Start();
-                        typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(label, new object[] { EventArgs.Empty });
-                        t.Stop();
-                    }
+                    });
                     Assert.True(bKept, "a limit the pane cannot read keeps the dialog open");
                     Assert.Equal("AWS", pane.GRProperties.GetAttribute("Name2"));
                     Assert.Equal("20", pane.GRProperties.GetAttribute("PaneMax"));
@@ -218,10 +276,10 @@ namespace LorroZa.Tests
                     Assert.Equal(0f, map.Ang0);
                     Assert.True(Ui.Pump(() => Drawn(map, 5.3630, 43.2951, Color.White) && main.FMng.GetVariable("Heading", false).ToDouble() == 267), "boat");
 
-                    // What follows the keypad of the mark's value labels.
-                    main.FMng.GetVariable("MarkLat", true).SetValue("43.3000");
-                    main.FMng.GetVariable("MarkLon", true).SetValue("5.3500");
-                    Assert.True(Ui.Pump(() => Drawn(map, 5.3500, 43.3000, Color.Red)), "mark");
+                    // The mark is set through the keypad of its value labels.
+                    foreach (string[] v in new[] { new[] { "MarkLatValue", "43.3" }, new[] { "MarkLonValue", "5.35" } })
+                        Answer(() => Ui.Raise(map.Parent.Controls.OfType<ccLabelVar>().First(c => c.UCName == v[0]), "ccLabelVar_DoubleClick"), f => Keypad(f, v[1]));
+                    Assert.True(Ui.Pump(() => Drawn(map, 5.3500, 43.3000, Color.Red) && Drawn(Child<ccGraph>(map.Parent), 5.3500, 43.3000, Color.Red)), "mark");
 
                     Ui.Raise(map, "btAngBoat_Click");
                     Assert.Equal(-267f, map.Ang0);
