@@ -83,7 +83,7 @@ namespace LorroZa.Tests
         /// Runs open, which shows a modal dialog, and answers it. open runs while the harness closes
         /// a dialog of ours, so the harness's closer leaves the new one alone.
         /// </summary>
-        static void Answer(Action open, Action<Form> answer)
+        internal static void Answer(Action open, Action<Form> answer)
         {
             Exception error = null;
             Timer t = new Timer { Interval = 10 };

@@ -65,8 +65,7 @@ namespace LorroZa.Tests
         /// <summary>
         /// Runs open and answers the modal dialog it shows, as DashboardTests does.
         /// </summary>
-        static void Answer(Action open, Action<Form> answer) =>
-            typeof(DashboardTests).GetMethod("Answer", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { open, answer });
+        static void Answer(Action open, Action<Form> answer) => DashboardTests.Answer(open, answer);
 
         static T In<T>(Form f, Func<T, bool> which) where T : Control => f.Controls[0].Controls.OfType<T>().First(which);
 
