@@ -45,6 +45,15 @@ namespace LorroZa
         }
 
         /// <summary>
+        /// Under Mono picking an entry of a list raises no TextChanged, so a pick counts as a change.
+        /// </summary>
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (e.Control is ComboBox) ((ComboBox)e.Control).SelectedIndexChanged += new EventHandler(field_TextChanged);
+        }
+
+        /// <summary>
         /// A label and its field in the left column.
         /// </summary>
         protected T AddField<T>(string strLabel, int x, int y, int width) where T : Control, new()
