@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace LorroZa
 {
     /// <summary>
-    /// A ccSingleVar tile with "-" and "+" buttons that take the Step attribute (1 when unset)
+    /// A ccSingleVar tile with "-" and "+" buttons that take the Step attribute (1 when unset or not a number)
     /// from the value or add it, written as the keypad writes: locally, or by set and save.
     /// </summary>
     public class ccSingleVarButtons : ccSingleVar
@@ -33,7 +33,7 @@ namespace LorroZa
         {
             base.LoadProperties();
             string s = UCProperties.GetAttribute("Step");
-            myStep = s != "" ? Convert.ToDouble(s, FMng.Format) : 1;
+            if (!double.TryParse(s, System.Globalization.NumberStyles.Float, FMng.Format, out myStep)) myStep = 1;
         }
 
         private void StepValue(double dStep)

@@ -6,8 +6,9 @@ namespace LorroZa
 {
     /// <summary>
     /// Dialog that edits attributes of a widget's UCProperties, one row per attribute. Each field
-    /// is "Attribute=Kind": T a text, C a check ("1" when checked), V a variable name, or the
-    /// choices separated by '|'. OK writes back the attributes that changed.
+    /// is "Attribute=Kind": T a text, F, I or U a number (float, integer, unsigned) in a TextBoxNum,
+    /// C a check ("1" when checked), V a variable name, or the choices separated by '|'. OK writes
+    /// back the attributes that changed.
     /// </summary>
     public class ucEditValue : ucItem
     {
@@ -16,10 +17,10 @@ namespace LorroZa
         private ucItem myItem;
 
         public ucEditValue(VelnonorUC fi)
-            : this(fi, "VarName=V", "VarLocal=C", "VarAlias=T", "VarFormatType=0|1|2", "VarDecimals=T",
+            : this(fi, "VarName=V", "VarLocal=C", "VarAlias=T", "VarFormatType=0|1|2", "VarDecimals=U",
                 "AlarmVar=V", "AlarmLocal=C", "AlarmSnd=C", "AvgValue=|Avg|Max|Min", "AvgType=Moving|Flexi",
-                "SecondsWidth=T", "IsAngle=C", "StartTimeVar=V", "StartTimeVar_IsLocal=C", "EndTimeVar=V",
-                "EndTimeVar_IsLocal=C", "Frequency=T")
+                "SecondsWidth=U", "IsAngle=C", "StartTimeVar=V", "StartTimeVar_IsLocal=C", "EndTimeVar=V",
+                "EndTimeVar_IsLocal=C", "Frequency=U")
         {
         }
 
@@ -37,6 +38,9 @@ namespace LorroZa
                 Controls.Add(lb);
                 if (f[1] == "C") myBoxes[i] = new CheckBox();
                 else if (f[1] == "T") myBoxes[i] = new TextBox();
+                else if (f[1] == "F") myBoxes[i] = new TextBoxNum(TextBoxNum.TextNumType.Float);
+                else if (f[1] == "I") myBoxes[i] = new TextBoxNum(TextBoxNum.TextNumType.Integer);
+                else if (f[1] == "U") myBoxes[i] = new TextBoxNum(TextBoxNum.TextNumType.UnsignedInteger);
                 else
                 {
                     ComboBox cmb = new ComboBox();
@@ -122,7 +126,7 @@ namespace LorroZa
     public class ucEditStepButton : ucEditValue
     {
         public ucEditStepButton(VelnonorUC fi)
-            : base(fi, "Step=T")
+            : base(fi, "Step=F")
         {
         }
     }
@@ -133,7 +137,7 @@ namespace LorroZa
     public class ucMoveUC : ucEditValue
     {
         public ucMoveUC(VelnonorUC fi)
-            : base(fi, "Left=T", "Top=T")
+            : base(fi, "Left=I", "Top=I")
         {
         }
     }
@@ -141,7 +145,7 @@ namespace LorroZa
     public class ucResizeUC : ucEditValue
     {
         public ucResizeUC(VelnonorUC fi)
-            : base(fi, "Width=T", "Height=T")
+            : base(fi, "Width=U", "Height=U")
         {
         }
     }
