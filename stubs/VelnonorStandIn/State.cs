@@ -188,8 +188,10 @@ namespace VelnonorStandIn
 					o.Xml = args;
 					return "OK";
 				case "add.list":
-					foreach (string w in words)   // a name already listed keeps its slot (the client asks again every ~10 s)
-						if (w != "*" && !o.List.Contains(w)) o.List.Add(w);
+					// A name already listed keeps its slot (the client asks again every ~10 s), but the values
+					// a UDP client object receives go by position, repeats included.
+					foreach (string w in words)
+						if (w != "*" && (o.Type == "SpVarLogUDPClient" || !o.List.Contains(w))) o.List.Add(w);
 					return "OK";
 				case "del.list":
 					foreach (string w in words)
