@@ -164,11 +164,6 @@ namespace LorroZa
             myFComm.SendCommand(ItemName, "Vars", "VELNONOR.4.ls");
             myFComm.SendCommand(ItemName, "CalcMng", "VELNONOR.0.ls.type SpCalcMng");
             myFComm.SendCommand(ItemName, "StreamMng", "VELNONOR.0.ls.type SpStreamDevMng");
-
-            // Windows that had a tab come back in their stored order.
-            VelnonorItem fiTabs = TabWindows;
-            for (int i = 0; i < fiTabs.Count; i++)
-                OpenTabWindow(fiTabs[i]);
         }
 
         public void OnReconnect()
@@ -281,6 +276,10 @@ namespace LorroZa
                 VelnonorForm ff = this[j] as VelnonorForm;
                 if (ff != null && ff.UC is ccItem) ((ccItem)ff.UC).RefreshWindow();
             }
+            // Windows that had a tab come back in their stored order, once the variables are known.
+            VelnonorItem fiTabs = TabWindows;
+            for (int i = 0; i < fiTabs.Count; i++)
+                OpenTabWindow(fiTabs[i]);
         }
 
         public VelnonorVar GetVariable(string strName, bool bLocal)

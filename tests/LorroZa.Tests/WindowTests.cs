@@ -40,8 +40,7 @@ namespace LorroZa.Tests
                     Assert.Empty(main.MdiChildren);
                     main.FMng.FComm.UserConnect("127.0.0.1", "50017", "55056", "Velnonor");
                     Assert.True(Ui.Connected(main));
-                    Assert.NotNull(Child(main, "Logs"));
-                    Assert.NotNull(Child(main, "Networks"));
+                    Assert.True(Ui.Pump(() => Child(main, "Logs") != null && Child(main, "Networks") != null));
                     Assert.Equal(1, Ui.Item(main.VelnonorMenu, "Setup") is ToolStripMenuItem setup ? setup.DropDownItems.Cast<ToolStripItem>().Count(i => i.Name == "Logs") : 0);
                     main.FMng.OnDisconnect();
                 });
