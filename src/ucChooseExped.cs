@@ -18,7 +18,6 @@ namespace LorroZa
 
         private ListView lvSlots;
         private VelnonorListView lvVars;
-        private TextBox txtFilter;
         private Button btLink;
         private Button btUnlink;
         private Button btOK;
@@ -92,14 +91,10 @@ namespace LorroZa
             Link("-_");
         }
 
-        private void txtFilter_TextChanged(object sender, EventArgs e)
-        {
-            lvVars.FilterString = txtFilter.Text;
-            lvVars.UpdateList();
-        }
-
         private void btOK_Click(object sender, EventArgs e)
         {
+            // The slots that were not listed (none when the library did not load) keep their links.
+            for (int i = myLinks.Count; i < myExchanger.Comments.Count; i++) myLinks.Add(myExchanger.Comments[i].ItemName);
             myExchanger.ClearComments();
             for (int i = 0; i < myLinks.Count; i++)
                 myExchanger.AddComment(new VelnonorItem("#comment", myLinks[i], myExchanger));
@@ -115,7 +110,6 @@ namespace LorroZa
         {
             lvSlots = new ListView();
             lvVars = new VelnonorListView();
-            txtFilter = new TextBox();
             btLink = new Button();
             btUnlink = new Button();
             btOK = new Button();
@@ -135,13 +129,9 @@ namespace LorroZa
             lvSlots.MultiSelect = false;
             lvSlots.Columns.Add("Slot", 110);
             lvSlots.Columns.Add("Variable", 110);
-            txtFilter.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            txtFilter.Location = new Point(242, 6);
-            txtFilter.Size = new Size(312, 20);
-            txtFilter.TextChanged += new EventHandler(txtFilter_TextChanged);
             lvVars.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            lvVars.Location = new Point(242, 32);
-            lvVars.Size = new Size(312, 320);
+            lvVars.Location = new Point(242, 6);
+            lvVars.Size = new Size(312, 346);
             lvVars.HideSelection = false;
             lvVars.DoubleClick += new EventHandler(btLink_Click);
             AddButton(btLink, "Link", 6, AnchorStyles.Left, btLink_Click);
@@ -149,7 +139,6 @@ namespace LorroZa
             AddButton(btOK, "OK", 398, AnchorStyles.Right, btOK_Click);
             AddButton(btCancel, "Cancel", 479, AnchorStyles.Right, btCancel_Click);
             Controls.Add(lvSlots);
-            Controls.Add(txtFilter);
             Controls.Add(lvVars);
             ResumeLayout(false);
         }
