@@ -65,7 +65,7 @@ namespace LorroZa.Tests
         static void Click(Form f, string strText) => All(f).OfType<Button>().First(b => b.Text == strText).PerformClick();
 
         /// <summary>
-        /// Fills the editor rows (attribute, value, ...) and presses OK.
+        /// Fills the editor rows (attribute, value, ...) and presses OK; a number is typed, as the keys would.
         /// </summary>
         static void Edit(Form f, params string[] values)
         {
@@ -73,6 +73,7 @@ namespace LorroZa.Tests
             {
                 Control c = All(f).First(k => k.Name == values[i]);
                 if (c is CheckBox) ((CheckBox)c).Checked = values[i + 1] == "1";
+                else if (c is TextBoxNum) { c.Text = ""; ((TextBoxNum)c).InsertStr(values[i + 1]); }
                 else if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDownList) ((ComboBox)c).SelectedItem = values[i + 1];
                 else c.Text = values[i + 1];
             }
@@ -165,7 +166,8 @@ namespace LorroZa.Tests
                         Click(f, "OK");
                     });
                     Answer(() => Menu(cc, "Size..."), f => Edit(f, "Width", "130", "Height", "40"));
-                    Answer(() => Menu(cc, "Variable"), f => Edit(f, "VarName", "AWA", "VarDecimals", "1"));
+                    // A number field refuses what is not a number.
+                    Answer(() => Menu(cc, "Variable"), f => Edit(f, "VarName", "AWA", "VarDecimals", "1x", "Frequency", "abc"));
                     Assert.True(Ui.Pump(() => Shows(cc, "-35.0")));
                     board.Close();
 
@@ -290,12 +292,24 @@ namespace LorroZa.Tests
                 {
                     frmMain main = Start();
                     OpenBoard(main);
+                    Func<Form> reopened = () =>
+                    {
+                        Assert.True(Ui.Connected(main));
+                        Assert.True(Ui.Pump(() => main.MdiChildren.Any(f => f.Text == "Board")));
+                        return main.MdiChildren.First(f => f.Text == "Board");
+                    };
                     main.FMng.OnDisconnect();
                     main.FMng.FComm.UserConnect("127.0.0.1", "50017", "55056", "Velnonor");
-                    Assert.True(Ui.Connected(main));
-                    Form board = main.MdiChildren.First(f => f.Text == "Board");
+                    Form board = reopened();
                     standIn.Type("BSP 9.1");
                     Assert.True(Ui.Pump(() => Shows(W(board, "Bsp"), "9.10")));
+
+                    // Stored with its tab, it comes back at the next start, its list with values too.
+                    main.Close();
+                    main = new frmMain();
+                    main.Show();
+                    ListView lv = W(reopened(), "List").Controls.OfType<ListView>().First();
+                    Assert.True(Ui.Pump(() => lv.Items.Count > 0 && lv.Items[0].SubItems[0].Text == "9.10"));
                 });
         }
     }

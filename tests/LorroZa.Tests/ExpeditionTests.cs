@@ -113,7 +113,9 @@ namespace LorroZa.Tests
                 {
                     SetExpVar(204, 0, 0);
                     SetExpVar(6, 200, 0);
-                    frmMain main = Start("<ExpedRead/>");
+                    SetExpVar(1, 7, 0);
+                    // One variable in two slots keeps every later value in its own place.
+                    frmMain main = Start("<ExpedRead><!--AWA--><!--AWA--></ExpedRead>");
                     VelnonorVar twd = main.FMng.GetVariable("ExpedTWDStart", false);
                     VelnonorVar timer = main.FMng.GetVariable("ExpedStartTimer", false);
                     Assert.True(Ui.Pump(() => twd.ToDouble() == 200));
@@ -136,8 +138,11 @@ namespace LorroZa.Tests
             using (new StandIn())
                 Ui.Run(() =>
                 {
-                    frmMain main = Start("", "NoSuchExpDLL.so");
+                    frmMain main = Start("<ExpedWrite><!--TWS--><!--Lat--></ExpedWrite>", "NoSuchExpDLL.so");
                     Assert.Equal("Expedition: Error loading ExpDLL!!", Ui.Item(main.statusStrip1, "MsgLabel").Text);
+                    // Exped Write lists no slot, and OK rewrites the file with the links it did not list.
+                    Link(main, "ExpedWriteMenuItem");
+                    Assert.Matches(@"<!--TWS-->\s+<!--Lat-->", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExpedTest.xml")));
                     Assert.NotNull(Ui.Item(main.VelnonorMenu, "ExpedReadMenuItem"));
                     Assert.False(main.FMng.Expedition.Loaded);
                     Assert.True(Ui.Pump(() => Ui.Item(main.VelnonorMenu, "Networks") != null && main.FMng.GetVariable("AWS", false).ToDouble() == 12.3));

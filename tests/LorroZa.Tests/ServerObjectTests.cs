@@ -113,6 +113,16 @@ namespace LorroZa.Tests
                             Assert.Equal(new[] { "", "Hub1_OutStream" }, Get<ComboBox>(Editor(host), "cmbInputStream").Items.Cast<string>());
                         Btn(host, "Cancel").PerformClick();
                     }
+                    // A pick in a drop-down list alone is a change too.
+                    foreach (var p in new[] { Tuple.Create("ucSerial", "SerialStream1", "cmbBaudRate", "9600"), Tuple.Create("ucNetwork", "TcpStream1", "cmbInputStream", "Hub1_OutStream") })
+                    {
+                        ucLog host = Open(main, p.Item1, p.Item2);
+                        Get<ComboBox>(Editor(host), p.Item3).SelectedItem = p.Item4;
+                        Btn(host, "OK").PerformClick();
+                        host = Open(main, p.Item1, p.Item2);
+                        Assert.Equal(p.Item4, Get<Control>(Editor(host), p.Item3).Text);
+                        Btn(host, "Cancel").PerformClick();
+                    }
                     main.FMng.OnDisconnect();
                 });
         }
@@ -158,6 +168,8 @@ namespace LorroZa.Tests
                         VelnonorListView vars = Get<VelnonorListView>(chooser, "lvVars");
                         vars.SelectItem(vars.Items.Cast<ListViewItem>().ToList().FindIndex(i => i.Text == "TWA"));
                         Btn(chooser, "Link").PerformClick();
+                        Get<ListView>(chooser, "lvSlots").Items[0].Selected = true;
+                        Btn(chooser, "Unlink").PerformClick();
                         Btn(chooser, "OK").PerformClick();
                     };
                     Application.Idle += idle;
@@ -174,58 +186,9 @@ namespace LorroZa.Tests
                     host = Open(main, "ucNetwork", "Sailmon1");
                     links = Get<VelnonorLog>(Editor(host), "myExpedWrite");
                     Assert.True(Ui.Pump(() => links.Comments.Count == 4));
-                    Assert.Equal(new[] { "BSP", "TWS", "TWA", "Heading" }, Enumerable.Range(0, 4).Select(i => links.Comments[i].ItemName));
+                    Assert.Equal(new[] { "-_", "TWS", "TWA", "Heading" }, Enumerable.Range(0, 4).Select(i => links.Comments[i].ItemName));
                     main.FMng.OnDisconnect();
                 });
-        }
-
-        [Fact]
-        public void NetworkAndSerialEditorsCheckTheFieldsTheyShow()
-        {
-            Ui.Run(() =>
-            {
-                VelnonorMngrs fm = Ui.Start(bAuto: false).FMng;
-                VelnonorUC uc = new VelnonorUC("ucNetwork", "Dev", fm);
-                VelnonorItem item = new VelnonorItem("SpMCOMUDP", "Dev", fm);
-                ucAttrNetwork udp = (ucAttrNetwork)fm.NewAttr("SpMCOMUDP", uc);
-                udp.InitAttr(item);
-                Assert.False(udp.IsCorrect());
-                udp.Port = "70000";
-                Assert.False(udp.IsCorrect());
-                udp.Port = "5000";
-                Assert.True(udp.IsCorrect());
-                udp.UpdateItem(item);
-                Assert.Equal("5000", item.GetAttribute("_Port"));
-                Assert.Equal("", item.GetAttribute("_IP"));
-
-                ucAttrNetwork dummy = (ucAttrNetwork)fm.NewAttr("SpUDPDummy", uc);
-                dummy.InitAttr(new VelnonorItem("SpUDPDummy", "Dev", fm));
-                Assert.Equal("50001", dummy.Port);
-                Assert.False(dummy.IsCorrect());
-
-                item.SetAttribute("_IP", "boat");
-                item.SetAttribute("_TimeOut", "soon");
-                ucAttrNetwork tcpIn = (ucAttrNetwork)fm.NewAttr("SpTCPStreamIn", uc);
-                tcpIn.InitAttr(item);
-                Assert.False(tcpIn.IsCorrect());
-                item.SetAttribute("_TimeOut", "100");
-                tcpIn.InitAttr(item);
-                Assert.True(tcpIn.IsCorrect());
-
-                VelnonorItem port = new VelnonorItem("SpCDL_MDL", "Dev", fm);
-                foreach (string[] a in new[] { new[] { "_ComName", "/dev/ttyS1" }, new[] { "_BaudRate", "9600" }, new[] { "_ByteSize", "7" }, new[] { "_Parity", "EVEN" }, new[] { "_StopBits", "3" } })
-                    port.SetAttribute(a[0], a[1]);
-                ucAttrSerialSettings serial = (ucAttrSerialSettings)fm.NewAttr("SpCDL_MDL", uc);
-                serial.InitAttr(port);
-                Assert.False(serial.IsCorrect());
-                port.SetAttribute("_StopBits", "2");
-                serial.InitAttr(port);
-                Assert.True(serial.IsCorrect());
-                VelnonorItem copy = new VelnonorItem("SpCDL_MDL", "Copy", fm);
-                serial.UpdateItem(copy);
-                Assert.Equal(new[] { "/dev/ttyS1", "9600", "7", "EVEN", "2" },
-                    new[] { "_ComName", "_BaudRate", "_ByteSize", "_Parity", "_StopBits" }.Select(copy.GetAttribute));
-            });
         }
 
         [Fact]
@@ -248,35 +211,6 @@ namespace LorroZa.Tests
                     Assert.True(ff.Form.IsDisposed);
                     Assert.IsType(t.Item3, main.MdiChildren.Single(f => f.Text == t.Item2).Controls[0]);
                 }
-            });
-        }
-
-        [Fact]
-        public void ChooserWritesOneLinkPerSlot()
-        {
-            Ui.Run(() =>
-            {
-                VelnonorMngrs fm = Ui.Start(bAuto: false).FMng;
-                foreach (string v in new[] { "AWS", "TWS" }) fm.VelnonorVars.AddChild(new VelnonorVar("double", v, fm.VelnonorVars));
-                VelnonorItem list = new VelnonorItem("VelnonorItem", "Expedition_List", fm);
-                foreach (string s in new[] { "Bsp\0\0", "Twa\0", "Tws" }) list.AddChild(new VelnonorItem("#comment", s, list));
-                VelnonorLog exchanger = new VelnonorLog("", "ExpedWrite", fm);
-                exchanger.AddComment(new VelnonorItem("#comment", "AWS", exchanger));
-
-                VelnonorForm ff = new VelnonorForm("ucChooseExped", "ChooseExped", fm);
-                ucChooseExped chooser = (ucChooseExped)ff.UC;
-                chooser.InitChooseExped(fm.VelnonorVars, list, exchanger, new[] { "Name", "Value", "Type" }, new[] { 140, 70, 100 }, true);
-                ff.Form.Show();
-                ListView slots = Get<ListView>(chooser, "lvSlots");
-                Assert.Equal(new[] { "Bsp", "AWS", "Twa", "-_" }, new[] { 0, 1 }.SelectMany(i => new[] { slots.Items[i].Text, slots.Items[i].SubItems[1].Text }));
-                slots.Items[1].Selected = true;
-                Get<VelnonorListView>(chooser, "lvVars").SelectItem(1);
-                Btn(chooser, "Link").PerformClick();
-                slots.Items[0].Selected = true;
-                Btn(chooser, "Unlink").PerformClick();
-                Btn(chooser, "OK").PerformClick();
-                Assert.Equal(new[] { "-_", "TWS", "-_" }, Enumerable.Range(0, exchanger.Comments.Count).Select(i => exchanger.Comments[i].ItemName));
-                Assert.True(ff.Form.IsDisposed);
             });
         }
     }

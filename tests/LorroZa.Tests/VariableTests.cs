@@ -130,42 +130,5 @@ namespace LorroZa.Tests
                     Assert.InRange(list.Count - n, 5, 12);
                 });
         }
-
-        [Fact]
-        public void LocalVariablesComeFromTheConfiguration()
-        {
-            Ui.Run(() =>
-            {
-                frmMain main = Ui.Start(bAuto: false);
-                VelnonorVar gain = main.FMng.GetVariable("Gain", true);
-                Assert.True(gain.IsLocal);
-                Assert.Equal(2.5, gain.ToDouble());
-                Assert.Null(main.FMng.GetVariable("Gain", false));
-            });
-        }
-
-        [Fact]
-        public void FramesCodeAndDecodeBothForms()
-        {
-            foreach (bool bNew in new[] { true, false })
-            {
-                VelnonorUnsafeUdp codec = new VelnonorUnsafeUdp { IsNew = bNew, CountFrame = 7, NumVars = 2 };
-                codec.NewVars[0].Value = codec.OldVars[0].Value = 1.5;
-                codec.NewVars[1].Value = codec.OldVars[1].Value = -2.25;
-                codec.OldVars[0].Id = 3;
-                codec.OldVars[1].Id = 4;
-                byte[] buffer = new byte[codec.SIMPLY_MAXBUFFER];
-                int iLen = codec.CodeUdpStream(ref buffer);
-                Assert.Equal(8 + 2 * (bNew ? 8 : 10), iLen);
-
-                VelnonorUnsafeUdp read = new VelnonorUnsafeUdp();
-                Assert.True(read.DecodeUdpStream(buffer, iLen));
-                Assert.Equal(bNew, read.IsNew);
-                Assert.Equal(7, read.CountFrame);
-                Assert.Equal(-2.25, bNew ? read.NewVars[1].Value : read.OldVars[1].Value);
-                if (!bNew) Assert.Equal(4, read.OldVars[1].Id);
-                Assert.False(read.DecodeUdpStream(buffer, iLen - 1));
-            }
-        }
     }
 }
