@@ -1,6 +1,7 @@
 namespace LorroZa
 {
-    // Widget editors and widgets that GraphLibrary creates. The code names no more of them than the constructor the factory calls.
+    // Widget editors and widgets that GraphLibrary creates: ucColor holds no more than the constructor the factory
+    // calls; ucCustomForm is the root of a user window and ccStartMap a race map.
 
     public class ucColor : ucItem
     {

@@ -1,6 +1,8 @@
 namespace LorroZa
 {
-    // Panels of server objects and dialogs that ManagerLibrary creates. The code names no more of them than the constructor the factory calls.
+    // Panels of server objects and dialogs that ManagerLibrary creates. Most hold no more than the constructor the
+    // factory calls; the managers and object windows of the Setup menu are ucLogMng and ucLog (their own files)
+    // for the serial, stream device and network families.
 
     public class ucShell : ucItem
     {

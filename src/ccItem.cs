@@ -17,6 +17,7 @@ namespace LorroZa
         private Timer myTimer;
         private int myFrequency;
         private bool myLoaded;
+        private bool myAddEnabled, myDockEnabled, myFontEnabled, myAnchorEnabled, myLocationEnabled, mySizeEnabled;
         private DateTime myPressTime = DateTime.MaxValue;
         private ToolStripMenuItem myAddMenu;
         private ToolStripMenuItem myDockMenu;
@@ -298,11 +299,35 @@ namespace LorroZa
             get { return myFrequency; }
             set { myFrequency = value; }
         }
-        public bool AddEnabled { get; set; }
-        public bool DockEnabled { get; set; }
-        public bool FontEnabled { get; set; }
-        public bool AnchorEnabled { get; set; }
-        public bool LocationEnabled { get; set; }
-        public bool SizeEnabled { get; set; }
+        public bool AddEnabled
+        {
+            get { return myAddEnabled; }
+            set { myAddEnabled = value; }
+        }
+        public bool DockEnabled
+        {
+            get { return myDockEnabled; }
+            set { myDockEnabled = value; }
+        }
+        public bool FontEnabled
+        {
+            get { return myFontEnabled; }
+            set { myFontEnabled = value; }
+        }
+        public bool AnchorEnabled
+        {
+            get { return myAnchorEnabled; }
+            set { myAnchorEnabled = value; }
+        }
+        public bool LocationEnabled
+        {
+            get { return myLocationEnabled; }
+            set { myLocationEnabled = value; }
+        }
+        public bool SizeEnabled
+        {
+            get { return mySizeEnabled; }
+            set { mySizeEnabled = value; }
+        }
     }
 }

@@ -26,29 +26,10 @@ namespace LorroZa
             DockEnabled = true;
         }
 
-        public override void LoadProperties()
-        {
-            base.LoadProperties();
-            string s = UCProperties.GetAttribute("SplitterDistance");
-            if (s != "") mySplit.SplitterDistance = Convert.ToInt32(s);
-        }
-
-        public override void SaveProperties()
-        {
-            UCProperties.SetAttribute("SplitterDistance", mySplit.SplitterDistance.ToString());
-            base.SaveProperties();
-        }
-
         public override void AddCC(ccItem newItem)
         {
             base.AddCC(newItem);
             (CCList.Count == 1 ? mySplit.Panel1 : mySplit.Panel2).Controls.Add(newItem);
-        }
-
-        public override void DelCC(ccItem newItem)
-        {
-            base.DelCC(newItem);
-            if (newItem.Parent != null) newItem.Parent.Controls.Remove(newItem);
         }
 
         protected override void LoadChildrens()

@@ -13,6 +13,12 @@ namespace LorroZa
         private VelnonorItem myGRProperties;
         private string myX1Str = "", myY1Str = "";
         private VelnonorVar myX1Var, myY1Var;
+        private bool myLocal, myUseToCenter;
+        private double myMaxX, myMinX, myMaxY, myMinY, myX1, myY1, myGLX1, myGLY1;
+        private float myGRX1, myGRY1, myGRScale;
+        private Pen myGRPen;
+        private Brush myGRBrush;
+        private Color myGRColor, myGRFillColor;
 
         protected grItem(ccGraph newParent, VelnonorItem baseItem)
         {
@@ -93,22 +99,22 @@ namespace LorroZa
         protected ccGraph GRParent { get { return myGRParent; } }
         public VelnonorItem GRProperties { get { return myGRProperties; } }
         protected VelnonorMngrs FMng { get { return myGRParent.FMng; } }
-        protected bool Local { get; private set; }
-        public bool UseToCenter { get; set; }
-        public double MaxX { get; protected set; }
-        public double MinX { get; protected set; }
-        public double MaxY { get; protected set; }
-        public double MinY { get; protected set; }
-        protected double X1 { get; private set; }
-        protected double Y1 { get; private set; }
-        protected double GLX1 { get; private set; }
-        protected double GLY1 { get; private set; }
-        protected float GRX1 { get; private set; }
-        protected float GRY1 { get; private set; }
-        protected float GRScale { get; private set; }
-        protected Pen GRPen { get; private set; }
-        protected Brush GRBrush { get; private set; }
-        protected Color GRColor { get; private set; }
-        protected Color GRFillColor { get; private set; }
+        protected bool Local { get { return myLocal; } private set { myLocal = value; } }
+        public bool UseToCenter { get { return myUseToCenter; } set { myUseToCenter = value; } }
+        public double MaxX { get { return myMaxX; } protected set { myMaxX = value; } }
+        public double MinX { get { return myMinX; } protected set { myMinX = value; } }
+        public double MaxY { get { return myMaxY; } protected set { myMaxY = value; } }
+        public double MinY { get { return myMinY; } protected set { myMinY = value; } }
+        protected double X1 { get { return myX1; } private set { myX1 = value; } }
+        protected double Y1 { get { return myY1; } private set { myY1 = value; } }
+        protected double GLX1 { get { return myGLX1; } private set { myGLX1 = value; } }
+        protected double GLY1 { get { return myGLY1; } private set { myGLY1 = value; } }
+        protected float GRX1 { get { return myGRX1; } private set { myGRX1 = value; } }
+        protected float GRY1 { get { return myGRY1; } private set { myGRY1 = value; } }
+        protected float GRScale { get { return myGRScale; } private set { myGRScale = value; } }
+        protected Pen GRPen { get { return myGRPen; } private set { myGRPen = value; } }
+        protected Brush GRBrush { get { return myGRBrush; } private set { myGRBrush = value; } }
+        protected Color GRColor { get { return myGRColor; } private set { myGRColor = value; } }
+        protected Color GRFillColor { get { return myGRFillColor; } private set { myGRFillColor = value; } }
     }
 }
