@@ -50,7 +50,7 @@ namespace LorroZa
         protected override void OnControlAdded(ControlEventArgs e)
         {
             base.OnControlAdded(e);
-            if (e.Control is ComboBox) ((ComboBox)e.Control).SelectedIndexChanged += new EventHandler(field_TextChanged);
+            if (e.Control is ComboBox) ((ComboBox)e.Control).SelectedIndexChanged += new EventHandler(field_Changed);
         }
 
         /// <summary>
@@ -65,13 +65,13 @@ namespace LorroZa
             T field = new T();
             field.Location = new Point(x, y + 16);
             field.Size = new Size(width, 21);
-            field.TextChanged += new EventHandler(field_TextChanged);
+            field.TextChanged += new EventHandler(field_Changed);
             Controls.Add(lb);
             Controls.Add(field);
             return field;
         }
 
-        private void field_TextChanged(object sender, EventArgs e)
+        private void field_Changed(object sender, EventArgs e)
         {
             OnChange();
         }

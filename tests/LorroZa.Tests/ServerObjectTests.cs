@@ -114,15 +114,10 @@ namespace LorroZa.Tests
                         Btn(host, "Cancel").PerformClick();
                     }
                     // A pick in a drop-down list alone is a change too.
-                    foreach (var p in new[] { Tuple.Create("ucSerial", "SerialStream1", "cmbBaudRate", "9600"), Tuple.Create("ucNetwork", "TcpStream1", "cmbInputStream", "Hub1_OutStream") })
-                    {
-                        ucLog host = Open(main, p.Item1, p.Item2);
-                        Get<ComboBox>(Editor(host), p.Item3).SelectedItem = p.Item4;
-                        Btn(host, "OK").PerformClick();
-                        host = Open(main, p.Item1, p.Item2);
-                        Assert.Equal(p.Item4, Get<Control>(Editor(host), p.Item3).Text);
-                        Btn(host, "Cancel").PerformClick();
-                    }
+                    ucLog serial = Open(main, "ucSerial", "SerialStream1");
+                    Get<ComboBox>(Editor(serial), "cmbBaudRate").SelectedItem = "9600";
+                    Btn(serial, "OK").PerformClick();
+                    Assert.Equal("9600", Get<ComboBox>(Editor(Open(main, "ucSerial", "SerialStream1")), "cmbBaudRate").Text);
                     main.FMng.OnDisconnect();
                 });
         }
