@@ -46,9 +46,9 @@ namespace LorroZa
             try
             {
                 string[] lines = strSerie.Split(new Char[] { '\n' });
-                // Point count is the first line's length minus two, times xFactor; a 12-character
-                // first line with xFactor 4 gives (12 - 2) * 4 = 40.
-                xLength = (lines[0].Length - 2) * xFactor;
+                // Point count is the number of gaps between the lines after the header, times
+                // xFactor; a header and five lines with xFactor 4 give (6 - 2) * 4 = 16.
+                xLength = (lines.Length - 2) * xFactor;
 
                 System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
                 // The native side reads plain ASCII bytes, so non-ASCII characters arrive as '?'.

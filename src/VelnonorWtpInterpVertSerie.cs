@@ -41,9 +41,9 @@ namespace LorroZa
             try
             {
                 string[] lines  = strSerie.Split(new Char[] {'\n'});
-                // Point count is the first line's length minus two, times xFactor; a 22-character
-                // first line with xFactor 2 gives (22 - 2) * 2 = 40.
-                xLength = ( lines[0].Length - 2 ) * xFactor;
+                // Point count is the number of gaps between the lines after the header, times
+                // xFactor; a header and three lines with xFactor 2 give (4 - 2) * 2 = 4.
+                xLength = ( lines.Length - 2 ) * xFactor;
 
                 System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
                 // The input is sent to the native side as ASCII bytes; other characters become

@@ -152,6 +152,8 @@ namespace LorroZa.Tests
                         Assert.Equal(3, curves.Distinct().Count());
                         Assert.True(Curve(t, 1, 0).Count > 20);
                     }
+                    // A column's curve has 10 points per gap between the lines after the header: 4, 6 and 2 gaps.
+                    Assert.Equal(new[] { 40, 60, 20 }, new[] { 1, 1, 9 }.Select((c, i) => Chart(tables[i]).CurveList[c].Points.Count));
 
                     Assert.True(Edit(tables[0], 3, 1, "3.5"));
                     Assert.True(Edit(tables[1], 4, 3, "9.3"));
