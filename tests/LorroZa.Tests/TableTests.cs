@@ -167,6 +167,12 @@ namespace LorroZa.Tests
                     Assert.True(Ui.Pump(() => (string)Grid(tables[0]).Rows[3].Cells[1].Value == "3.5"
                         && (string)Grid(tables[1]).Rows[4].Cells[3].Value == "9.3" && (string)Grid(tables[2]).Rows[2].Cells[1].Value == "6.6"));
                     Assert.Equal("7.4", Grid(tables[1]).Rows[4].Cells[2].Value);
+
+                    // A long 2D column and a long WTP line, whose interpolations pass 65535 bytes of text, are drawn whole.
+                    tables[0].DecodeResponse("table", "TWA\t6\n" + string.Join("\n", Enumerable.Range(0, 600).Select(i => i + "\t" + i % 7 + ".125")));
+                    Assert.Equal(5990, Curve(tables[0], 1, 0).Count);
+                    tables[2].DecodeResponse("table", "TWS\tBSP\tTWA\n6\t" + string.Join("\t", Enumerable.Range(0, 300).Select(i => i % 7 + ".125\t" + i)));
+                    Assert.Equal(6000, Curve(tables[2], 1, 0).Count);
                 });
         }
     }
