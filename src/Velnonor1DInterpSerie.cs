@@ -43,7 +43,7 @@ namespace LorroZa
                 // xFactor 10 gives (4 - 1) * 10 = 30.
                 xPoints = (tempList.Length - 1) * xFactor;
                 ASCIIEncoding asciiEncoding = new ASCIIEncoding();
-                Byte[] inBytes = asciiEncoding.GetBytes(strSerie);
+                Byte[] inBytes = asciiEncoding.GetBytes(strSerie + "\0");
                 // The native call sets this to the byte length of its result (unsigned int*).
                 UInt32 outBufLen = 0;
                 IntPtr finalIp;

@@ -52,7 +52,7 @@ namespace LorroZa
 
                 System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
                 // The native side reads plain ASCII bytes, so non-ASCII characters arrive as '?'.
-                byte[] inBuf = asciiEncoding.GetBytes(strSerie);
+                byte[] inBuf = asciiEncoding.GetBytes(strSerie + "\0");
 
                 IntPtr Unmanagedpointer;
                 UInt32 buffLen = 0;

@@ -46,7 +46,7 @@ namespace LorroZa
 
                 System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
                 // The whole input string is sent to the native side as ASCII bytes.
-                byte[] inBuf = asciiEncoding.GetBytes( strSerie );
+                byte[] inBuf = asciiEncoding.GetBytes( strSerie + "\0" );
 
                 // Y por fin llamo a la funcion
                 IntPtr Unmanagedpointer;

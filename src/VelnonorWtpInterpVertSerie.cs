@@ -48,7 +48,7 @@ namespace LorroZa
                 System.Text.ASCIIEncoding asciiEncoding = new System.Text.ASCIIEncoding();
                 // The input is sent to the native side as ASCII bytes; other characters become
                 // '?'.
-                byte[] inBuf = asciiEncoding.GetBytes(strSerie);
+                byte[] inBuf = asciiEncoding.GetBytes(strSerie + "\0");
 
                 IntPtr Unmanagedpointer;
                 UInt32 buffLen = 0;
