@@ -10,13 +10,13 @@ namespace LorroZa
     {
         #region External function imports
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z24Get1DLinearInterpolationPKcPjj", CharSet = CharSet.Auto)]
-        private static extern IntPtr Get1DLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt16 nX);
+        private static extern IntPtr Get1DLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt32 nX);
 
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z24Get1DSplineInterpolationPKcPjbffj", CharSet = CharSet.Auto)]
-        private static extern IntPtr Get1DSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 nX);
+        private static extern IntPtr Get1DSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 nX);
 
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z23Get1DPolarInterpolationPKcPjbffj", CharSet = CharSet.Auto)]
-        private static extern IntPtr Get1DPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 nX);
+        private static extern IntPtr Get1DPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 nX);
 
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z24Get1DLinearInterpolationPKcPjj", CharSet = CharSet.Auto)]
         private static extern IntPtr Get1DLinearInterpolation_64(byte[] pBuf, ref UInt32 buffLen, UInt32 nX);
@@ -57,26 +57,26 @@ namespace LorroZa
                         if (IntPtr.Size == 8)
                             finalIp = Get1DLinearInterpolation_64(inBytes, ref outBufLen, (uint)xPoints);
                         else
-                            finalIp = Get1DLinearInterpolation_32(inBytes, ref outBufLen, (UInt16)xPoints);
+                            finalIp = Get1DLinearInterpolation_32(inBytes, ref outBufLen, (uint)xPoints);
                         break;
                     case 1:
                         if (IntPtr.Size == 8)
                             finalIp = Get1DSplineInterpolation_64(inBytes, ref outBufLen, Derivates, D1, D2, (uint)xPoints);
                         else
-                            finalIp = Get1DSplineInterpolation_32(inBytes, ref outBufLen, Derivates, D1, D2, (UInt16)xPoints);
+                            finalIp = Get1DSplineInterpolation_32(inBytes, ref outBufLen, Derivates, D1, D2, (uint)xPoints);
                         break;
                     case 2:
                         if (IntPtr.Size == 8)
                             finalIp = Get1DPolarInterpolation_64(inBytes, ref outBufLen, Derivates, D1, D2, (uint)xPoints);
                         else
-                            finalIp = Get1DPolarInterpolation_32(inBytes, ref outBufLen, Derivates, D1, D2, (UInt16)xPoints);
+                            finalIp = Get1DPolarInterpolation_32(inBytes, ref outBufLen, Derivates, D1, D2, (uint)xPoints);
                         break;
                     // Any unknown Interpolation value falls back to linear.
                     default:
                         if (IntPtr.Size == 8)
                             finalIp = Get1DLinearInterpolation_64(inBytes, ref outBufLen, (uint)xPoints);
                         else
-                            finalIp = Get1DLinearInterpolation_32(inBytes, ref outBufLen, (UInt16)xPoints);
+                            finalIp = Get1DLinearInterpolation_32(inBytes, ref outBufLen, (uint)xPoints);
                         break;
                 }
 

@@ -13,15 +13,14 @@ namespace LorroZa
     class Velnonor2DInterpVertSerie : VelnonorInterpSerie
     {
         /// <summary>
-        /// The 32-bit imports take the column and point count as UInt16, so values above 65535 are
-        /// truncated by the casts below.
+        /// Both libraries take the column and point count as unsigned int.
         /// </summary>
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z27Get2DRowLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt16 Row, UInt16 nY);
+        extern static private IntPtr Get2DRowLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z27Get2DRowSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowDSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
+        extern static private IntPtr Get2DRowDSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z26Get2DRowPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
+        extern static private IntPtr Get2DRowPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
 
         /// <summary>
         /// The 64-bit library exports the same entry names; IntPtr.Size picks which pair is called
@@ -82,16 +81,16 @@ namespace LorroZa
                     switch (Interpolation)
                     {
                         case 0:
-                            Unmanagedpointer = Get2DRowLinearInterpolation_32(inBuf, ref buffLen, (UInt16)iCol, (UInt16)xLength);
+                            Unmanagedpointer = Get2DRowLinearInterpolation_32(inBuf, ref buffLen, (UInt32)iCol, (UInt32)xLength);
                             break;
                         case 1:
-                            Unmanagedpointer = Get2DRowDSplineInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt16)iCol, (UInt16)xLength);
+                            Unmanagedpointer = Get2DRowDSplineInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)iCol, (UInt32)xLength);
                             break;
                         case 2:
-                            Unmanagedpointer = Get2DRowPolarInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt16)iCol, (UInt16)xLength);
+                            Unmanagedpointer = Get2DRowPolarInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)iCol, (UInt32)xLength);
                             break;
                         default:
-                            Unmanagedpointer = Get2DRowLinearInterpolation_32(inBuf, ref buffLen, (UInt16)iCol, (UInt16)xLength);
+                            Unmanagedpointer = Get2DRowLinearInterpolation_32(inBuf, ref buffLen, (UInt32)iCol, (UInt32)xLength);
                             break;
                     }
                 }

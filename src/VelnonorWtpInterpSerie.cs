@@ -13,11 +13,11 @@ namespace LorroZa
     class VelnonorWtpInterpSerie : VelnonorInterpSerie
     {
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z25GetWTPLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWtpLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt16 nX, UInt16 nY);
+        extern static private IntPtr GetWtpLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt32 nX, UInt32 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z25GetWTPSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWtpSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 nX, UInt16 nY);
+        extern static private IntPtr GetWtpSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 nX, UInt32 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z24GetWTPPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWtpPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 nX, UInt16 nY);
+        extern static private IntPtr GetWtpPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 nX, UInt32 nY);
 
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z25GetWTPLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
         extern static private IntPtr GetWtpLinearInterpolation_64(byte[] pBuf, ref UInt32 buffLen, UInt32 nX, UInt32 nY);
@@ -51,8 +51,7 @@ namespace LorroZa
                 // Y por fin llamo a la funcion
                 IntPtr Unmanagedpointer;
                 UInt32 buffLen = 0;
-                // A 64-bit process must call the x64 library; the 32-bit imports pass counts as
-                // UInt16.
+                // A 64-bit process must call the x64 library.
                 if (IntPtr.Size == 8)
                 {
                     switch (Interpolation)
@@ -77,18 +76,17 @@ namespace LorroZa
                     switch (Interpolation)
                     {
                         case 0:
-                            // Casting to UInt16 truncates point counts above 65535.
-                            Unmanagedpointer = GetWtpLinearInterpolation_32(inBuf, ref buffLen, (UInt16)xLength, (UInt16)1);
+                            Unmanagedpointer = GetWtpLinearInterpolation_32(inBuf, ref buffLen, (UInt32)xLength, (UInt32)1);
                             break;
                         case 1:
-                            Unmanagedpointer = GetWtpSplineInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt16)xLength, (UInt16)1);
+                            Unmanagedpointer = GetWtpSplineInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)xLength, (UInt32)1);
                             break;
                         case 2:
-                            Unmanagedpointer = GetWtpPolarInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt16)xLength, (UInt16)1);
+                            Unmanagedpointer = GetWtpPolarInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)xLength, (UInt32)1);
                             break;
                         // Values other than 1 or 2 use linear interpolation.
                         default:
-                            Unmanagedpointer = GetWtpLinearInterpolation_32(inBuf, ref buffLen, (UInt16)xLength, (UInt16)1);
+                            Unmanagedpointer = GetWtpLinearInterpolation_32(inBuf, ref buffLen, (UInt32)xLength, (UInt32)1);
                             break;
                     }
                 }

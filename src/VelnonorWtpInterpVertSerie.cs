@@ -12,11 +12,11 @@ namespace LorroZa
     class VelnonorWtpInterpVertSerie : VelnonorInterpSerie
     {
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z28GetWTPRowLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWTPRowLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt16 Row, UInt16 nY);
+        extern static private IntPtr GetWTPRowLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z28GetWTPRowSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWTPRowSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
+        extern static private IntPtr GetWTPRowSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z27GetWTPRowPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr GetWTPRowPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt16 Row, UInt16 nY);
+        extern static private IntPtr GetWTPRowPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
 
         /// <summary>
         /// The x64 library exports the same names and takes the column and count as UInt32.
@@ -77,17 +77,16 @@ namespace LorroZa
                     switch (Interpolation)
                     {
                         case 0:
-                            // The 32-bit calls truncate column and count to 16 bits.
-                            Unmanagedpointer = GetWTPRowLinearInterpolation_32(inBuf, ref buffLen, (UInt16)iCol, (UInt16)xLength);
+                            Unmanagedpointer = GetWTPRowLinearInterpolation_32(inBuf, ref buffLen, (UInt32)iCol, (UInt32)xLength);
                             break;
                         case 1:
-                            Unmanagedpointer = GetWTPRowSplineInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt16)iCol, (UInt16)xLength);
+                            Unmanagedpointer = GetWTPRowSplineInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)iCol, (UInt32)xLength);
                             break;
                         case 2:
-                            Unmanagedpointer = GetWTPRowPolarInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt16)iCol, (UInt16)xLength);
+                            Unmanagedpointer = GetWTPRowPolarInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)iCol, (UInt32)xLength);
                             break;
                         default:
-                            Unmanagedpointer = GetWTPRowLinearInterpolation_32(inBuf, ref buffLen, (UInt16)iCol, (UInt16)xLength);
+                            Unmanagedpointer = GetWTPRowLinearInterpolation_32(inBuf, ref buffLen, (UInt32)iCol, (UInt32)xLength);
                             break;
                     }
                 }
