@@ -44,7 +44,7 @@ namespace LorroZa
             myAng2Var = null;
 
             // Used if LoadProperties never runs; a stored Alpha replaces it.
-            myAlpha = 256;
+            myAlpha = 255;
         }
 
         public override void RefreshVariables()
@@ -134,6 +134,7 @@ namespace LorroZa
             float fSweep = ((myAng2 - Ang1) % 360 + 540) % 360 - 180;
             gr.FillPie(Brush0, GRX1 - myGrMod, GRY1 - myGrMod, 2 * myGrMod, 2 * myGrMod, Ang1 - 90, fSweep);
             if (Mirror) gr.FillPie(Brush0, GRX1 - myGrMod, GRY1 - myGrMod, 2 * myGrMod, 2 * myGrMod, Ang1 + 90, fSweep);
+            Brush0.Dispose();
 
             // Pies are filled before the base line is drawn so the fill does not cover it.
             base.Paint(gr);
