@@ -136,8 +136,8 @@ namespace LorroZa
         {
             base.Paint(gr);
 
-            // An item with no points draws nothing.
-            if (myNPointF.Length != 0)
+            // An item with fewer than two points draws nothing.
+            if (myNPointF.Length > 1)
             {
                 if (myClose)
                 {

@@ -321,9 +321,13 @@ namespace LorroZa.Tests
                         XmlDocument d = new XmlDocument();
                         d.LoadXml("<Area Type=\"grNPointLine\" Close=\"1\" FillColor=\"Yellow\"><A X=\"5.3625\" Y=\"43.2945\"/><B X=\"5.3625\" Y=\"43.2957\"/><C X=\"Lon\" Y=\"43.2957\"/></Area>");
                         doc.SelectSingleNode("//Graph").AppendChild(doc.ImportNode(d.DocumentElement, true));
+                        d.LoadXml("<Dot Type=\"grNPointLine\"><A X=\"5.3625\" Y=\"43.2945\"/></Dot>");
+                        doc.SelectSingleNode("//Graph").AppendChild(doc.ImportNode(d.DocumentElement, true));
                     }));
-                    Assert.Equal(7, graph.GRList.Count);
+                    Assert.Equal(8, graph.GRList.Count);
                     Assert.True(Ui.Pump(() => Drawn(graph, 5.3627, 43.2955, Color.Yellow)), "polygon");
+                    // An open line of one point draws nothing, as the graph paints it.
+                    using (Graphics g = Graphics.FromImage(graph.Image)) graph.GRList[7].Paint(g);
                     graph.SaveProperties();
                     VelnonorItem wind = graph.GRList[1].GRProperties;
                     Assert.Equal(new[] { "Lon", "Lat", "Blue", "2", "Solid", "1" },
