@@ -312,6 +312,7 @@ namespace LorroZa
             {
                 g.DrawImage(newImage, 0, 0);
             }
+            g.Dispose();
 
             chkAng.Refresh();
         }
@@ -511,8 +512,10 @@ namespace LorroZa
             {
                 // Copies the map pixels under pbDebug into its background so the small box shows
                 // the chart. A failure here, such as Image not being a Bitmap, is ignored and the
-                // old background stays.
+                // old background stays; a replaced one is released.
+                Image imgOld = pbDebug.BackgroundImage;
                 pbDebug.BackgroundImage = (Image)((Bitmap)Image).Clone(new Rectangle(pbDebug.Location, pbDebug.Size), ((Bitmap)Image).PixelFormat);
+                if (imgOld != null) imgOld.Dispose();
             }
             catch
             {
