@@ -890,6 +890,14 @@ namespace LorroZa
             {
                 components.Dispose();
             }
+            // The bitmap and its graphics made on resize go with the control; UpdateGraph then
+            // draws nothing.
+            if (disposing && (myGraphics != null))
+            {
+                myGraphics.Dispose();
+                myGraphics = null;
+                pBox.Image.Dispose();
+            }
             base.Dispose(disposing);
         }
 
