@@ -269,17 +269,18 @@ namespace LorroZa
                 Int32 iWidth=60;
                 if (iLeft < iX1)
                     iLeft = iX1;
-                gr.DrawLine(new Pen(System.Drawing.Color.Green, 2), iX1, iY, iLeft,iY);
-                gr.DrawLine(new Pen(System.Drawing.Color.Green, 2), iLeft + iWidth,iY,iX2,iY);
+                using (Pen penBand = new Pen(System.Drawing.Color.Green, 2)) gr.DrawLine(penBand, iX1, iY, iLeft,iY);
+                using (Pen penBand = new Pen(System.Drawing.Color.Green, 2)) gr.DrawLine(penBand, iLeft + iWidth,iY,iX2,iY);
                 // Boxes are filled with a mostly opaque white so grid lines behind them do not
                 // hide the text.
                 for (Int32 i = 0; i < myAvg1List.Count; i++)
                 {
                     strText = " " + myAvg1List[i].YAvg.ToString(this.myStrFormat);
-                    myBrush = new System.Drawing.SolidBrush(this.myLabelList[i].ForeColor);
-                    gr.FillRectangle(new SolidBrush(Color.FromArgb(220, 255, 255, 255)), iLeft, iTop, iWidth, this.myFont.Height);
-                    gr.DrawRectangle(new Pen(System.Drawing.Color.Green), iLeft, iTop, iWidth, this.myFont.Height);
-                    gr.DrawString(strText, new Font(myFont,FontStyle.Bold), myBrush, new Point(iLeft, iTop));
+                    myBrush = new System.Drawing.SolidBrush(this.myPane.CurveList[i].Color);
+                    using (SolidBrush brBox = new SolidBrush(Color.FromArgb(220, 255, 255, 255))) gr.FillRectangle(brBox, iLeft, iTop, iWidth, this.myFont.Height);
+                    using (Pen penBox = new Pen(System.Drawing.Color.Green)) gr.DrawRectangle(penBox, iLeft, iTop, iWidth, this.myFont.Height);
+                    using (Font fntBold = new Font(myFont,FontStyle.Bold)) gr.DrawString(strText, fntBold, myBrush, new Point(iLeft, iTop));
+                    myBrush.Dispose();
                     iTop += this.myFont.Height;
 
                 }
@@ -312,15 +313,16 @@ namespace LorroZa
                 Int32 iWidth=60;
                 if (iLeft < iX1)
                     iLeft = iX1;
-                gr.DrawLine(new Pen(System.Drawing.Color.Red, 2), iX1, iY, iLeft,iY);
-                gr.DrawLine(new Pen(System.Drawing.Color.Red, 2), iLeft + iWidth,iY,iX2,iY);
+                using (Pen penBand = new Pen(System.Drawing.Color.Red, 2)) gr.DrawLine(penBand, iX1, iY, iLeft,iY);
+                using (Pen penBand = new Pen(System.Drawing.Color.Red, 2)) gr.DrawLine(penBand, iLeft + iWidth,iY,iX2,iY);
                 for (Int32 i = 0; i < myAvg2List.Count; i++)
                 {
                     strText = " " + myAvg2List[i].YAvg.ToString(this.myStrFormat);
-                    myBrush = new System.Drawing.SolidBrush(this.myLabelList[i].ForeColor);
-                    gr.FillRectangle(new SolidBrush(Color.FromArgb(220, 255, 255, 255)), iLeft, iTop, iWidth, this.myFont.Height);
-                    gr.DrawRectangle(new Pen(System.Drawing.Color.Red), iLeft, iTop, iWidth, this.myFont.Height);
-                    gr.DrawString(strText, new Font(myFont,FontStyle.Bold), myBrush, new Point(iLeft, iTop));
+                    myBrush = new System.Drawing.SolidBrush(this.myPane.CurveList[i].Color);
+                    using (SolidBrush brBox = new SolidBrush(Color.FromArgb(220, 255, 255, 255))) gr.FillRectangle(brBox, iLeft, iTop, iWidth, this.myFont.Height);
+                    using (Pen penBox = new Pen(System.Drawing.Color.Red)) gr.DrawRectangle(penBox, iLeft, iTop, iWidth, this.myFont.Height);
+                    using (Font fntBold = new Font(myFont,FontStyle.Bold)) gr.DrawString(strText, fntBold, myBrush, new Point(iLeft, iTop));
+                    myBrush.Dispose();
                     iTop += this.myFont.Height;
                 }
             }
@@ -399,7 +401,10 @@ namespace LorroZa
                 for (Int32 i = 0; i < myViewList.Count; i++)
                 {
                     strText = " " + myViewList[i].YVal.ToString(this.myStrFormat);
-                    gr.DrawString(strText, new Font(myFont, FontStyle.Bold), new SolidBrush(this.myLabelList[i].ForeColor), new PointF(pRect.Right, pRect.Top + iY));
+                    // The curve keeps the channel's colour while its label is highlighted.
+                    using (Font fntBold = new Font(myFont, FontStyle.Bold))
+                    using (SolidBrush brText = new SolidBrush(this.myPane.CurveList[i].Color))
+                        gr.DrawString(strText, fntBold, brText, new PointF(pRect.Right, pRect.Top + iY));
                     iY += this.myFont.Height;
                 }
                 // The average text and average line are drawn only for a single channel; with
@@ -413,7 +418,7 @@ namespace LorroZa
                 {
                     Double XMouse = this.myPane.XAxis.Scale.ReverseTransform(this.myMouseX);
                     iY = myTopAvg;
-                    gr.DrawLine(new Pen(System.Drawing.Color.Blue), myMouseX, pRect.Top, myMouseX, pRect.Bottom);
+                    using (Pen penMouse = new Pen(System.Drawing.Color.Blue)) gr.DrawLine(penMouse, myMouseX, pRect.Top, myMouseX, pRect.Bottom);
                     String strY;                    
                     // The horizontal cross-hair follows the curve only with one channel, since
                     // several curves have no common Y at the mouse.
@@ -427,7 +432,7 @@ namespace LorroZa
                                 PlotY = pRect.Top;
                             if (PlotY > pRect.Bottom)
                                 PlotY = pRect.Bottom;
-                            gr.DrawLine(new Pen(System.Drawing.Color.Blue), pRect.Left, PlotY, pRect.Right, PlotY);
+                            using (Pen penMouse = new Pen(System.Drawing.Color.Blue)) gr.DrawLine(penMouse, pRect.Left, PlotY, pRect.Right, PlotY);
                         }
                     }                    
                     for (Int32 i = 0; i < myViewList.Count; i++)
@@ -445,7 +450,7 @@ namespace LorroZa
                         // The read-outs start one row under myTopAvg, so they sit below the
                         // average row and do not cover it.
                         iY += this.myFont.Height;
-                        gr.DrawString(strY, myFont, new SolidBrush(this.myLabelList[i].ForeColor), new PointF(pRect.Right, pRect.Top + iY));
+                        using (SolidBrush brText = new SolidBrush(this.myPane.CurveList[i].Color)) gr.DrawString(strY, myFont, brText, new PointF(pRect.Right, pRect.Top + iY));
                     }
                 }
                 else if (myViewList.Count == 1)
@@ -467,7 +472,7 @@ namespace LorroZa
                             PlotY = pRect.Top;
                         if (PlotY > pRect.Bottom)
                             PlotY = pRect.Bottom;
-                        gr.DrawLine(new Pen(System.Drawing.Color.DarkRed), pRect.Left, PlotY, pRect.Right, PlotY);
+                        using (Pen penAvg = new Pen(System.Drawing.Color.DarkRed)) gr.DrawLine(penAvg, pRect.Left, PlotY, pRect.Right, PlotY);
                     }
 
                 }                
@@ -677,6 +682,7 @@ namespace LorroZa
                 base.LoadProperties();
                 InitAttributes();                
             }
+            myFrm.Form.Dispose();
         }
         /// <summary>
         /// Only the primary channel is exposed; InitAttributes always creates it, so index 0 exists
