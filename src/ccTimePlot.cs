@@ -308,8 +308,8 @@ public class ccTimePlot : ccGraph {
 		int t = 60;
 		// Strings shorter than 4 characters get a half-width box.
 		if (str.Length < 4) t = 30;
-		gr.FillRectangle(new SolidBrush(Color.FromArgb(200, 255, 255, 255)), iX, iY, t, Font.Height);
-		gr.DrawRectangle(new Pen(br), iX, iY, t, Font.Height);
+		using (SolidBrush brBox = new SolidBrush(Color.FromArgb(200, 255, 255, 255))) gr.FillRectangle(brBox, iX, iY, t, Font.Height);
+		using (Pen penBox = new Pen(br)) gr.DrawRectangle(penBox, iX, iY, t, Font.Height);
 		gr.DrawString(str, Font, br, new PointF(iX, iY));
 	}
 

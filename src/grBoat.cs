@@ -188,6 +188,7 @@ namespace LorroZa
             // The minimum drawn length follows the item scale: scale 2 gives 60 pixels.
             myGrMinLen = 30 * GRScale;
             // Hull fill at half the fill colour's alpha, used under extra polygons.
+            myVertBrush.Dispose();
             myVertBrush = new SolidBrush(Color.FromArgb(GRFillColor.A / 2, GRFillColor.R, GRFillColor.G, GRFillColor.B));
             myTrackPen.Color = GRFillColor;
         }
@@ -348,7 +349,7 @@ namespace LorroZa
             {
                 // The label is turned back by the whole rotation so its text stays upright.
                 GRParent.RotateAt(-GRParent.Ang0 - BoatAngLoc, GRX1, GRY1 - myGrLength);
-                gr.DrawString(myGrBS, GRParent.Font, new SolidBrush(GRColor), GRX1 + myGrBsX, GRY1 - myGrLength - myGrBsY);
+                using (SolidBrush brText = new SolidBrush(GRColor)) gr.DrawString(myGrBS, GRParent.Font, brText, GRX1 + myGrBsX, GRY1 - myGrLength - myGrBsY);
                 GRParent.InvertRotateAt(-GRParent.Ang0 - BoatAngLoc, GRX1, GRY1 - myGrLength);
             }
 

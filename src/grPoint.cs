@@ -95,11 +95,12 @@ namespace LorroZa
 				// Counter-rotates about the point so the label stays upright. It is undone before
 				// the circle is drawn.
 				GRParent.RotateAt(-GRParent.Ang0, GRX1, GRY1);
-				gr.DrawString(myVal,
-					GRParent.Font,
-					new SolidBrush(GRColor),
-					GRX1 + myGrRad,
-					GRY1 - myGrRad);
+				using (SolidBrush brText = new SolidBrush(GRColor))
+					gr.DrawString(myVal,
+						GRParent.Font,
+						brText,
+						GRX1 + myGrRad,
+						GRY1 - myGrRad);
 				GRParent.InvertRotateAt(-GRParent.Ang0, GRX1, GRY1);
 			}
 

@@ -72,7 +72,7 @@ namespace LorroZa
             // InvertRotateAt using the same angle and point after drawing.
             GRParent.RotateAt(-GRParent.Ang0, GRX1, GRY1);
             // DrawString places the top-left corner of the text at the anchor (GRX1, GRY1).
-            gr.DrawString(myValue, this.GRParent.Font, new System.Drawing.SolidBrush(GRColor), GRX1, GRY1);
+            using (System.Drawing.SolidBrush brText = new System.Drawing.SolidBrush(GRColor)) gr.DrawString(myValue, this.GRParent.Font, brText, GRX1, GRY1);
             GRParent.InvertRotateAt(-GRParent.Ang0, GRX1, GRY1);
         }
     }
