@@ -146,7 +146,7 @@ namespace LorroZa
 			try
 			{
 				myTCPClient = new TcpClient();
-				myTCPClient.Connect(IPAddress.Parse(myRemoteIp), iSendPort);
+				myTCPClient.Connect(myRemoteIp, iSendPort);
 				myTCPStream = myTCPClient.GetStream();
 				myTCPStream.WriteTimeout = 5000;
 				myTCPStream.ReadTimeout = 5000;		
@@ -194,13 +194,14 @@ namespace LorroZa
 			try
 			{
 				myTCPClient = new TcpClient();
-				myTCPClient.Connect(IPAddress.Parse(myRemoteIp), iSendPort);
+				myTCPClient.Connect(myRemoteIp, iSendPort);
 				myTCPStream = myTCPClient.GetStream();
 				myState = CommState.Reconnecting;
 				myTCPTimer.Enabled = true;
 			}
 			catch (SocketException SErr)
 			{
+				try { myTCPClient.Close();  } catch { }	
 				myTCPClient = null; 
 				myTCPStream = null;
 				myState = CommState.Lost;

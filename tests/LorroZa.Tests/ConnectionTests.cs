@@ -94,5 +94,16 @@ namespace LorroZa.Tests
                 }
             });
         }
+
+        [Fact]
+        public void ConnectsOverOldTcpByHostName()
+        {
+            using (new StandIn())
+                Ui.Run(() =>
+                {
+                    frmMain main = Ui.Start("<Local OldTCP=\"1\"><TCP _IP=\"localhost\" _Port=\"50017\" _Pass=\"Velnonor\"/><UDP _Port=\"55055\"/></Local>");
+                    Assert.True(Ui.Pump(() => main.Text == "LorroZa - Connected to localhost"));
+                });
+        }
     }
 }
