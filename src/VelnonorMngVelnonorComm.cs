@@ -349,7 +349,7 @@ namespace LorroZa
 		{
 			uPos += MyRecvWinOff;
 			if (uPos >= UDP_CLIENT_WINSIZE) uPos -= UDP_CLIENT_WINSIZE; 
-			return  MyRecvWinStr[uPos].Length > 0;
+			return  (MyRecvWinStr[uPos].Length > 0)||(MyRecvWinEnd[uPos]);
 		}
 
 
@@ -613,7 +613,7 @@ namespace LorroZa
 			strRet = "";
 			strName = "";
 			strCode = "";
-			if (myRecvBuff[0] != '#')
+			if ((myRecvBuff.Length == 0)||(myRecvBuff[0] != '#'))
 			{
 				strRet = myRecvBuff;
 				myRecvBuff = "";
@@ -834,7 +834,7 @@ namespace LorroZa
 
 				uNum2 += MyRecvWinOff;
 				if (uNum2 >= UDP_CLIENT_WINSIZE) uNum2 -= UDP_CLIENT_WINSIZE;
-				if (MyRecvWinStr[uNum2].Length == 0)
+				if ((MyRecvWinStr[uNum2].Length == 0)&&(!MyRecvWinEnd[uNum2]))
 				{
 					if (uNum2 == MyRecvWinOff)
 					{
@@ -860,7 +860,7 @@ namespace LorroZa
 						MyRecvWinOff++;
 						if (MyRecvWinOff == UDP_CLIENT_WINSIZE) MyRecvWinOff = 0;
 
-						while (MyRecvWinStr[MyRecvWinOff].Length > 0)
+						while ((MyRecvWinStr[MyRecvWinOff].Length > 0)||(MyRecvWinEnd[MyRecvWinOff]))
 						{
 							myRecvBuff += MyRecvWinStr[MyRecvWinOff];
 							MyRecvWinStr[MyRecvWinOff] = "";
@@ -875,6 +875,7 @@ namespace LorroZa
 								}
 								myRecvBuff = "";
 							}
+							MyRecvWinEnd[MyRecvWinOff] = false;
 							MyRecvFirst++;
 							MyRecvWinOff++;
 							if (MyRecvWinOff == UDP_CLIENT_WINSIZE) MyRecvWinOff = 0;

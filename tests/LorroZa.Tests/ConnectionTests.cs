@@ -1,3 +1,7 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Windows.Forms;
 using LorroZa;
 using Xunit;
@@ -104,6 +108,65 @@ namespace LorroZa.Tests
                     frmMain main = Ui.Start("<Local OldTCP=\"1\"><TCP _IP=\"localhost\" _Port=\"50017\" _Pass=\"Velnonor\"/><UDP _Port=\"55055\"/></Local>");
                     Assert.True(Ui.Pump(() => main.Text == "LorroZa - Connected to localhost"));
                 });
+        }
+
+        [Fact]
+        public void UdpRepliesEndingInAnEmptyFrameAreTaken()
+        {
+            using (UdpServer server = new UdpServer())
+                Ui.Run(() =>
+                {
+                    frmMain main = Ui.Start();
+                    Assert.True(server.Receive("H,"));
+                    server.Send("H,Connected to: 127.0.0.1");
+                    server.Send("C,0,1,");
+                    server.Send("C,2,1,");
+                    server.Send("C,1,1,ACK");
+                    server.Send("C,3,1,ACK 0 0 1 1");
+                    Assert.True(Ui.Connected(main));
+                });
+        }
+
+        /// <summary>
+        /// The server's end of the framed UDP link, played on the server's port, for frames the
+        /// stand-in does not send.
+        /// </summary>
+        sealed class UdpServer : IDisposable
+        {
+            readonly UdpClient myUdp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 50017));
+            IPEndPoint myClient;
+
+            public void Send(string strPayload)
+            {
+                byte[] b = Encoding.ASCII.GetBytes("$50017," + strPayload + "*HH\0");
+                byte x = 0;
+                for (int i = 1; i < b.Length - 4; i++) x ^= b[i];
+                Encoding.ASCII.GetBytes(x.ToString("X2")).CopyTo(b, b.Length - 3);
+                myUdp.Send(b, b.Length, myClient);
+            }
+
+            /// <summary>
+            /// Pumps the window until the client sends a frame whose payload starts with strStart.
+            /// </summary>
+            public bool Receive(string strStart, int ms = 15000)
+            {
+                bool bFound = false;
+                Ui.Pump(() =>
+                {
+                    while (!bFound && myUdp.Available > 0)
+                    {
+                        string s = Encoding.ASCII.GetString(myUdp.Receive(ref myClient));
+                        bFound = s.Substring(s.IndexOf(',') + 1).StartsWith(strStart);
+                    }
+                    return bFound;
+                }, ms);
+                return bFound;
+            }
+
+            public void Dispose()
+            {
+                myUdp.Close();
+            }
         }
     }
 }
