@@ -1007,7 +1007,7 @@ namespace LorroZa
 						if (ni >= UDP_CLIENT_WINSIZE) ni -= UDP_CLIENT_WINSIZE; 
 					}
 
-					if (ni < MySendWinLen)
+					if (uNum2 < MySendWinLen)
 					{
 						Byte[] bFrame = System.Text.Encoding.ASCII.GetBytes(MySendWinStr[ni]);
 						CreateCheckUDP(ref bFrame);

@@ -127,6 +127,25 @@ namespace LorroZa.Tests
                 });
         }
 
+        [Fact]
+        public void UdpOutOfRangeReplyResendsThePendingFrame()
+        {
+            using (UdpServer server = new UdpServer())
+                Ui.Run(() =>
+                {
+                    Ui.Start();
+                    Assert.True(server.Receive("H,"));
+                    server.Send("H,Connected to: 127.0.0.1");
+                    Assert.True(server.Receive("C,0,"));
+                    server.Send("A,0");
+                    Assert.True(server.Receive("C,1,"));
+                    server.Send("A,1");
+                    Assert.True(server.Receive("C,2,"));
+                    server.Send("O,2");
+                    Assert.True(server.Receive("C,2,", 2500));
+                });
+        }
+
         /// <summary>
         /// The server's end of the framed UDP link, played on the server's port, for frames the
         /// stand-in does not send.
