@@ -1118,7 +1118,7 @@ namespace LorroZa
 						FMng.OnWaiting(myPingWait);
 						if (myPingCount2 < 10) SendPing();
 					}
-					if (myPingCount2 > 19)
+					if (myPingCount2 > 9)
 					{
 						if (myPingCount2 == 10 && !myFrmWait2.Visible)
 							myFrmWait2.ShowDialog();
