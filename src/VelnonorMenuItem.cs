@@ -87,6 +87,7 @@ namespace LorroZa
 				{
 					ToolStripSeparator mSep = new ToolStripSeparator();
 					myMenuItem.DropDownItems.Add(mSep);
+					fmNew.MenuItem.Tag = mSep;
 				}
 				else myMenuItem.DropDownItems.Add(fmNew.MenuItem);
 			}
@@ -111,6 +112,7 @@ namespace LorroZa
 				{
 					ToolStripSeparator mSep = new ToolStripSeparator();
 					myMenuItem.DropDownItems.Insert(iPos, mSep);
+					fmNew.MenuItem.Tag = mSep;
 				}
 				else
 				{
@@ -135,8 +137,11 @@ namespace LorroZa
 				// Failures here are ignored so that base.Delete always runs.
 				try
 				{
-                    if (ItemParent.GetType() == typeof(VelnonorMenuItem)) 
-                        ((VelnonorMenuItem)ItemParent).MenuItem.DropDownItems.Remove(myMenuItem);
+                    // The entry is the separator made for a "-" child, and it is removed from where
+                    // it sits: a child of the root has its entry in the main window's top menu.
+                    ToolStripItem tsEntry = (myMenuItem.Tag as ToolStripSeparator) ?? (ToolStripItem)myMenuItem;
+                    if (ItemParent.GetType() == typeof(VelnonorMenuItem) && tsEntry.Owner != null) 
+                        tsEntry.Owner.Items.Remove(tsEntry);
 				}
 				catch{}
 			}
@@ -159,6 +164,8 @@ namespace LorroZa
 		{
 			for (int iI=0; iI < parentNode.ChildNodes.Count; iI++)
 			{
+				// Comments and text have no attributes and no children to search.
+				if (parentNode.ChildNodes[iI].Attributes == null) continue;
 				XmlAttribute xaType = parentNode.ChildNodes[iI].Attributes["VelnonorType"];
 				if (xaType != null) 
 				{
