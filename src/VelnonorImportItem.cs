@@ -31,9 +31,11 @@ namespace LorroZa
       try
       {
         FileStream fsFile = File.Open(sFilename, FileMode.Open, FileAccess.Read);
-        StreamReader swFile = new StreamReader(fsFile);
-        swFile.Read(cPList, 0, 650000);
-        swFile.Close();
+        using (StreamReader swFile = new StreamReader(fsFile))
+        {
+          swFile.Read(cPList, 0, 650000);
+          swFile.Close();
+        }
       }
       catch (Exception e)
       {
@@ -83,9 +85,11 @@ namespace LorroZa
         }
 
         FileStream fsFile = File.Open(sFilename, FileMode.Create, FileAccess.Write);
-        StreamWriter swFile = new StreamWriter(fsFile);
-        swFile.Write(strImport);
-        swFile.Close();
+        using (StreamWriter swFile = new StreamWriter(fsFile))
+        {
+          swFile.Write(strImport);
+          swFile.Close();
+        }
 
         System.Windows.Forms.MessageBox.Show(myObjectName + " saved!");
       }
