@@ -70,11 +70,10 @@ namespace LorroZa
         public override void UpdateItem(VelnonorItem newSerial)
         {
             base.UpdateItem(newSerial);
-            // All three attributes are written even when their controls are hidden, using whatever
-            // text those controls hold.
-            newSerial.SetAttribute("_ReadTimeOut", txtReadTimeout.Text);
-            newSerial.SetAttribute("_WriteTimeOut", txtWriteTimeout.Text);
-            newSerial.SetAttribute("InStream", cmbInputStream.Text);
+            // Only the attributes InitAttr loaded are written; a hidden control keeps what is stored.
+            if (txtReadTimeout.Visible) newSerial.SetAttribute("_ReadTimeOut", txtReadTimeout.Text);
+            if (txtWriteTimeout.Visible) newSerial.SetAttribute("_WriteTimeOut", txtWriteTimeout.Text);
+            if (cmbInputStream.Visible) newSerial.SetAttribute("InStream", cmbInputStream.Text);
         }
 
         public override bool IsCorrect()

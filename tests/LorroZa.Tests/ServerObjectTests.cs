@@ -118,6 +118,17 @@ namespace LorroZa.Tests
                     Get<ComboBox>(Editor(serial), "cmbBaudRate").SelectedItem = "9600";
                     Btn(serial, "OK").PerformClick();
                     Assert.Equal("9600", Get<ComboBox>(Editor(Open(main, "ucSerial", "SerialStream1")), "cmbBaudRate").Text);
+
+                    // An output-only stream's editor hides the read timeout and keeps what is stored there.
+                    VelnonorItem fiOut = new VelnonorItem("SpSerialStreamOut", "SerialOut1", new VelnonorItem("SpSerialMng", "Serials", main.FMng));
+                    foreach (string s in new[] { "_ComName=/dev/ttyS1", "_BaudRate=4800", "_ByteSize=8", "_Parity=NO", "_StopBits=1", "_ReadTimeOut=500", "_WriteTimeOut=500" })
+                        fiOut.SetAttribute(s.Split('=')[0], s.Split('=')[1]);
+                    fiOut.SendChanges();
+                    ucLog output = Open(main, "ucSerial", "SerialOut1");
+                    Get<Control>(Editor(output), "txtWriteTimeout").Text = "600";
+                    Btn(output, "OK").PerformClick();
+                    VelnonorItem fiSaved = Get<VelnonorItem>(Open(main, "ucSerial", "SerialOut1"), "myItem");
+                    Assert.Equal(new[] { "500", "600" }, new[] { fiSaved.GetAttribute("_ReadTimeOut"), fiSaved.GetAttribute("_WriteTimeOut") });
                     main.FMng.OnDisconnect();
                 });
         }
