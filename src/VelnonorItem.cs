@@ -138,12 +138,11 @@ namespace LorroZa
         }
 
         /// <summary>
-        /// The finalizer runs Delete, which unregisters the item from FMng and its parent; copies
-        /// keep their shared children because Clear skips them.
+        /// The finalizer does not run Delete: an item that is collected is in no list any more,
+        /// and Delete works on the lists and windows of the UI thread.
         /// </summary>
         ~VelnonorItem()
         {
-            Delete();
         }
 
         // check newName to be Xml Name compatible

@@ -42,6 +42,14 @@ namespace LorroZa.Tests
                     Assert.True(Ui.Connected(main));
                     Assert.True(Ui.Pump(() => Child(main, "Logs") != null && Child(main, "Networks") != null));
                     Assert.Equal(1, Ui.Item(main.VelnonorMenu, "Setup") is ToolStripMenuItem setup ? setup.DropDownItems.Cast<ToolStripItem>().Count(i => i.Name == "Logs") : 0);
+
+                    // A closed window, collected later, leaves the tab of the one opened again under its name.
+                    Child(main, "Logs").Close();
+                    Ui.Item(main.VelnonorMenu, "Logs").PerformClick();
+                    System.GC.Collect();
+                    System.GC.WaitForPendingFinalizers();
+                    Ui.Wait(200);
+                    Assert.NotNull(main.FMng.TabWindows["Logs"]);
                     main.FMng.OnDisconnect();
                 });
         }
