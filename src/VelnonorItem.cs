@@ -159,23 +159,20 @@ namespace LorroZa
                     newName = newName.Insert(0, "_");
                     if (FMng != null) FMng.StatusMsg(newName, "A name cannot start with a number");
                 }
-                else
+                // replace all Invalid chars in names with '_' to avoid Xml Expection
+                for (int i = 0; i < newName.Length; i++)
                 {
-                    // replace all Invalid chars in names with '_' to avoid Xml Expection
-                    for (int i = 0; i < newName.Length; i++)
+                    if (!(newName[i] == '-' || newName[i] == '_' ||
+                        (newName[i] >= '0' && newName[i] <= '9') ||
+                        (newName[i] >= 'A' && newName[i] <= 'Z') ||
+                        (newName[i] >= 'a' && newName[i] <= 'z')))
                     {
-                        if (!(newName[i] == '-' || newName[i] == '_' ||
-                            (newName[i] >= '0' && newName[i] <= '9') ||
-                            (newName[i] >= 'A' && newName[i] <= 'Z') ||
-                            (newName[i] >= 'a' && newName[i] <= 'z')))
-                        {
-                            if (FMng != null) FMng.StatusMsg(newName, "Invalid char:" + newName[i]);
-                            // Replace swaps every copy of the bad char at once, so later copies
-                            // are already '_' when the loop reaches them; the string length never
-                            // changes, so i stays valid. Example: "a b c" gives "a_b_c" with one
-                            // status message.
-                            newName = newName.Replace(newName[i], '_');
-                        }
+                        if (FMng != null) FMng.StatusMsg(newName, "Invalid char:" + newName[i]);
+                        // Replace swaps every copy of the bad char at once, so later copies
+                        // are already '_' when the loop reaches them; the string length never
+                        // changes, so i stays valid. Example: "a b c" gives "a_b_c" with one
+                        // status message.
+                        newName = newName.Replace(newName[i], '_');
                     }
                 }
             }

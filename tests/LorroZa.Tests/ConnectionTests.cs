@@ -61,6 +61,17 @@ namespace LorroZa.Tests
                     Assert.Equal("1", main.FMng.Profiles["Local"].GetAttribute("OldTCP"));
                     Assert.Contains("OldTCP=\"1\"", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "LorroZa.xml")));
                     main.FMng.OnDisconnect();
+
+                    // A new profile whose name starts with a digit and holds a space is saved under a name XML takes.
+                    ff = new VelnonorForm("ucConnect", "Connect", main.FMng);
+                    ff.Form.Show();
+                    foreach (Control c in ff.UC.Controls)
+                        if (c is ComboBox) c.Text = "2 boat";
+                    foreach (Control c in ff.UC.Controls)
+                        if (c is Button) ((Button)c).PerformClick();
+                    Assert.True(Ui.Connected(main));
+                    Assert.Contains("<_2_boat ", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "LorroZa.xml")));
+                    main.FMng.OnDisconnect();
                 });
         }
 
