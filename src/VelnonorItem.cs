@@ -272,9 +272,10 @@ namespace LorroZa
             {
                 if (pNode.ChildNodes[i].Name != "#comment")
                 {
-                    // A child element with text becomes an attribute of this item; an element with
-                    // no text becomes a child item, built by the manager when there is one.
-                    if (pNode.ChildNodes[i].InnerText != "")
+                    // A child element with text alone becomes an attribute of this item; an element
+                    // with no text or with elements of its own becomes a child item, built by the
+                    // manager when there is one.
+                    if (pNode.ChildNodes[i].InnerText != "" && pNode.ChildNodes[i].SelectSingleNode("*") == null)
                         SetAttribute(pNode.ChildNodes[i].Name, pNode.ChildNodes[i].InnerText);
                     else
                     {

@@ -31,7 +31,8 @@ namespace LorroZa.Tests
             using (new StandIn())
                 Ui.Run(() =>
                 {
-                    frmMain main = Ui.Start();
+                    // The profile's TCP settings written as elements of their own.
+                    frmMain main = Ui.Start("<Local OldTCP=\"0\"><TCP><_IP>127.0.0.1</_IP><_Port>50017</_Port><_Pass>Velnonor</_Pass></TCP><UDP _Port=\"55055\"/></Local>");
                     Assert.True(Ui.Connected(main));
                     Assert.Equal("55055", Ui.Item(main.statusStrip1, "UDPLabel").Text);
                     Assert.Equal("127.0.0.1:50017", Ui.Item(main.statusStrip1, "TCPLabel").Text);
