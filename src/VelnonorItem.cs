@@ -133,7 +133,6 @@ namespace LorroZa
                     FMng.StatusMsg(ItemName, e.Message);
                 }
             }
-            // Set again because NewXmlItem with a null parent resets myFMng to null.
             myFMng = newFMng;
         }
 
@@ -242,8 +241,8 @@ namespace LorroZa
             }
             else
             {
+                // A root keeps the manager its constructor gave, so its children are built by it.
                 myParent = null;
-                myFMng = null;
             }
             if (pNode.Name == "#comment") return;  // no childs for comments
 
