@@ -127,6 +127,9 @@ namespace LorroZa
                 if (e is System.IO.FileNotFoundException && strFileName != "")
                 {
                     doc.Save(strFileName);
+                    // Loaded back, so the document knows its file and SaveXmlToFile can find it.
+                    doc.Load(strFileName);
+                    myXmlNode = doc.DocumentElement;
                 }
                 else
                 {
