@@ -821,7 +821,7 @@ namespace LorroZa
                     parent = myParent.XmlNode;
                     if (parent != null)
                     {
-                        parent.AppendChild(myXmlNode);
+                        parent.AppendChild(myNewNode);
                     }
                     else doc.ReplaceChild(myNewNode, myXmlNode);
                 }
