@@ -86,6 +86,10 @@ namespace LorroZa
             myIsCopy = false;
             myParent = newParent;
             myFMng = newParent.myFMng;
+            // An empty view first, so an item whose response does not parse still has one.
+            myName = new ListViewItem();
+            myType = new ListViewItem.ListViewSubItem();
+            myName.SubItems.Add(myType);
             LoadXmlStream(strVelnonorResponse);
         }
 
@@ -204,9 +208,8 @@ namespace LorroZa
                 // Tabs and NUL characters are removed before parsing; XmlDocument.LoadXml rejects
                 // a NUL, and a reply of only "a\nVELNONOR x" is reduced to "a".
                 doc.LoadXml(strVelnonorResponse);
-                // ChildNodes[1] assumes the parsed text starts with a declaration, so the element
-                // comes second; a reply with no declaration makes this index miss the element.
-                NewXmlItem(doc.ChildNodes[1], myParent, true);
+                // The element is taken whether or not the reply starts with a declaration.
+                NewXmlItem(doc.DocumentElement, myParent, true);
             }
             catch (Exception e)
             {
