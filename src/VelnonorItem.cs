@@ -430,9 +430,8 @@ namespace LorroZa
                     do
                     {
                         i++;
-                        // The new item goes at the position of the matching sibling, so it lands
-                        // before that sibling.
-                        if (this[i] != null && strAfter == this[i].ItemName) return InsertChild(i, newItem);
+                        // The new item goes just after the matching sibling.
+                        if (this[i] != null && strAfter == this[i].ItemName) return InsertChild(i + 1, newItem);
                     }
                     while (i < Count);
                     return InsertChild(i, newItem);
