@@ -137,9 +137,8 @@ namespace LorroZa
 				}
 				
 				myItem.ItemName = myItemName;
-				// myItemName now holds the old name, so calling this a second time finds them
-				// unequal again and repeats the rename branch.
-				myItemName = oldName;
+				// myItemName takes the name as the item holds it, so a second call finds them equal.
+				myItemName = myItem.ItemName;
 				ret = 3; // Name changed
 			}
 			
