@@ -712,8 +712,8 @@ namespace LorroZa
             for (int i = 0; i < ss.Length; i++)
             {
                 // Only lines that start with a digit are taken as entries. Other lines, such as
-                // headers, are skipped.
-                if (Char.IsNumber(ss[i][0]))
+                // headers or the empty one after a closing newline, are skipped.
+                if (ss[i].Length > 0 && Char.IsNumber(ss[i][0]))
                 {
                     // This is a ls.dynlocal response
                     // Note: if the server name or VelnoNor/Misc types starts with #, it will show up in the ls.type list
@@ -821,7 +821,13 @@ namespace LorroZa
                         if (strDyn == "1")
                         {
                             strls = myFMng.DynLocals.ListAllChidlrenByType(strType);
+                            int iCount = menuItem.Count;
                             LoadLocalDynamicMenu(strls, (VelnonorMenuItem)menuItem[i], iPos);
+                            // The placeholder has given way to its entries (none, one or more),
+                            // so the loop goes on with the child that followed it.
+                            iPos += menuItem.Count - iCount + 1;
+                            i += menuItem.Count - iCount;
+                            continue;
                         }
                         else
                         {

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml;
 using LorroZa;
 using Xunit;
 
@@ -50,6 +51,25 @@ namespace LorroZa.Tests
                     System.GC.WaitForPendingFinalizers();
                     Ui.Wait(200);
                     Assert.NotNull(main.FMng.TabWindows["Logs"]);
+                    main.FMng.OnDisconnect();
+                });
+        }
+
+        [Fact]
+        public void DynamicMenusTakeEveryEntry()
+        {
+            using (new StandIn())
+                Ui.Run(() =>
+                {
+                    frmMain main = Ui.Start();
+                    // A local dynamic menu with no window of its type, before the server ones.
+                    XmlNode setup = main.FMng.Profiles.XmlNode.OwnerDocument.SelectSingleNode("/Root/Menu/Setup");
+                    setup.InnerXml = "<DashMenu Type=\"DynamicMenu\" VelnonorType=\"ucCustomForm\" DynLocals=\"1\"/>" + setup.InnerXml;
+                    Assert.True(Ui.Connected(main));
+                    Assert.True(Ui.Pump(() => Ui.Item(main.VelnonorMenu, "Networks") != null && Ui.Item(main.VelnonorMenu, "Logs") != null), "menu");
+                    // A reply that ends with a newline.
+                    main.FMng.DecodeResponse("Menu.NetMenu", "0\tTcpStream1\tSpNetworkMng\n7\tNet2\tSpNetworkMng\n");
+                    Assert.NotNull(Ui.Item(main.VelnonorMenu, "Net2"));
                     main.FMng.OnDisconnect();
                 });
         }
