@@ -258,11 +258,13 @@ namespace LorroZa
             if (index >= Items.Count) return;
             ListViewItem i = this.Items[index];
             // Runs the selection handler directly so mySelected and the colours are updated the
-            // same way as for a click, and then marks the row as selected.
+            // same way as for a click, and then, in single mode, marks the row as selected. In
+            // multiple mode the choice is shown by colours alone, as UpdateList shows it; marking
+            // the row would run the handler again and toggle the choice back off.
             ListViewItemSelectionChangedEventArgs e 
                 = new ListViewItemSelectionChangedEventArgs(i, index, true);
             VelnonorListView_IndexChanged(this, e);
-            this.Items[index].Selected = true;
+            if (!myIsMultiple) this.Items[index].Selected = true;
         }
         //----------------------------------------------------------------------
         // Property: FilterIndex

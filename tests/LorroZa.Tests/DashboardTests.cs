@@ -258,6 +258,15 @@ namespace LorroZa.Tests
                     string[] lines = File.ReadAllLines(Path.Combine(strDay, "List.txt"));
                     Assert.Equal(new[] { "BSP", "AWS", "TWS" }, lines[0].Split('\t'));
                     Assert.Equal(3, lines[1].Split('\t').Length);
+
+                    // A row chosen through SelectItem stays chosen.
+                    Answer(() => Menu(list, "Variables"), f =>
+                    {
+                        VelnonorListView v = All(f).OfType<VelnonorListView>().First();
+                        v.SelectItem(v.Items.Cast<ListViewItem>().ToList().FindIndex(i => i.Text == "AWA"));
+                        Click(f, "OK");
+                    });
+                    Assert.Equal(new[] { "BSP", "AWS", "TWS", "AWA" }, lv.Columns.Cast<ColumnHeader>().Select(c => c.Text));
                 });
         }
 
