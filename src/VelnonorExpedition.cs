@@ -114,16 +114,16 @@ namespace LorroZa
 					}
 
 
-					// One 17-byte buffer is reused for every name, and the whole buffer is decoded
-					// as ASCII. Trailing bytes, nulls included, become part of each list item's
-					// text.
+					// One 17-byte buffer is reused for every name, and it is decoded as ASCII up to
+					// the first null, so neither the padding nor what is left of a longer name
+					// before it becomes part of a list item's text.
 					byte[] name = new byte[17];
 					// Position i in myExpedList is the Expedition variable id. ExpedRead.OnTimer
 					// depends on this when it calls GetValue((Int16)i).
 					for (short i = 0; i < siTest; i++)
 					{
 						myGetExpVarName(i, name);
-						myExpedList.AddChild(new VelnonorItem("#comment", Encoding.ASCII.GetString(name), myExpedList));
+						myExpedList.AddChild(new VelnonorItem("#comment", Encoding.ASCII.GetString(name).Split('\0')[0], myExpedList));
 					}
 
 					// This is set only after every required export has been bound and the names

@@ -68,6 +68,8 @@ namespace LorroZa.Tests
                 Ui.Run(() =>
                 {
                     frmMain main = Start("<ExpedWrite _DisableGps=\"1\" _MOBVar=\"MOB\"/>");
+                    // The slots take Expedition's names, a short one after a longer one included.
+                    Assert.Equal(new[] { "Var004", "TWS" }, new[] { main.FMng.Expedition.List[4].ItemName, main.FMng.Expedition.List[5].ItemName });
                     SetExpVar(48, -1, 0);
                     SetExpVar(205, 0, 0);
                     Link(main, "ExpedWriteMenuItem", 5, "TWS", 48, "Lat");
