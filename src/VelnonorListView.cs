@@ -34,6 +34,7 @@ namespace LorroZa
             myTitles = new List<string>();
             myOnClick = false;
             myIsMultiple = false;
+            myStartWidth = ClientRectangle.Width;
         }
         public VelnonorListView()
         {
@@ -47,6 +48,7 @@ namespace LorroZa
             myTitles = new List<string>();
             myOnClick = false;
             myIsMultiple = false;
+            myStartWidth = ClientRectangle.Width;
         }
         //----------------------------------------------------------------------
         // Method: SetVelnonorItem
@@ -58,9 +60,10 @@ namespace LorroZa
             mySortIndex = 0;
             mySizeList = new List<int>();
             mySelected = new List<int>();
+            myTitles = new List<string>();
             myOnClick = false;
             // The width at this moment is the base for ForceColumnsResize; Clear removes the
-            // columns, but myTitles is not cleared here.
+            // columns, whose sizes and titles are dropped above with them.
             myStartWidth = ClientRectangle.Width;
             this.Columns.Clear();
         }
@@ -450,10 +453,12 @@ namespace LorroZa
         {
             int newWidth = ClientRectangle.Width;
             // Widths scale by the ratio of the current width to the width taken in
-            // SetVelnonorItem; for example a 600 wide start and a 900 wide view turn a 100 wide
-            // column into 150.
+            // SetVelnonorItem or the constructor; for example a 600 wide start and a 900 wide view
+            // turn a 100 wide column into 150. Each column takes the size of the title it shows,
+            // which a header click has moved as in VelnonorListView_ColumnClick.
             float factor = newWidth / ((float)myStartWidth);
-            for (int i = 0; i < Columns.Count; i++) Columns[i].Width = (int)(mySizeList[i] * factor);
+            for (int i = 0; i < Columns.Count; i++)
+                Columns[i].Width = (int)(mySizeList[i == 0 ? mySortIndex : (i > mySortIndex ? i : i - 1)] * factor);
         }
 
         //----------------------------------------------------------------------
