@@ -531,6 +531,10 @@ namespace LorroZa
 						FMng.FComm.SendCommand(ItemName, "Stop", "VELNONOR.0." + strRName + ".stop");
 						FMng.FComm.SendCommand(ItemName, "Del", "VELNONOR.0.del " + strRName);
 						myUnsafeUdp.CountFrame = 0;
+						// The socket is made again when the exchanger is switched on.
+						if (myUdpClient != null)
+							myUdpClient.Close();
+						myUdpClient = null;
 					}
 				}
 				catch (Exception ex)
