@@ -1037,8 +1037,9 @@ namespace LorroZa
 
         public void CloseForm(string formTitle)
         {
-            // This closes every form with a matching title, not only the first one.
-            for (int i = 0; i < myForms.Count; i++)
+            // This closes every form with a matching title, not only the first one. Closing a
+            // form removes it from myForms, so the list is walked from its end.
+            for (int i = myForms.Count - 1; i >= 0; i--)
             {
                 if (((VelnonorForm)myForms[i]).Form.Text == formTitle)
                     ((VelnonorForm)myForms[i]).Form.Close();
