@@ -515,8 +515,8 @@ namespace LorroZa
                 case 2: strValue = UpdateClockSec(varValue); break;
                 default: strValue = UpdateNormal(varValue,varItem.GetAttribute("VarDecimals")); break;
             }
-            // If the target row does not exist, the value is dropped.
-            if (iLine < lv1.Items.Count) 
+            // If no row is open or the target row does not exist, the value is dropped.
+            if (iLine > -1 && iLine < lv1.Items.Count) 
                 lv1.Items[iLine].SubItems[iCol].Text = strValue;
         }
 
@@ -592,6 +592,8 @@ namespace LorroZa
 
             if (FMng.ChooseLog(FMng.VelnonorVars, logAux, strHeaders, iCol) == DialogResult.OK)
             {                
+                // The open row is stored while its cells are still there.
+                SaveEvents();
                 lv1.Items.Clear();
                 lv1.Columns.Clear();
                 myVelnonorVars.Clear();
@@ -709,6 +711,7 @@ namespace LorroZa
                 else
                 {
                     bool fLocal = oldItem.GetAttribute("VarLocal") == "1";
+                    oldItem.ItemType = "VelnonorVar";
                     myVelnonorVars.InsertChild(e.Column, FMng.GetVariable(oldItem.GetAttribute("VarName"), fLocal));
                 }
                 lv1.Columns[e.Column].Text = oldItem.GetAttribute("VarAlias");

@@ -19,9 +19,9 @@ namespace LorroZa.Tests
         static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
 
         /// <summary>
-        /// The main window, with a menu that lists the DynLocals window "Board".
+        /// The main window, with a menu that lists the DynLocals window "Board"; strMore adds widgets to it.
         /// </summary>
-        static frmMain Start()
+        static frmMain Start(string strMore = "")
         {
             string strLabel = " Type='ccLabelVar' Frequency='10' Width='60' Height='18' ";
             File.WriteAllText(Path.Combine(Dir, "LorroZa.xml"), "<Root><Profiles AutoConnect='1' LastProfile='Local'><Local OldTCP='0'><TCP _IP='127.0.0.1' _Port='50017' _Pass='Velnonor'/>" +
@@ -33,7 +33,7 @@ namespace LorroZa.Tests
                 "<Hor Type='ccArtificialHorizon' PitchVarName='Pitch' RollVarName='Roll' YawVarName='Heading' Frequency='10' Left='400'/>" +
                 "<List Type='ccListView' Frequency='10' Top='60' Left='5' Width='330' Height='200'><VarList><v0 Type='VelnonorVar' VarName='BSP'/></VarList></List>" +
                 "<Pic Type='ccPicturePanel' PictureFile='" + Path.Combine(Dir, "Boat.png") + "' Top='200' Left='380' Width='300' Height='225'>" +
-                "<PicBsp" + strLabel + "VarName='BSP' VarDecimals='1' Top='100' Left='110'/></Pic></Board></DynLocals></Root>");
+                "<PicBsp" + strLabel + "VarName='BSP' VarDecimals='1' Top='100' Left='110'/></Pic>" + strMore + "</Board></DynLocals></Root>");
             frmMain main = new frmMain();
             main.Show();
             return main;
@@ -219,13 +219,24 @@ namespace LorroZa.Tests
         public void ListViewChoosesVariablesShowsAveragesAndExports()
         {
             string strDay = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), DateTime.Now.ToString("yyyyMMdd"));
-            File.Delete(Path.Combine(strDay, "List.xml"));
+            foreach (string strList in new[] { "List", "Seq", "Flagged" }) File.Delete(Path.Combine(strDay, strList + ".xml"));
+            string strBsp = "<VarList><v0 Type='VelnonorVar' VarName='BSP'/></VarList>";
             using (StandIn standIn = new StandIn())
                 Ui.Run(() =>
                 {
-                    frmMain main = Start();
-                    ccItem list = W(OpenBoard(main), "List");
-                    ListView lv = list.Controls.OfType<ListView>().First();
+                    frmMain main = Start("<Seq Type='ccListView' TestVar='Start' FlagIsLocal='1' Frequency='10'>" + strBsp + "</Seq><Flagged Type='ccListView' FlagVar='MOB' Frequency='10'>" + strBsp + "</Flagged>");
+                    Form board = OpenBoard(main);
+                    ccItem list = W(board, "List"), flagged = W(board, "Flagged");
+                    ListView lv = list.Controls.OfType<ListView>().First(), flv = flagged.Controls.OfType<ListView>().First();
+                    // A sequence list whose test variable has no value yet waits, with no row.
+                    Ui.Wait(300);
+                    Assert.Empty(W(board, "Seq").Controls.OfType<ListView>().First().Items);
+                    // The row a raised flag opens keeps its values when the variables are chosen again.
+                    standIn.Type("MOB 1");
+                    Assert.True(Ui.Pump(() => flv.Items.Count == 1 && flv.Items[0].SubItems[0].Text == "7.90"), "flag");
+                    Answer(() => Menu(flagged, "Variables"), f => Click(f, "OK"));
+                    Assert.True(Ui.Pump(() => flv.Items.Count == 2 && flv.Items[1].SubItems[0].Text == "7.90"), "kept");
+
                     Menu(list, "Variables");
                     Assert.Equal(new[] { "BSP" }, lv.Columns.Cast<ColumnHeader>().Select(c => c.Text));
                     Answer(() => Menu(list, "Variables"), f =>
@@ -244,6 +255,9 @@ namespace LorroZa.Tests
                     Assert.True(Ui.Pump(() => ((VelnonorVar)main.FMng.VelnonorVars["TWS"]).ToDouble() == 5));
                     Ui.Wait(300);
                     Assert.Equal("30.00", lv.Items[0].SubItems[2].Text);
+                    // Without its average settings the column shows the plain value again.
+                    Answer(() => columnClick.Invoke(lv, new object[] { new ColumnClickEventArgs(2) }), f => Edit(f, "AvgValue", ""));
+                    Assert.True(Ui.Pump(() => lv.Items[0].SubItems[2].Text == "5.00"), "plain");
 
                     // A flexible average between two local variables (seconds after midnight).
                     Answer(() => columnClick.Invoke(lv, new object[] { new ColumnClickEventArgs(0) }), f => Edit(f, "AvgValue", "Avg", "AvgType", "Flexi",
