@@ -291,7 +291,7 @@ namespace LorroZa
                         //calculate new position in the grid
                         int pageCols = nPageWidth / (this.Width + this.Margin.Right + this.Margin.Left);
                         int pageRows = newY / (this.Height + this.Margin.Top + this.Margin.Bottom);
-                        int insRow = newX / this.Width;
+                        int insRow = newX / (this.Width + this.Margin.Right + this.Margin.Left);
                         int newIndex = pageRows * pageCols + insRow;
                         // Both the on-screen order and the stored item order are updated, so the
                         // new position persists.

@@ -133,10 +133,11 @@ namespace LorroZa.Tests
         [Fact]
         public void EditModeLayoutAndVariableStayAfterTheWindowReopens()
         {
+            string strTile = " Type='ccSingleVar' VarName='BSP' Font='Microsoft Sans Serif, 12pt'/>";
             using (new StandIn())
                 Ui.Run(() =>
                 {
-                    frmMain main = Start();
+                    frmMain main = Start("<Tiles Type='ccLayoutPanel' Font='Microsoft Sans Serif, 12pt' Top='300' Left='360' Width='330' Height='60'><TA" + strTile + "<TB" + strTile + "<TC" + strTile + "</Tiles>");
                     Form board = OpenBoard(main);
                     // A long press opens a widget's menu, a short one does not; the flags gate the entries.
                     ccItem bsp = W(board, "Bsp"), root = (ccItem)board.Controls[0];
@@ -155,6 +156,11 @@ namespace LorroZa.Tests
                     root.ContextMenuStrip.Show(root, 1, 1);
                     Assert.Equal("Bring to front,Add,Font...", shown(root));
                     root.ContextMenuStrip.Close();
+
+                    // A 96-px tile with 5-px margins (106-px slots) dropped at x 200 of its 330-px panel takes the second slot.
+                    ccItem ta = W(board, "TA");
+                    typeof(ccSingleVar).GetMethod("ccSingleVar_MouseUp", Priv).Invoke(ta, new object[] { ta, new MouseEventArgs(MouseButtons.Left, 1, 200 - ta.Left, 10, 0) });
+                    Assert.Equal(new[] { "TB", "TA", "TC" }, ta.Parent.Controls.Cast<ccItem>().Select(c => c.UCName));
 
                     Answer(() => Menu(root, "Add"), f => Click(f, "OK"));
                     ccItem cc = W(board, "ccLabelVar1");
