@@ -84,7 +84,7 @@ namespace LorroZa
         public void InsertChar(char newChar)
         {//Toma la tecla recibida y la inserta en el lugar correspondiente teniendo en cuenta 
             //De que numeros se trata y cuales son caracteres especiales
-            if(char.IsNumber(newChar))
+            if(newChar >= '0' && newChar <= '9')
             {
                 AddNumber(newChar);
             }
@@ -152,19 +152,19 @@ namespace LorroZa
             {
                 if(this.Text.Length > 0)
                 {
+                    // Setting Text resets the caret, so its place is taken first.
+                    int iPos = this.SelectionStart;
                     if(this.Text[0] == '-')
                     {//si ya tengo "- de signo, lo remuevo
                         this.Text = this.Text.Substring(1);
                         // Keeps the caret on the same digit after removing the leading sign.
-                        if(this.SelectionStart > 0)
-                            this.SelectionStart--;
+                        if(iPos > 0)
+                            this.SelectionStart = iPos - 1;
                     }
                     else
                     {//sino simplemente meto un - al principio
                         this.Text = "-" + this.Text;
-                        // Setting Text resets the caret; it may need restoring to the original
-                        // position to be right.
-                        this.SelectionStart++;
+                        this.SelectionStart = iPos + 1;
                     }
                 }
                 else
