@@ -796,9 +796,9 @@ namespace LorroZa
                     fs.Close();
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                FMng.StatusMsg(UCName, ex.Message);
             }
         }
 
@@ -938,9 +938,11 @@ namespace LorroZa
             try
             {
                 // An unreadable or missing file is ignored, and the previous image stays.
+                Image oldImage = myOriginal;
                 myOriginal = Image.FromFile(UCProperties.GetAttribute("PictureFile"));
                 pb.Image = myOriginal;
                 pb.SizeMode = PictureBoxSizeMode.Zoom;
+                if (oldImage != null) oldImage.Dispose();
             }
             catch
             {

@@ -97,10 +97,12 @@ namespace LorroZa
         private  void ccArtificialHorizon_Paint(object sender, PaintEventArgs paintEvnt)
         {
             //paint the global background color emulating PFD = black
-            paintEvnt.Graphics.Clip = new Region
+            Region rgnClip = new Region
             (new Rectangle(0, 0, this.Width, this.Height));
+            paintEvnt.Graphics.Clip = rgnClip;
 
-            paintEvnt.Graphics.FillRegion(Brushes.Black, paintEvnt.Graphics.Clip);
+            paintEvnt.Graphics.FillRegion(Brushes.Black, rgnClip);
+            rgnClip.Dispose();
 
             //tranalte the image to the control size
             float x = this.Width / 300f;
@@ -264,6 +266,14 @@ namespace LorroZa
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                mybitmap1.Dispose();
+                mybitmap2.Dispose();
+                mybitmap3.Dispose();
+                mybitmap4.Dispose();
+                if (myEditValueForm != null) myEditValueForm.Form.Dispose();
             }
             base.Dispose(disposing);
         }

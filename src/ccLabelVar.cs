@@ -28,7 +28,8 @@ namespace LorroZa {
             InitializeComponent();
             // The tooltip shows the VarAlias attribute over the value. It appears after 10 ms and
             // stays for 10 s.
-            ToolTip toolTip1 = new ToolTip();
+            components = new System.ComponentModel.Container();
+            ToolTip toolTip1 = new ToolTip(components);
             toolTip1.Active = true;
             toolTip1.InitialDelay = 10;
             toolTip1.ShowAlways = true;
@@ -84,10 +85,14 @@ namespace LorroZa {
         }
         #region events
         private void UnderLineText(bool underLine) {
+            Font oldFont = myValue.Font;
             if (underLine)
                 myValue.Font = new System.Drawing.Font(this.Font, (this.Font.Style | FontStyle.Underline));
             else
                 myValue.Font = new System.Drawing.Font(this.Font, this.Font.Style);
+            // The control's own font, shown until the label has one, stays, as does a font the label
+            // kept because the new one equals it.
+            if (oldFont != this.Font && oldFont != myValue.Font) oldFont.Dispose();
         }
         private void ccLabelVar_FontChanged(object sender, EventArgs e) {
             // The value font is rebuilt without underline; an averaged label regains it only on
