@@ -1196,7 +1196,10 @@ namespace LorroZa
 				}
 				catch (Exception e)
 				{
-					FMng.WinMain.StatusMsg("GetUDPIn Exception: " + e.Message);
+					// The status line belongs to the window's thread, so the message goes there,
+					// as the frames do; a window already gone shows nothing.
+					try { FMng.WinMain.Mdi.BeginInvoke(new MethodInvoker(delegate { FMng.WinMain.StatusMsg("GetUDPIn Exception: " + e.Message); })); }
+					catch { }
 				}
 			}
 		}
