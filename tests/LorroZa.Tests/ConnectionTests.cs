@@ -63,14 +63,16 @@ namespace LorroZa.Tests
                     Assert.Contains("OldTCP=\"1\"", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "LorroZa.xml")));
                     main.FMng.OnDisconnect();
 
-                    // A new profile whose name starts with a digit and holds a space is saved under a name XML takes.
+                    // A new profile whose name starts with a digit and holds a space is saved under a name XML takes;
+                    // old TCP takes a host name.
                     ff = new VelnonorForm("ucConnect", "Connect", main.FMng);
                     ff.Form.Show();
                     foreach (Control c in ff.UC.Controls)
                         if (c is ComboBox) c.Text = "2 boat";
+                        else if (c is TextBox && c.Text == "127.0.0.1") c.Text = "localhost";
                     foreach (Control c in ff.UC.Controls)
                         if (c is Button) ((Button)c).PerformClick();
-                    Assert.True(Ui.Connected(main));
+                    Assert.True(Ui.Pump(() => main.Text == "LorroZa - Connected to localhost"));
                     Assert.Contains("<_2_boat ", System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "LorroZa.xml")));
                     main.FMng.OnDisconnect();
                 });
@@ -109,17 +111,6 @@ namespace LorroZa.Tests
                     main.FMng.OnDisconnect();
                 }
             });
-        }
-
-        [Fact]
-        public void ConnectsOverOldTcpByHostName()
-        {
-            using (new StandIn())
-                Ui.Run(() =>
-                {
-                    frmMain main = Ui.Start("<Local OldTCP=\"1\"><TCP _IP=\"localhost\" _Port=\"50017\" _Pass=\"Velnonor\"/><UDP _Port=\"55055\"/></Local>");
-                    Assert.True(Ui.Pump(() => main.Text == "LorroZa - Connected to localhost"));
-                });
         }
 
         [Fact]
