@@ -18,7 +18,7 @@ namespace LorroZa
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z27Get2DRowLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
         extern static private IntPtr Get2DRowLinearInterpolation_32(byte[] pBuf, ref UInt32 buffLen, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z27Get2DRowSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowDSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
+        extern static private IntPtr Get2DRowSplineInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDll.dll", EntryPoint = "_Z26Get2DRowPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
         extern static private IntPtr Get2DRowPolarInterpolation_32(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
 
@@ -29,7 +29,7 @@ namespace LorroZa
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z27Get2DRowLinearInterpolationPKcPjjj", CharSet = CharSet.Auto)]
         extern static private IntPtr Get2DRowLinearInterpolation_64(byte[] pBuf, ref UInt32 buffLen, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z27Get2DRowSplineInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
-        extern static private IntPtr Get2DRowDSplineInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
+        extern static private IntPtr Get2DRowSplineInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
         [DllImport("InterpolationDllx64.dll", EntryPoint = "_Z26Get2DRowPolarInterpolationPKcPjbffjj", CharSet = CharSet.Auto)]
         extern static private IntPtr Get2DRowPolarInterpolation_64(byte[] pBuf, ref UInt32 buffLen, bool bDerivates, float D1, float D2, UInt32 Row, UInt32 nY);
 
@@ -65,7 +65,7 @@ namespace LorroZa
                             Unmanagedpointer = Get2DRowLinearInterpolation_64(inBuf, ref buffLen, (UInt32)iCol, (UInt32)xLength);
                             break;
                         case 1:
-                            Unmanagedpointer = Get2DRowDSplineInterpolation_64(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)iCol, (UInt32)xLength);
+                            Unmanagedpointer = Get2DRowSplineInterpolation_64(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)iCol, (UInt32)xLength);
                             break;
                         case 2:
                             Unmanagedpointer = Get2DRowPolarInterpolation_64(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)iCol, (UInt32)xLength);
@@ -84,7 +84,7 @@ namespace LorroZa
                             Unmanagedpointer = Get2DRowLinearInterpolation_32(inBuf, ref buffLen, (UInt32)iCol, (UInt32)xLength);
                             break;
                         case 1:
-                            Unmanagedpointer = Get2DRowDSplineInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)iCol, (UInt32)xLength);
+                            Unmanagedpointer = Get2DRowSplineInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)iCol, (UInt32)xLength);
                             break;
                         case 2:
                             Unmanagedpointer = Get2DRowPolarInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)iCol, (UInt32)xLength);
