@@ -76,16 +76,16 @@ namespace LorroZa
             int iTotalPoints = 0;
 
             // WTP input is a single tab-separated line: a leading field, then y,x pairs.
-            string[] lines  = strSerie.Split(new Char[] {'\t'});
+            string[] fields  = strSerie.Split(new Char[] {'\t'});
 
             PointList.Clear();
 
             // Añado los puntos.
-            for (int i=1; i<lines.Length; i+=2)
+            for (int i=1; i<fields.Length; i+=2)
             {
                 // The pair order is y then x, so the second field of each pair becomes X.
-                dx = System.Convert.ToDouble(lines[i+1], FMng.Format );
-                dy = System.Convert.ToDouble(lines[i], FMng.Format);
+                dx = System.Convert.ToDouble(fields[i+1], FMng.Format );
+                dy = System.Convert.ToDouble(fields[i], FMng.Format);
                 
 		        AddPoint( dx, dy );
                 iTotalPoints++;
