@@ -117,16 +117,16 @@ namespace LorroZa
         public void PolarTransform(int i)
         {
             double dX, dY;
-            double dPoly;
+            double dNewX;
 
             dX = PointList[i].X;
             dY = PointList[i].Y;
 
             // The sine term goes to X and the cosine term to Y, so 0 degrees points along +Y.
-            dPoly = (dY * Math.Sin( (dX*Math.PI)/180));
+            dNewX = (dY * Math.Sin( (dX*Math.PI)/180));
             dX = dY * Math.Cos( (dX*Math.PI)/180);
 
-       	    ChangeXVal( i, dPoly );
+       	    ChangeXVal( i, dNewX );
             ChangeYVal( i, dX );
         }
 
