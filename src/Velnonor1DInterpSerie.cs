@@ -86,9 +86,9 @@ namespace LorroZa
                 {
                     // Pinning keeps the array from being moved by the garbage collector while
                     // native memory is copied into it.
-                    fixed (Byte* pourbytes = outBytes)
+                    fixed (Byte* pOutBytes = outBytes)
                     {
-                        MemCpy(pourbytes, (void*)finalIp, outBufLen);
+                        MemCpy(pOutBytes, (void*)finalIp, outBufLen);
                     }
                 }
                 // The answer uses the same layout as the input: x values on the first line, y
