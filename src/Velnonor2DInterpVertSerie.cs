@@ -114,12 +114,12 @@ namespace LorroZa
                 // before here leaves the previous points in place.
                 PointList.Clear();
 
-                string[] marks = ret.Split(new Char[] { '\n' });
+                string[] retLines = ret.Split(new Char[] { '\n' });
 
                 // The result holds x values on its first line and y values on its second, both
                 // tab-separated.
-                string[] xVals = marks[0].Split(new Char[] { '\t' });
-                string[] yVals = marks[1].Split(new Char[] { '\t' });
+                string[] xVals = retLines[0].Split(new Char[] { '\t' });
+                string[] yVals = retLines[1].Split(new Char[] { '\t' });
 
                 // Añado los puntos.
                 for (int i = 0; i < xVals.Length; i++)

@@ -108,12 +108,12 @@ namespace LorroZa
                 // Old points are dropped only after the native call returns.
                 PointList.Clear();
 
-                string[] marks  = ret.Split(new Char[] {'\n'});
+                string[] retLines  = ret.Split(new Char[] {'\n'});
 
-                xVals  = marks[0].Split(new Char[] {'\t'});
+                xVals  = retLines[0].Split(new Char[] {'\t'});
                 // The y values come from the third line of the result, not the second; a result
                 // with fewer than three lines throws.
-                string[] yVals  = marks[2].Split(new Char[] {'\t'});
+                string[] yVals  = retLines[2].Split(new Char[] {'\t'});
 
                 // Añado los puntos.
                 for (int i=0; i<xVals.Length; i++)

@@ -108,12 +108,12 @@ namespace LorroZa
                 // Existing points are kept if anything before this line throws.
                 PointList.Clear();
 
-                string[] marks  = ret.Split(new Char[] {'\n'});
+                string[] retLines  = ret.Split(new Char[] {'\n'});
 
-                string[] xVals  = marks[0].Split(new Char[] {'\t'});
+                string[] xVals  = retLines[0].Split(new Char[] {'\t'});
                 // x values are on the first result line and y values on the second; a one-line
                 // result throws here.
-                string[] yVals  = marks[1].Split(new Char[] {'\t'});
+                string[] yVals  = retLines[1].Split(new Char[] {'\t'});
 
                 // Añado los puntos.
                 for (int i=0; i<xVals.Length; i++)
