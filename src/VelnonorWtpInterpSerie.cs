@@ -58,16 +58,16 @@ namespace LorroZa
                     {
                         case 0:
                             // The last argument is always 1 here.
-                            Unmanagedpointer = GetWtpLinearInterpolation_64(inBuf, ref buffLen, (UInt32)xLength, (UInt32)1);
+                            Unmanagedpointer = GetWtpLinearInterpolation_64(inBuf, ref buffLen, (UInt32)xLength, 1);
                             break;
                         case 1:
-                            Unmanagedpointer = GetWtpSplineInterpolation_64(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)xLength, (UInt32)1);
+                            Unmanagedpointer = GetWtpSplineInterpolation_64(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)xLength, 1);
                             break;
                         case 2:
-                            Unmanagedpointer = GetWtpPolarInterpolation_64(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)xLength, (UInt32)1);
+                            Unmanagedpointer = GetWtpPolarInterpolation_64(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)xLength, 1);
                             break;
                         default:
-                            Unmanagedpointer = GetWtpLinearInterpolation_64(inBuf, ref buffLen, (UInt32)xLength, (UInt32)1);
+                            Unmanagedpointer = GetWtpLinearInterpolation_64(inBuf, ref buffLen, (UInt32)xLength, 1);
                             break;
                     }
                 }
@@ -76,17 +76,17 @@ namespace LorroZa
                     switch (Interpolation)
                     {
                         case 0:
-                            Unmanagedpointer = GetWtpLinearInterpolation_32(inBuf, ref buffLen, (UInt32)xLength, (UInt32)1);
+                            Unmanagedpointer = GetWtpLinearInterpolation_32(inBuf, ref buffLen, (UInt32)xLength, 1);
                             break;
                         case 1:
-                            Unmanagedpointer = GetWtpSplineInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)xLength, (UInt32)1);
+                            Unmanagedpointer = GetWtpSplineInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)xLength, 1);
                             break;
                         case 2:
-                            Unmanagedpointer = GetWtpPolarInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)xLength, (UInt32)1);
+                            Unmanagedpointer = GetWtpPolarInterpolation_32(inBuf, ref buffLen, this.Derivates, this.D1, this.D2, (UInt32)xLength, 1);
                             break;
                         // Values other than 1 or 2 use linear interpolation.
                         default:
-                            Unmanagedpointer = GetWtpLinearInterpolation_32(inBuf, ref buffLen, (UInt32)xLength, (UInt32)1);
+                            Unmanagedpointer = GetWtpLinearInterpolation_32(inBuf, ref buffLen, (UInt32)xLength, 1);
                             break;
                     }
                 }
