@@ -129,7 +129,6 @@ namespace LorroZa
         public override float GetVal(float xVal)
         {
             // data is sorted - fast search!
-            Single interp = 0;
             int i = 0;
             // Stops at the first point whose X exceeds xVal, so the segment used is the one ending
             // at i.
@@ -145,9 +144,7 @@ namespace LorroZa
             Single slope = CalcSlope(i - 1);
             // This is the line through point i-1. With points (0,0) and (2,4) and xVal 1, the
             // slope is 2 and the result is 2*1 + 0 - 0 = 2.
-            interp = slope * xVal + (Single)PointList[i - 1].Y - slope * (Single)PointList[i - 1].X;
-
-            return interp;
+            return slope * xVal + (Single)PointList[i - 1].Y - slope * (Single)PointList[i - 1].X;
         }
 
         private Single CalcSlope(int i)
