@@ -22,7 +22,7 @@ namespace LorroZa
         private DataGridView myGrid;
         private ZedGraphControl myChart;
         private ComboBox cmbInterpolation;
-        private int[] myFields = new int[0];
+        private int[] myFieldCounts = new int[0];
         private string myType;
         private bool myLoading;
 
@@ -104,7 +104,7 @@ namespace LorroZa
             string[] lines = strTable.Split('\n');
             myLoading = true;
             myGrid.Rows.Clear();
-            myFields = new int[lines.Length];
+            myFieldCounts = new int[lines.Length];
             int iColumns = 1;
             for (int i = 0; i < lines.Length; i++)
                 iColumns = Math.Max(iColumns, lines[i].Split('\t').Length);
@@ -113,7 +113,7 @@ namespace LorroZa
             for (int i = 0; i < lines.Length; i++)
             {
                 string[] fields = lines[i].Split('\t');
-                myFields[i] = fields.Length;
+                myFieldCounts[i] = fields.Length;
                 DataGridViewRow row = myGrid.Rows[myGrid.Rows.Add()];
                 for (int j = 0; j < iColumns; j++)
                 {
@@ -129,10 +129,10 @@ namespace LorroZa
 
         private string TableText()
         {
-            string[] lines = new string[myFields.Length];
+            string[] lines = new string[myFieldCounts.Length];
             for (int i = 0; i < lines.Length; i++)
             {
-                string[] fields = new string[myFields[i]];
+                string[] fields = new string[myFieldCounts[i]];
                 for (int j = 0; j < fields.Length; j++)
                     fields[j] = Convert.ToString(myGrid.Rows[i].Cells[j].Value);
                 lines[i] = string.Join("\t", fields);
