@@ -257,7 +257,7 @@ namespace LorroZa
                 string strIP = "127.0.0.1";
                 string strVelnonorPort = "50017";
                 string strLocalPort = "55056";
-                string strReconn = "Velnonor";
+                string strPass = "Velnonor";
 
                 // If the last profile is not found, nothing connects and the defaults above go
                 // unused.
@@ -268,7 +268,7 @@ namespace LorroZa
                     {
                         strIP = fi["TCP"].GetAttribute("_IP");
                         strVelnonorPort = fi["TCP"].GetAttribute("_Port");
-                        strReconn = fi["TCP"].GetAttribute("_Pass");
+                        strPass = fi["TCP"].GetAttribute("_Pass");
                     }
 
                     if (fi["UDP"] != null)
@@ -283,7 +283,7 @@ namespace LorroZa
                     // OldTCP is true unless the attribute is exactly "0". A missing attribute also
                     // turns it on.
                     myFMng.FComm.OldTCP = "0" != fi.GetAttribute("OldTCP");
-                    myFMng.FComm.UserConnect(strIP, strVelnonorPort, strLocalPort, strReconn);
+                    myFMng.FComm.UserConnect(strIP, strVelnonorPort, strLocalPort, strPass);
                 }
 
             }
