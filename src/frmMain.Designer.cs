@@ -127,7 +127,7 @@ namespace LorroZa
             this.tileHorizontalMenuItem.Name = "tileHorizontalMenuItem";
             this.tileHorizontalMenuItem.Size = new System.Drawing.Size(151, 22);
             this.tileHorizontalMenuItem.Text = "Tile &Horizontal";
-            this.tileHorizontalMenuItem.Click += new System.EventHandler(this.titleHorizontalMenuItem_Click);
+            this.tileHorizontalMenuItem.Click += new System.EventHandler(this.tileHorizontalMenuItem_Click);
             // 
             // tileVerticalMenuItem
             // 

@@ -315,7 +315,7 @@ namespace LorroZa
             myFMng.OnDisconnect();
         }
 
-        private void titleHorizontalMenuItem_Click(object sender, EventArgs e)
+        private void tileHorizontalMenuItem_Click(object sender, EventArgs e)
         {
             myMdiContainer.LayoutMdi(MdiLayout.TileHorizontal);
         }
