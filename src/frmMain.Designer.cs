@@ -134,7 +134,7 @@ namespace LorroZa
             this.tileVerticalMenuItem.Name = "tileVerticalMenuItem";
             this.tileVerticalMenuItem.Size = new System.Drawing.Size(151, 22);
             this.tileVerticalMenuItem.Text = "Tile &Vertical";
-            this.tileVerticalMenuItem.Click += new System.EventHandler(this.titleVerticalMenuItem_Click);
+            this.tileVerticalMenuItem.Click += new System.EventHandler(this.tileVerticalMenuItem_Click);
             // 
             // toolStripSeparator3
             // 

@@ -320,7 +320,7 @@ namespace LorroZa
             myMdiContainer.LayoutMdi(MdiLayout.TileHorizontal);
         }
 
-        private void titleVerticalMenuItem_Click(object sender, EventArgs e)
+        private void tileVerticalMenuItem_Click(object sender, EventArgs e)
         {
             myMdiContainer.LayoutMdi(MdiLayout.TileVertical);
         }
