@@ -531,7 +531,7 @@ namespace LorroZa
                 date -= mm * 10000;
                 dd = date / 100;
                 date -= dd * 100;
-                yy = (int)date;
+                yy = date;
 
                 // The time is packed as hhmmss with fractional seconds. For example 143025.5 gives
                 // h = 14, m = 30 and 25.5 seconds left over, which "{2:00}" shows as 26.
