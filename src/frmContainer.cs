@@ -32,12 +32,12 @@ namespace LorroZa
 				  {
 					// A saved size or position that is not numeric or is outside the Int16 range
 					// throws here, and the constructor does not catch it.
-					if(myItem.UC.UCProperties.GetAttribute("Width")  != "") myItem.UC.Width  = (Int16)Convert.ToInt16(myItem.UC.UCProperties.GetAttribute("Width"));
-					if(myItem.UC.UCProperties.GetAttribute("Height") != "") myItem.UC.Height = (Int16)Convert.ToInt16(myItem.UC.UCProperties.GetAttribute("Height"));
+					if(myItem.UC.UCProperties.GetAttribute("Width")  != "") myItem.UC.Width  = Convert.ToInt16(myItem.UC.UCProperties.GetAttribute("Width"));
+					if(myItem.UC.UCProperties.GetAttribute("Height") != "") myItem.UC.Height = Convert.ToInt16(myItem.UC.UCProperties.GetAttribute("Height"));
 					// Only a saved Top switches to manual placement. A Left saved without a Top is
 					// not honoured at startup.
-					if(myItem.UC.UCProperties.GetAttribute("Top")    != "") { this.Top    = (Int16)Convert.ToInt16(myItem.UC.UCProperties.GetAttribute("Top")); StartPosition = FormStartPosition.Manual;}
-					if(myItem.UC.UCProperties.GetAttribute("Left")   != "") this.Left   = (Int16)Convert.ToInt16(myItem.UC.UCProperties.GetAttribute("Left"));
+					if(myItem.UC.UCProperties.GetAttribute("Top")    != "") { this.Top    = Convert.ToInt16(myItem.UC.UCProperties.GetAttribute("Top")); StartPosition = FormStartPosition.Manual;}
+					if(myItem.UC.UCProperties.GetAttribute("Left")   != "") this.Left   = Convert.ToInt16(myItem.UC.UCProperties.GetAttribute("Left"));
 				  }
 				ClientSize = new Size(myItem.UC.Width, myItem.UC.Height);
 				this.MinimumSize = new System.Drawing.Size(myItem.UC.MinimumSize.Width  + xw,
