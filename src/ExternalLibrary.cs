@@ -37,20 +37,15 @@ namespace LorroZa
         {
             // The base factories always return null; an override must supply the item, control or
             // graph.
-            VelnonorItem fi = null;
-            return fi;
+            return null;
         }
         public override ucItem NewUC(string newType, VelnonorUC newParent, VelnonorItem baseItem)
         {
-            ucItem uc = null;
-
-            return uc;
+            return null;
         }
         public override grItem NewGR(string newType, ccGraph newParent, VelnonorItem baseItem)
         {
-            grItem gr = null;
-
-            return gr;
+            return null;
         }
 
         public VelnonorMngrs FMng { get { return myFMng; } }
