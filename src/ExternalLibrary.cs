@@ -22,9 +22,7 @@ namespace LorroZa
         {
             return false;
         }
-#pragma warning disable RECS0165 // Asynchronous methods should return a Task instead of void
         public virtual void OnDisconnect() { }
-#pragma warning restore RECS0165 // Asynchronous methods should return a Task instead of void
 
         public virtual void ReloadIndexes() { }
 
