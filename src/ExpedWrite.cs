@@ -84,10 +84,10 @@ namespace LorroZa
         private double FromPosToDeg(double dIn)
         {
             double dPos = dIn / 100;
-            int Decade = (int)dPos;
-            double Primo = (dPos - Decade) * 100;
+            int Degrees = (int)dPos;
+            double Primo = (dPos - Degrees) * 100;
             Primo /= 60;
-            return Decade + Primo;
+            return Degrees + Primo;
         }
 
         public void ReloadMOBIndex()
