@@ -417,9 +417,9 @@ namespace LorroZa
         {
             // These casts assume every log window was built as a ucMsgLog, as the constructor
             // does.
-            ucMsgLog uc = (ucMsgLog)myMsgLog.UC;
-            ucMsgLog uc2 = (ucMsgLog)myTCPLog.UC;
-            ucMsgLog uc3 = (ucMsgLog)myUDPLog.UC;
+            ucMsgLog ucMsg = (ucMsgLog)myMsgLog.UC;
+            ucMsgLog ucTCP = (ucMsgLog)myTCPLog.UC;
+            ucMsgLog ucUDP = (ucMsgLog)myUDPLog.UC;
             
             if (myCPUVar != null)
                 CPULabel.Text = String.Format("{0:00}%", myCPUVar.Value);
@@ -475,7 +475,7 @@ namespace LorroZa
             }
 
             // A log's label is bold while that log window is showing.
-            if (uc.Showing)
+            if (ucMsg.Showing)
             {
                 MsgLabel.Font = new Font(MsgLabel.Font, FontStyle.Bold);
             }
@@ -484,7 +484,7 @@ namespace LorroZa
                 MsgLabel.Font = new Font(MsgLabel.Font, FontStyle.Regular);
             }
 
-            if (uc2.Showing)
+            if (ucTCP.Showing)
             {
                 TCPLabel.Font = new Font(TCPLabel.Font, FontStyle.Bold);
             }
@@ -493,7 +493,7 @@ namespace LorroZa
                 TCPLabel.Font = new Font(TCPLabel.Font, FontStyle.Regular);
             }
 
-            if (uc3.Showing)
+            if (ucUDP.Showing)
             {
                 UDPLabel.Font = new Font(UDPLabel.Font, FontStyle.Bold);
             }
@@ -504,17 +504,17 @@ namespace LorroZa
 
             // While a log is saving, its label switches between its normal colour and gray on
             // alternate ticks. When saving stops, the else branch always leaves the normal colour.
-            if (uc.Saving && MsgLabel.ForeColor == System.Drawing.Color.Black)
+            if (ucMsg.Saving && MsgLabel.ForeColor == System.Drawing.Color.Black)
                 MsgLabel.ForeColor = System.Drawing.Color.Gray;
             else
                 MsgLabel.ForeColor = System.Drawing.Color.Black;
 
-            if (uc2.Saving && TCPLabel.ForeColor == System.Drawing.Color.Green)
+            if (ucTCP.Saving && TCPLabel.ForeColor == System.Drawing.Color.Green)
                 TCPLabel.ForeColor = System.Drawing.Color.Gray;
             else
                 TCPLabel.ForeColor = System.Drawing.Color.Green;
 
-            if (uc3.Saving && UDPLabel.ForeColor == System.Drawing.Color.Navy)
+            if (ucUDP.Saving && UDPLabel.ForeColor == System.Drawing.Color.Navy)
                 UDPLabel.ForeColor = System.Drawing.Color.Gray;
             else
                 UDPLabel.ForeColor = System.Drawing.Color.Navy;
