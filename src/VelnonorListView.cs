@@ -259,13 +259,13 @@ namespace LorroZa
         {
             // Indexes past the shown rows are ignored; a negative index is not checked here.
             if (index >= Items.Count) return;
-            ListViewItem i = this.Items[index];
+            ListViewItem item = this.Items[index];
             // Runs the selection handler directly so mySelected and the colours are updated the
             // same way as for a click, and then, in single mode, marks the row as selected. In
             // multiple mode the choice is shown by colours alone, as UpdateList shows it; marking
             // the row would run the handler again and toggle the choice back off.
             ListViewItemSelectionChangedEventArgs e 
-                = new ListViewItemSelectionChangedEventArgs(i, index, true);
+                = new ListViewItemSelectionChangedEventArgs(item, index, true);
             VelnonorListView_IndexChanged(this, e);
             if (!myIsMultiple) this.Items[index].Selected = true;
         }
