@@ -60,11 +60,11 @@ namespace LorroZa
 				try
 				{
 					myItem.UC.OnLoad();
-					Int32 xx = 0;
+					Int32 iMaximized = 0;
 					// A missing or non-numeric "Maximized" value parses to 0, so the window opens
 					// at normal size.
-					if(myItem.UC.UCProperties != null) Int32.TryParse(myItem.UC.UCProperties.GetAttribute("Maximized"), out xx);
-					if(xx != 1) 
+					if(myItem.UC.UCProperties != null) Int32.TryParse(myItem.UC.UCProperties.GetAttribute("Maximized"), out iMaximized);
+					if(iMaximized != 1) 
 					  {
 						ClientSize = new Size(myItem.UC.Width, myItem.UC.Height);
 					   }
