@@ -477,7 +477,7 @@ namespace LorroZa
 
 							Byte[] bFrame = System.Text.Encoding.ASCII.GetBytes(MySendWinStr[ni]);
 							CreateCheckUDP(ref bFrame);
-							int iSend = myUDPRecv.Send(bFrame, bFrame.Length, myRemoteIp, iSendPort);
+							myUDPRecv.Send(bFrame, bFrame.Length, myRemoteIp, iSendPort);
 						}
 						else
 						{ 
