@@ -746,7 +746,7 @@ namespace LorroZa
 				if (myTCPStream.DataAvailable)
 				{
 					Byte[] RTData = new Byte[myTCPClient.ReceiveBufferSize]; 
-					int numBytesRead = myTCPStream.Read(RTData, 0, Convert.ToInt32(myTCPClient.ReceiveBufferSize));	
+					int numBytesRead = myTCPStream.Read(RTData, 0, myTCPClient.ReceiveBufferSize);	
 			
 					strRet = System.Text.Encoding.ASCII.GetString(RTData, 0, numBytesRead);
 					strRet = strRet.Replace("\r", "");
