@@ -237,9 +237,9 @@ namespace LorroZa
 				try 
 				{	
 					string newRes = strSentence + "\n";
-					Byte[] r2 = System.Text.Encoding.ASCII.GetBytes(newRes);
-					r2[r2.Length-1] = 0;
-					myTCPStream.Write(r2, 0, r2.Length);
+					Byte[] bFrame = System.Text.Encoding.ASCII.GetBytes(newRes);
+					bFrame[bFrame.Length-1] = 0;
+					myTCPStream.Write(bFrame, 0, bFrame.Length);
 					if ((myState == CommState.Connected)&&(strSentence != "ping.net"))
 					{
 						FMng.WinMain.StatusTCP(System.DateTime.Now.ToString() + " >> " + newRes);
