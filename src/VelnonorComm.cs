@@ -838,9 +838,9 @@ namespace LorroZa
 				{
 					if (uNum2 == MyRecvWinOff)
 					{
-						string r2 = "";
-						string r3 = "";
-						string r4 = "";
+						string strName = "";
+						string strCode = "";
+						string strRet = "";
 
 						myRecvBuff += recvStr.Substring(iPos+3);
 
@@ -849,9 +849,9 @@ namespace LorroZa
 							myRecvBuff = myRecvBuff.Replace("\r", "");
 							while (myRecvBuff.Contains("\n\n"))
 								myRecvBuff = myRecvBuff.Replace("\n\n", "\n");
-							if (GetSentenceUDP(ref r2, ref r3, ref r4))
+							if (GetSentenceUDP(ref strName, ref strCode, ref strRet))
 							{
-								ExecuteSentence(ref r2, ref r3, ref r4);
+								ExecuteSentence(ref strName, ref strCode, ref strRet);
 							}
 							myRecvBuff = "";
 						}
@@ -869,9 +869,9 @@ namespace LorroZa
 								myRecvBuff = myRecvBuff.Replace("\r", "");
 								while (myRecvBuff.Contains("\n\n"))
 									myRecvBuff = myRecvBuff.Replace("\n\n", "\n");
-								if (GetSentenceUDP(ref r2, ref r3, ref r4))
+								if (GetSentenceUDP(ref strName, ref strCode, ref strRet))
 								{
-									ExecuteSentence(ref r2, ref r3, ref r4);
+									ExecuteSentence(ref strName, ref strCode, ref strRet);
 								}
 								myRecvBuff = "";
 							}
