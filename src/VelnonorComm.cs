@@ -76,7 +76,7 @@ namespace LorroZa
 			myState = CommState.Disconnected;
 			myIsAutoConnect = false;
 			myPingCount = 0;
-			myPingCount2 = 0;
+			mySilentTicks = 0;
 			myPingWait = false;
 			myPingStr = "ping.net";
 			myRecvBuff = "";
@@ -92,7 +92,7 @@ namespace LorroZa
 		{
 			myState = CommState.Disconnected;
 			myPingCount = 0;
-			myPingCount2 = 0;
+			mySilentTicks = 0;
 			myPingWait = false;
 			myRecvBuff = "";
 			
@@ -113,7 +113,7 @@ namespace LorroZa
 		void LoseTCP()
 		{
 			myPingCount = 0;
-			myPingCount2 = 0;
+			mySilentTicks = 0;
 			myPingWait = false;
 			myTCPTimer.Enabled = false;
 			myRecvBuff = "";
@@ -131,7 +131,7 @@ namespace LorroZa
 		{
 			myState = CommState.Lost;
 			myPingCount = 0;
-			myPingCount2 = 0;
+			mySilentTicks = 0;
 			myPingWait = false;
 			myRecvBuff = "";
 			
@@ -1116,14 +1116,14 @@ namespace LorroZa
 					{
 						myPingCount = 0;
 						FMng.OnWaiting(myPingWait);
-						if (myPingCount2 < 10) SendPing();
+						if (mySilentTicks < 10) SendPing();
 					}
-					if (myPingCount2 > 9)
+					if (mySilentTicks > 9)
 					{
-						if (myPingCount2 == 10 && !myFrmWait2.Visible)
+						if (mySilentTicks == 10 && !myFrmWait2.Visible)
 							myFrmWait2.ShowDialog();
-						else if (myPingCount2 == 20)
-							myPingCount2 = 9;
+						else if (mySilentTicks == 20)
+							mySilentTicks = 9;
 						if (MySendWinLen > 0)
 						{
 							try
@@ -1153,7 +1153,7 @@ namespace LorroZa
 								break;
 						}
 					}
-					myPingCount2++;
+					mySilentTicks++;
 					break;
 				case CommState.Lost:
 					myPingCount = 0;
@@ -1189,7 +1189,7 @@ namespace LorroZa
 					Byte[] Bytebuffer = myUDPRecv.Receive(ref myUDPIPend);
 					if (IsRemoteHost(myUDPIPend.Address) && VerifyCheckUDP(ref Bytebuffer, Bytebuffer.Length))
 					{
-						myPingCount2 = 0;
+						mySilentTicks = 0;
 						string RecvStr = System.Text.Encoding.ASCII.GetString(Bytebuffer); 
 						FMng.WinMain.Mdi.Invoke(d_DecodeRecvUDP, new object[]{RecvStr});
 					}
@@ -1218,7 +1218,7 @@ namespace LorroZa
 		CommState myState;
 		bool    myIsAutoConnect;
 		int     myPingCount;
-		int     myPingCount2;
+		int     mySilentTicks;
 		PingInfo myPingInfo;
 		bool    myPingWait;
 		string  myPingStr;
@@ -1255,7 +1255,7 @@ namespace LorroZa
 
 		public bool Waiting
 		{
-			get { return ((myState != CommState.Connected)||(myPingCount2 > 9)); }
+			get { return ((myState != CommState.Connected)||(mySilentTicks > 9)); }
 		}
 
 		public bool OldTCP
