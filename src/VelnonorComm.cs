@@ -28,7 +28,7 @@ namespace LorroZa
 		
 
 		frmWait	        myFrmWait;
-		frmWait	        myFrmWait2;
+		frmWait	        myFrmProblems;
 		NetworkStream   myTCPStream;
 		TcpClient       myTCPClient;
 		Timer           myTCPTimer;
@@ -46,11 +46,11 @@ namespace LorroZa
 			d_DecodeRecvUDP = new DelegateString(DecodeRecvUDP);
 
 			myFrmWait = new frmWait();
-			myFrmWait2 = new frmWait("Connection Problems\n Please Wait ...");
+			myFrmProblems = new frmWait("Connection Problems\n Please Wait ...");
 			myFrmWait.MinimizeBox = false;
 			myFrmWait.MaximizeBox = false;
-			myFrmWait2.MinimizeBox = false;
-			myFrmWait2.MaximizeBox = false;
+			myFrmProblems.MinimizeBox = false;
+			myFrmProblems.MaximizeBox = false;
 
 			myTCPStream = null;
 			myTCPClient = null;
@@ -1120,8 +1120,8 @@ namespace LorroZa
 					}
 					if (mySilentTicks > 9)
 					{
-						if (mySilentTicks == 10 && !myFrmWait2.Visible)
-							myFrmWait2.ShowDialog();
+						if (mySilentTicks == 10 && !myFrmProblems.Visible)
+							myFrmProblems.ShowDialog();
 						else if (mySilentTicks == 20)
 							mySilentTicks = 9;
 						if (MySendWinLen > 0)
@@ -1139,7 +1139,7 @@ namespace LorroZa
 					}
 					else
 					{
-						myFrmWait2.Visible = false;
+						myFrmProblems.Visible = false;
 						switch (myPingInfo.Status)
 						{
 							case "0": // Connected
