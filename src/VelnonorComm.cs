@@ -24,7 +24,7 @@ namespace LorroZa
 		const ushort UDP_CLIENT_WINSIZE = 1024;
 		const ushort UDP_CLIENT_MAXRESP = 65485; 
 
-		ushort my_UDP_CLIENT_MAXRESP;
+		ushort myMaxResp;
 		
 
 		frmWait	        myFrmWait;
@@ -61,7 +61,7 @@ namespace LorroZa
 			myOldTCP = false;
 			
 
-			my_UDP_CLIENT_MAXRESP = UDP_CLIENT_MAXRESP;
+			myMaxResp = UDP_CLIENT_MAXRESP;
 
 			myUDPRecv   = null;
 			myUDPIPend  = new IPEndPoint(IPAddress.Any, 0);
@@ -419,10 +419,10 @@ namespace LorroZa
 					int iLen = newRes.Length;
 					ushort ni  = (ushort)(MySendWinOff+MySendWinLen);
 					ushort ni2 = (ushort)(MySendFirst+MySendWinLen);
-					if (iLen > my_UDP_CLIENT_MAXRESP)
+					if (iLen > myMaxResp)
 					{
-						int i = iLen / my_UDP_CLIENT_MAXRESP;
-						if ((iLen % my_UDP_CLIENT_MAXRESP) > 0) i++;
+						int i = iLen / myMaxResp;
+						if ((iLen % myMaxResp) > 0) i++;
 						if (i < (UDP_CLIENT_WINSIZE-MySendWinLen))
 						{
 							MySendWinLen += (ushort)i;
@@ -438,12 +438,12 @@ namespace LorroZa
 								if (j < (i-1))
 								{
 									MySendWinStr[ni] += ",0,";
-									MySendWinStr[ni] += newRes.Substring(j*my_UDP_CLIENT_MAXRESP, my_UDP_CLIENT_MAXRESP);
+									MySendWinStr[ni] += newRes.Substring(j*myMaxResp, myMaxResp);
 								}
 								else
 								{
 									MySendWinStr[ni] += ",1,";
-									MySendWinStr[ni] += newRes.Substring(j*my_UDP_CLIENT_MAXRESP, iLen-(j*my_UDP_CLIENT_MAXRESP));
+									MySendWinStr[ni] += newRes.Substring(j*myMaxResp, iLen-(j*myMaxResp));
 								}
 								MySendWinStr[ni] += "*FF0";
 
@@ -1272,8 +1272,8 @@ namespace LorroZa
 
 		public UInt16 MaxResp
 		{
-			get { return my_UDP_CLIENT_MAXRESP; }
-			set { my_UDP_CLIENT_MAXRESP = value; }
+			get { return myMaxResp; }
+			set { myMaxResp = value; }
 		}
 		#endregion
 	}
