@@ -101,25 +101,25 @@ namespace LorroZa
         // date.
         DateTime dts = d.AddSeconds(myPrevStartTime);
         // Rebuilding from date parts drops fractional seconds from the bound.
-        ZedGraph.XDate lowerBoneXDate = new ZedGraph.XDate(dts.Year, dts.Month, dts.Day, dts.Hour, dts.Minute, dts.Second);
-        myPPvar.XMin = lowerBoneXDate.XLDate;
+        ZedGraph.XDate lowerBoundXDate = new ZedGraph.XDate(dts.Year, dts.Month, dts.Day, dts.Hour, dts.Minute, dts.Second);
+        myPPvar.XMin = lowerBoundXDate.XLDate;
 
         myPrevEndTime = myEndTimeVar.ToDouble();
         DateTime dte = d.AddSeconds(myPrevEndTime);
-        ZedGraph.XDate upperBoneXDate = new ZedGraph.XDate(dte.Year, dte.Month, dte.Day, dte.Hour, dte.Minute, dte.Second);
-        myPPvar.XMax = upperBoneXDate.XLDate;
+        ZedGraph.XDate upperBoundXDate = new ZedGraph.XDate(dte.Year, dte.Month, dte.Day, dte.Hour, dte.Minute, dte.Second);
+        myPPvar.XMax = upperBoundXDate.XLDate;
       }
       else
       {
-        ZedGraph.XDate upperBoneXDate = FMng.TimePlotTime;
+        ZedGraph.XDate upperBoundXDate = FMng.TimePlotTime;
         // XDate is a struct, so this is a copy and shifting it leaves the upper bound unchanged.
-        ZedGraph.XDate lowerBoneXDate = upperBoneXDate;
+        ZedGraph.XDate lowerBoundXDate = upperBoundXDate;
         // With the default width of 1 and a plot time of 12:00:10, the window runs from 12:00:09
         // to 12:00:10.
-        lowerBoneXDate.AddSeconds(-mySecondsWidth);
+        lowerBoundXDate.AddSeconds(-mySecondsWidth);
 
         myPPvar.XMax = FMng.TimePlotTime.XLDate;
-        myPPvar.XMin = lowerBoneXDate.XLDate;
+        myPPvar.XMin = lowerBoundXDate.XLDate;
       }
 
 
