@@ -158,10 +158,10 @@ namespace LorroZa
 				Disconnect();
 				switch (SErr.ErrorCode)
 				{
-					case 10060:
+					case (int)SocketError.TimedOut:
 						MessageBox.Show("Remote host not found!!");
 						break;
-					case 10061:
+					case (int)SocketError.ConnectionRefused:
 						MessageBox.Show("Remote host denied the connection!!");
 						break;
 					default:
@@ -209,10 +209,10 @@ namespace LorroZa
 
 				switch (SErr.ErrorCode)
 				{
-					case 10060:
+					case (int)SocketError.TimedOut:
 						MessageBox.Show("Remote host not found!!");
 						break;
-					case 10061:
+					case (int)SocketError.ConnectionRefused:
 						MessageBox.Show("Remote host denied the connection!!");
 						break;
 					default:
