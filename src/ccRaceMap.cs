@@ -302,8 +302,8 @@ namespace LorroZa
             g.ResetTransform();
             if (newAngle != 0f)
             {
-                double cos = Math.Cos(newAngle * 0.017453292519943295d);
-                double sin = Math.Sin(newAngle * 0.017453292519943295d);
+                double cos = Math.Cos(newAngle * VelnonorCoast.DEG_TO_RAD);
+                double sin = Math.Sin(newAngle * VelnonorCoast.DEG_TO_RAD);
 
                 g.RotateTransform(newAngle);
                 g.DrawImage(newImage, (float)((cos - 1.0) * 16.0 + sin * 16.0), (float)((cos - 1.0) * 16.0 - sin * 16.0));
@@ -332,8 +332,8 @@ namespace LorroZa
             Y0 = StringToDouble(UCProperties.GetAttribute("Y0"));
             // X0/Y0 must be read before the cached radians are computed. Otherwise the projection
             // would use the old centre until the next move.
-            myX0Rad = X0 * 0.017453292519943295d;
-            myY0Rad = Y0 * 0.017453292519943295d;
+            myX0Rad = X0 * VelnonorCoast.DEG_TO_RAD;
+            myY0Rad = Y0 * VelnonorCoast.DEG_TO_RAD;
             BaseHeight = StringToDouble(UCProperties.GetAttribute("ZoomHeight"));
             BaseWidth = StringToDouble(UCProperties.GetAttribute("ZoomWidth"));
             myAngleMode = StringToAngleMode(UCProperties.GetAttribute("AngleMode"));
@@ -437,8 +437,8 @@ namespace LorroZa
         {
             // The span is capped at 2R, the globe's diameter, so the widest view is the whole
             // globe.
-            if (BaseWidth > 12733414.038987415) BaseWidth = 12733414.038987415;
-            if (BaseHeight > 12733414.038987415) BaseHeight = 12733414.038987415;
+            if (BaseWidth > VelnonorCoast.EARTH_D) BaseWidth = VelnonorCoast.EARTH_D;
+            if (BaseHeight > VelnonorCoast.EARTH_D) BaseHeight = VelnonorCoast.EARTH_D;
 
             base.UpdateZoom();
         }
@@ -482,7 +482,7 @@ namespace LorroZa
                     if (myScaleDebug == 1)
                     {
                         gr.Clear(Color.Black);
-                        gr.FillEllipse(Brushes.LightCyan, BaseToPicX(-6366707.019493707), BaseToPicY(6366707.019493707), BaseToPic(12733414.038987415), BaseToPic(12733414.038987415));
+                        gr.FillEllipse(Brushes.LightCyan, BaseToPicX(-VelnonorCoast.EARTH_R), BaseToPicY(VelnonorCoast.EARTH_R), BaseToPic(VelnonorCoast.EARTH_D), BaseToPic(VelnonorCoast.EARTH_D));
                     }
 
                     sr = myCoast.Paint(myScaleDebug, gr, false);
@@ -541,8 +541,8 @@ namespace LorroZa
 
             if (myMouseState == MouseState.Moving)
             {
-                double sin = Math.Sin(Ang0 * 0.017453292519943295d);
-                double cos = Math.Cos(Ang0 * 0.017453292519943295d);
+                double sin = Math.Sin(Ang0 * VelnonorCoast.DEG_TO_RAD);
+                double cos = Math.Cos(Ang0 * VelnonorCoast.DEG_TO_RAD);
 
                 // The offset is last minus current mouse position, so the chart moves with the
                 // pointer. Each move event applies only the step since the previous event.
@@ -577,13 +577,13 @@ namespace LorroZa
             MinY = Y0 - ltemp;
             // Near a pole the cosine approaches zero and the span blows up. The 180° cap keeps the
             // range finite.
-            lChange = lChange / Math.Cos(Y0 * 0.017453292519943295d);
+            lChange = lChange / Math.Cos(Y0 * VelnonorCoast.DEG_TO_RAD);
             if (lChange > 180.0) lChange = 180.0;
             MaxX = X0 + lChange;
             MinX = X0 - lChange;
 
-            myX0Rad = X0 * 0.017453292519943295d;
-            myY0Rad = Y0 * 0.017453292519943295d;
+            myX0Rad = X0 * VelnonorCoast.DEG_TO_RAD;
+            myY0Rad = Y0 * VelnonorCoast.DEG_TO_RAD;
         }
 
         /// <summary>
@@ -599,8 +599,8 @@ namespace LorroZa
             else if (X0 < -180.0) X0 += 360.0;
             if (Y0 > 90.0) Y0 = 90.0;
             else if (Y0 < -90.0) Y0 = -90.0;
-            myX0Rad = X0 * 0.017453292519943295d;
-            myY0Rad = Y0 * 0.017453292519943295d;
+            myX0Rad = X0 * VelnonorCoast.DEG_TO_RAD;
+            myY0Rad = Y0 * VelnonorCoast.DEG_TO_RAD;
 
             // UpdateMaxMin must run after X0/Y0 change so the bounds and cached radians follow the
             // new centre.
@@ -609,12 +609,12 @@ namespace LorroZa
 
         public override bool IsVisiblePoint(double dGX, double dGY)
         {
-            dGX *= 0.017453292519943295d; dGY *= 0.017453292519943295d;
+            dGX *= VelnonorCoast.DEG_TO_RAD; dGY *= VelnonorCoast.DEG_TO_RAD;
 
             if (myCoastDebug)
             {
-                double oY = (dGY - myY0Rad) * 6366707.019493707;
-                double oX = (dGX - myX0Rad) * 6366707.019493707;
+                double oY = (dGY - myY0Rad) * VelnonorCoast.EARTH_R;
+                double oX = (dGX - myX0Rad) * VelnonorCoast.EARTH_R;
 
                 if (oX > VisibleRight || oX < VisibleLeft || oY > VisibleTop || oY < VisibleDown) return false;
                 else return true;
@@ -624,8 +624,8 @@ namespace LorroZa
                 // The projection choice here must follow the same rules as GlobalToBase.
                 if (myScaleDebug > 4)
                 {
-                    double oY = (dGY - myY0Rad) * 6366707.019493707;
-                    double oX = (dGX - myX0Rad) * 6366707.019493707 * Math.Cos(dGY);
+                    double oY = (dGY - myY0Rad) * VelnonorCoast.EARTH_R;
+                    double oX = (dGX - myX0Rad) * VelnonorCoast.EARTH_R * Math.Cos(dGY);
 
                     if (oX > VisibleRight || oX < VisibleLeft || oY > VisibleTop || oY < VisibleDown) return false;
                     else return true;
@@ -643,8 +643,8 @@ namespace LorroZa
                         if (0.0 > Math.Sin(myY0Rad) * Math.Sin(dGY) + Math.Cos(myY0Rad) * Math.Cos(dGY) * Math.Cos(dX)) return false;
                         else
                         {
-                            double oY = 6366707.019493707 * (Math.Cos(myY0Rad) * Math.Sin(dGY) - Math.Sin(myY0Rad) * Math.Cos(dGY) * Math.Cos(dX));
-                            double oX = 6366707.019493707 * Math.Cos(dGY) * Math.Sin(dX);
+                            double oY = VelnonorCoast.EARTH_R * (Math.Cos(myY0Rad) * Math.Sin(dGY) - Math.Sin(myY0Rad) * Math.Cos(dGY) * Math.Cos(dX));
+                            double oX = VelnonorCoast.EARTH_R * Math.Cos(dGY) * Math.Sin(dX);
 
                             if (oX > VisibleRight || oX < VisibleLeft || oY > VisibleTop || oY < VisibleDown) return false;
                             else return true;
@@ -656,15 +656,15 @@ namespace LorroZa
 
         public override bool IsVisibleArea(double dGX1, double dGY1, double dGX2, double dGY2)
         {
-            dGX1 *= 0.017453292519943295d; dGY1 *= 0.017453292519943295d;
-            dGX2 *= 0.017453292519943295d; dGY2 *= 0.017453292519943295d;
+            dGX1 *= VelnonorCoast.DEG_TO_RAD; dGY1 *= VelnonorCoast.DEG_TO_RAD;
+            dGX2 *= VelnonorCoast.DEG_TO_RAD; dGY2 *= VelnonorCoast.DEG_TO_RAD;
 
             if (myCoastDebug)
             {
-                double oX1 = (dGX1 - myX0Rad) * 6366707.019493707;
-                double oY1 = (dGY1 - myY0Rad) * 6366707.019493707;
-                double oX2 = (dGX2 - myX0Rad) * 6366707.019493707;
-                double oY2 = (dGY2 - myY0Rad) * 6366707.019493707;
+                double oX1 = (dGX1 - myX0Rad) * VelnonorCoast.EARTH_R;
+                double oY1 = (dGY1 - myY0Rad) * VelnonorCoast.EARTH_R;
+                double oX2 = (dGX2 - myX0Rad) * VelnonorCoast.EARTH_R;
+                double oY2 = (dGY2 - myY0Rad) * VelnonorCoast.EARTH_R;
 
                 if (((oX1 > VisibleRight && oX2 > VisibleRight) ||
                     (oX1 < VisibleLeft && oX2 < VisibleLeft)) ||
@@ -676,10 +676,10 @@ namespace LorroZa
             {
                 if (myScaleDebug > 4)
                 {
-                    double oX1 = (dGX1 - myX0Rad) * 6366707.019493707 * Math.Cos(dGY1);
-                    double oY1 = (dGY1 - myY0Rad) * 6366707.019493707;
-                    double oX2 = (dGX2 - myX0Rad) * 6366707.019493707 * Math.Cos(dGY2);
-                    double oY2 = (dGY2 - myY0Rad) * 6366707.019493707;
+                    double oX1 = (dGX1 - myX0Rad) * VelnonorCoast.EARTH_R * Math.Cos(dGY1);
+                    double oY1 = (dGY1 - myY0Rad) * VelnonorCoast.EARTH_R;
+                    double oX2 = (dGX2 - myX0Rad) * VelnonorCoast.EARTH_R * Math.Cos(dGY2);
+                    double oY2 = (dGY2 - myY0Rad) * VelnonorCoast.EARTH_R;
 
                     if (((oX1 > VisibleRight && oX2 > VisibleRight) ||
                         (oX1 < VisibleLeft && oX2 < VisibleLeft)) ||
@@ -706,14 +706,14 @@ namespace LorroZa
                         if (v11 && v12 && v21 && v22) return false;
                         else
                         {
-                            double oX11 = 6366707.019493707 * Math.Cos(dGY1) * Math.Sin(dX1);
-                            double oY11 = 6366707.019493707 * (Math.Cos(myY0Rad) * Math.Sin(dGY1) - Math.Sin(myY0Rad) * Math.Cos(dGY1) * Math.Cos(dX1));
-                            double oX12 = 6366707.019493707 * Math.Cos(dGY2) * Math.Sin(dX1);
-                            double oY12 = 6366707.019493707 * (Math.Cos(myY0Rad) * Math.Sin(dGY2) - Math.Sin(myY0Rad) * Math.Cos(dGY2) * Math.Cos(dX1));
-                            double oX21 = 6366707.019493707 * Math.Cos(dGY1) * Math.Sin(dX2);
-                            double oY21 = 6366707.019493707 * (Math.Cos(myY0Rad) * Math.Sin(dGY1) - Math.Sin(myY0Rad) * Math.Cos(dGY1) * Math.Cos(dX2));
-                            double oX22 = 6366707.019493707 * Math.Cos(dGY2) * Math.Sin(dX2);
-                            double oY22 = 6366707.019493707 * (Math.Cos(myY0Rad) * Math.Sin(dGY2) - Math.Sin(myY0Rad) * Math.Cos(dGY2) * Math.Cos(dX2));
+                            double oX11 = VelnonorCoast.EARTH_R * Math.Cos(dGY1) * Math.Sin(dX1);
+                            double oY11 = VelnonorCoast.EARTH_R * (Math.Cos(myY0Rad) * Math.Sin(dGY1) - Math.Sin(myY0Rad) * Math.Cos(dGY1) * Math.Cos(dX1));
+                            double oX12 = VelnonorCoast.EARTH_R * Math.Cos(dGY2) * Math.Sin(dX1);
+                            double oY12 = VelnonorCoast.EARTH_R * (Math.Cos(myY0Rad) * Math.Sin(dGY2) - Math.Sin(myY0Rad) * Math.Cos(dGY2) * Math.Cos(dX1));
+                            double oX21 = VelnonorCoast.EARTH_R * Math.Cos(dGY1) * Math.Sin(dX2);
+                            double oY21 = VelnonorCoast.EARTH_R * (Math.Cos(myY0Rad) * Math.Sin(dGY1) - Math.Sin(myY0Rad) * Math.Cos(dGY1) * Math.Cos(dX2));
+                            double oX22 = VelnonorCoast.EARTH_R * Math.Cos(dGY2) * Math.Sin(dX2);
+                            double oY22 = VelnonorCoast.EARTH_R * (Math.Cos(myY0Rad) * Math.Sin(dGY2) - Math.Sin(myY0Rad) * Math.Cos(dGY2) * Math.Cos(dX2));
 
                             // A side is rejected only when all four projected corners lie past the
                             // same edge. A box that only straddles an edge stays visible.
@@ -736,14 +736,14 @@ namespace LorroZa
         /// </summary>
         public override void GlobalToBase(double dGX, double dGY, ref double dBX, ref double dBY)
         {
-            dGX *= 0.017453292519943295d; dGY *= 0.017453292519943295d;
+            dGX *= VelnonorCoast.DEG_TO_RAD; dGY *= VelnonorCoast.DEG_TO_RAD;
 
             // Debug view uses raw degree differences times R, with no cos(latitude) shrink. At
             // 60°N, 1° of longitude comes out as 111120 m, not about 55560 m.
             if (myCoastDebug)
             {
-                dBY = (dGY - myY0Rad) * 6366707.019493707;
-                dBX = (dGX - myX0Rad) * 6366707.019493707;
+                dBY = (dGY - myY0Rad) * VelnonorCoast.EARTH_R;
+                dBX = (dGX - myX0Rad) * VelnonorCoast.EARTH_R;
             }
             else
             {
@@ -751,8 +751,8 @@ namespace LorroZa
                 // shrunk by the cosine of each point's own latitude.
                 if (myScaleDebug > 4)
                 {
-                    dBY = (dGY - myY0Rad) * 6366707.019493707;
-                    dBX = (dGX - myX0Rad) * 6366707.019493707 * Math.Cos(dGY);
+                    dBY = (dGY - myY0Rad) * VelnonorCoast.EARTH_R;
+                    dBX = (dGX - myX0Rad) * VelnonorCoast.EARTH_R * Math.Cos(dGY);
                 }
                 else
                 {
@@ -760,8 +760,8 @@ namespace LorroZa
                     // touches the globe at (X0, Y0). The point at (X0, Y0) maps to (0, 0).
                     double dX = dGX - myX0Rad;
 
-                    dBX = 6366707.019493707 * Math.Cos(dGY) * Math.Sin(dX);
-                    dBY = 6366707.019493707 * (Math.Cos(myY0Rad) * Math.Sin(dGY) - Math.Sin(myY0Rad) * Math.Cos(dGY) * Math.Cos(dX));
+                    dBX = VelnonorCoast.EARTH_R * Math.Cos(dGY) * Math.Sin(dX);
+                    dBY = VelnonorCoast.EARTH_R * (Math.Cos(myY0Rad) * Math.Sin(dGY) - Math.Sin(myY0Rad) * Math.Cos(dGY) * Math.Cos(dX));
 
                     // At level 1 the whole globe is shown. A point on the far side (negative dot
                     // product with the centre) is pushed out along its bearing onto the rim,
@@ -773,8 +773,8 @@ namespace LorroZa
                         {
                             double angle = Math.Atan2(dBY, dBX);
 
-                            dBX = 6366707.019493707 * Math.Cos(angle);
-                            dBY = 6366707.019493707 * Math.Sin(angle);
+                            dBX = VelnonorCoast.EARTH_R * Math.Cos(angle);
+                            dBY = VelnonorCoast.EARTH_R * Math.Sin(angle);
                         }
                     }
                 }
@@ -792,7 +792,7 @@ namespace LorroZa
             }
             else
             {
-                return fA - (float)((dGX - X0) * Math.Sin(Y0 * 0.017453292519943295d));
+                return fA - (float)((dGX - X0) * Math.Sin(Y0 * VelnonorCoast.DEG_TO_RAD));
             }
         }
 
