@@ -32,7 +32,7 @@ namespace LorroZa
 
         private VelnonorCoast myCoast;
         private bool myCoastDebug;
-        private int myScaleDebug;
+        private int myScaleLevel;
 
         private VelnonorMapGrid myGrid;
 
@@ -75,7 +75,7 @@ namespace LorroZa
             myCoast = new VelnonorCoast(0, System.IO.Path.GetDirectoryName(Application.ExecutablePath) + @"\Coast.dat", this, VelnonorCoast.Type.Coast);
 
             myCoastDebug = false;
-            myScaleDebug = 1;
+            myScaleLevel = 1;
 
             myGrid = new VelnonorMapGrid(this);
 
@@ -123,7 +123,7 @@ namespace LorroZa
             myCoast = new VelnonorCoast(0, System.IO.Path.GetDirectoryName(Application.ExecutablePath) + @"\Coast.dat", this, VelnonorCoast.Type.Coast);
 
             myCoastDebug = false;
-            myScaleDebug = 1;
+            myScaleLevel = 1;
 
             myGrid = new VelnonorMapGrid(this);
 
@@ -469,35 +469,35 @@ namespace LorroZa
                     // Level thresholds in metres are 12, 30, 300, 900 and 2700 NM times 1852. For
                     // example 22224 = 12 × 1852. A higher level means a closer view, and myCoast
                     // draws at that detail.
-                    if (BaseDiag < 22224.0) myScaleDebug = 6;
-                    else if (BaseDiag < 55560.0) myScaleDebug = 5;
-                    else if (BaseDiag < 555600.0) myScaleDebug = 4;
-                    else if (BaseDiag < 1666800.0) myScaleDebug = 3;
-                    else if (BaseDiag < 5000400.0) myScaleDebug = 2;
-                    else myScaleDebug = 1;
+                    if (BaseDiag < 22224.0) myScaleLevel = 6;
+                    else if (BaseDiag < 55560.0) myScaleLevel = 5;
+                    else if (BaseDiag < 555600.0) myScaleLevel = 4;
+                    else if (BaseDiag < 1666800.0) myScaleLevel = 3;
+                    else if (BaseDiag < 5000400.0) myScaleLevel = 2;
+                    else myScaleLevel = 1;
 
                     // Level 1 first paints space black and the globe as a light cyan disc. The
                     // disc has diameter 2R = 12733414 m and is centred on the view, matching the
                     // rim used in GlobalToBase.
-                    if (myScaleDebug == 1)
+                    if (myScaleLevel == 1)
                     {
                         gr.Clear(Color.Black);
                         gr.FillEllipse(Brushes.LightCyan, BaseToPicX(-VelnonorCoast.EARTH_R), BaseToPicY(VelnonorCoast.EARTH_R), BaseToPic(VelnonorCoast.EARTH_D), BaseToPic(VelnonorCoast.EARTH_D));
                     }
 
-                    sr = myCoast.Paint(myScaleDebug, gr, false);
+                    sr = myCoast.Paint(myScaleLevel, gr, false);
                 }
                 else
                 {
                     // In debug view the level is set by hand with btScaleUp/btScaleDown and not
                     // recomputed. The number returned by Paint is drawn in the corner.
-                    sr = myCoast.Paint(myScaleDebug, gr, true);
+                    sr = myCoast.Paint(myScaleLevel, gr, true);
                     gr.DrawString(sr.ToString(), this.Font, Brushes.Black, PicWidth - 50, PicHeight - 50);
                 }
 
                 if(myGridMode == GridMode.Enabled)
                 {
-                    myGrid.PaintOnMap(myScaleDebug, gr, myCoastDebug);
+                    myGrid.PaintOnMap(myScaleLevel, gr, myCoastDebug);
                 }
             }
             catch
@@ -622,7 +622,7 @@ namespace LorroZa
             else
             {
                 // The projection choice here must follow the same rules as GlobalToBase.
-                if (myScaleDebug > 4)
+                if (myScaleLevel > 4)
                 {
                     double oY = (dGY - myY0Rad) * VelnonorCoast.EARTH_R;
                     double oX = (dGX - myX0Rad) * VelnonorCoast.EARTH_R * Math.Cos(dGY);
@@ -674,7 +674,7 @@ namespace LorroZa
             }
             else
             {
-                if (myScaleDebug > 4)
+                if (myScaleLevel > 4)
                 {
                     double oX1 = (dGX1 - myX0Rad) * VelnonorCoast.EARTH_R * Math.Cos(dGY1);
                     double oY1 = (dGY1 - myY0Rad) * VelnonorCoast.EARTH_R;
@@ -749,7 +749,7 @@ namespace LorroZa
             {
                 // Levels 5 and 6 (view diagonal under 30 NM) use a flat local plane. Longitude is
                 // shrunk by the cosine of each point's own latitude.
-                if (myScaleDebug > 4)
+                if (myScaleLevel > 4)
                 {
                     dBY = (dGY - myY0Rad) * VelnonorCoast.EARTH_R;
                     dBX = (dGX - myX0Rad) * VelnonorCoast.EARTH_R * Math.Cos(dGY);
@@ -767,7 +767,7 @@ namespace LorroZa
                     // product with the centre) is pushed out along its bearing onto the rim,
                     // radius R. The outline then closes on the disc edge and does not fold back
                     // inside.
-                    if (myScaleDebug == 1)
+                    if (myScaleLevel == 1)
                     {
                         if (0.0 > Math.Sin(myY0Rad) * Math.Sin(dGY) + Math.Cos(myY0Rad) * Math.Cos(dGY) * Math.Cos(dX))
                         {
@@ -1025,11 +1025,11 @@ namespace LorroZa
         private void btScaleDown_Click(object sender, EventArgs e)
         {
             // The level never goes below 1.
-            if (myScaleDebug > 1) myScaleDebug--;
+            if (myScaleLevel > 1) myScaleLevel--;
         }
         private void btScaleUp_Click(object sender, EventArgs e)
         {
-            myScaleDebug++;
+            myScaleLevel++;
         }
 
         #endregion
