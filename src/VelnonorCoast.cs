@@ -340,8 +340,8 @@ namespace LorroZa
 
 				// The box is split into five steps per side; the k=1..4 loops below insert only
 				// those intermediate points lying between the two ends being joined.
-				double strepmerAmple = (maxX - minX) / 5;
-				double strepmerAlt	 = (maxY - minY) / 5;
+				double stepX = (maxX - minX) / 5;
+				double stepY = (maxY - minY) / 5;
 
 				// A land-background tile starts with its whole box as one fill ring, with four
 				// extra points per side so the outline curves under the projection. Example: a 10
@@ -354,36 +354,36 @@ namespace LorroZa
 					lstFillRadX.Add( maxX );
 					lstFillRadX.Add( maxX );
 					lstFillRadX.Add( maxX );
-					lstFillRadX.Add( minX + 4 * strepmerAmple );
-					lstFillRadX.Add( minX + 3 * strepmerAmple );
-					lstFillRadX.Add( minX + 2 * strepmerAmple );
-					lstFillRadX.Add( minX + 1 * strepmerAmple );
+					lstFillRadX.Add( minX + 4 * stepX );
+					lstFillRadX.Add( minX + 3 * stepX );
+					lstFillRadX.Add( minX + 2 * stepX );
+					lstFillRadX.Add( minX + 1 * stepX );
 					lstFillRadX.Add( minX );
 					lstFillRadX.Add( minX );
 					lstFillRadX.Add( minX );
 					lstFillRadX.Add( minX );
 					lstFillRadX.Add( minX );
 					lstFillRadX.Add( minX );
-					lstFillRadX.Add( minX + 1 * strepmerAmple );
-					lstFillRadX.Add( minX + 2 * strepmerAmple );
-					lstFillRadX.Add( minX + 3 * strepmerAmple );
-					lstFillRadX.Add( minX + 4 * strepmerAmple );
+					lstFillRadX.Add( minX + 1 * stepX );
+					lstFillRadX.Add( minX + 2 * stepX );
+					lstFillRadX.Add( minX + 3 * stepX );
+					lstFillRadX.Add( minX + 4 * stepX );
 
 					lstFillRadY.Add( maxY );
-					lstFillRadY.Add( minY + 4 * strepmerAlt );
-					lstFillRadY.Add( minY + 3 * strepmerAlt );
-					lstFillRadY.Add( minY + 2 * strepmerAlt );
-					lstFillRadY.Add( minY + 1 * strepmerAlt );
+					lstFillRadY.Add( minY + 4 * stepY );
+					lstFillRadY.Add( minY + 3 * stepY );
+					lstFillRadY.Add( minY + 2 * stepY );
+					lstFillRadY.Add( minY + 1 * stepY );
 					lstFillRadY.Add( minY );
 					lstFillRadY.Add( minY );
 					lstFillRadY.Add( minY );
 					lstFillRadY.Add( minY );
 					lstFillRadY.Add( minY );
 					lstFillRadY.Add( minY );
-					lstFillRadY.Add( minY + 1 * strepmerAlt );
-					lstFillRadY.Add( minY + 2 * strepmerAlt );
-					lstFillRadY.Add( minY + 3 * strepmerAlt );
-					lstFillRadY.Add( minY + 4 * strepmerAlt );
+					lstFillRadY.Add( minY + 1 * stepY );
+					lstFillRadY.Add( minY + 2 * stepY );
+					lstFillRadY.Add( minY + 3 * stepY );
+					lstFillRadY.Add( minY + 4 * stepY );
 					lstFillRadY.Add( maxY );
 					lstFillRadY.Add( maxY );
 					lstFillRadY.Add( maxY );
@@ -472,7 +472,7 @@ namespace LorroZa
 									{
 										for ( int k = 1; k < 5; k ++ )
 										{
-											arcY = maxY - k * strepmerAlt;
+											arcY = maxY - k * stepY;
 											if ( arcY < lstFillRadY[0] && arcY > lstFillRadY[lstFillRadY.Count - 1] ) 
 											{
 												lstFillRadX.Insert( 0, minX );
@@ -489,7 +489,7 @@ namespace LorroZa
 									{
 										for ( int k = 1; k < 5; k ++ )
 										{
-											arcY = maxY - k * strepmerAlt;
+											arcY = maxY - k * stepY;
 											if ( arcY < lstFillRadY[0] && arcY > myCoastY[closeI][myCoastY[closeI].Length - 1] ) 
 											{
 												lstFillRadX.Insert( 0, minX );
@@ -505,7 +505,7 @@ namespace LorroZa
 								{
 									for ( int k = 1; k < 5; k ++ )
 									{
-										arcY = maxY - k * strepmerAlt;
+										arcY = maxY - k * stepY;
 										if ( arcY < lstFillRadY[0] && arcY > myCoastY[closeI][myCoastY[closeI].Length - 1] ) 
 										{
 											lstFillRadX.Insert( 0, minX );
@@ -520,7 +520,7 @@ namespace LorroZa
 								{
 									for ( int k = 1; k < 5; k ++ )
 									{
-										arcY = maxY - k * strepmerAlt;
+										arcY = maxY - k * stepY;
 										if ( arcY < lstFillRadY[0] && arcY > minY ) 
 										{
 											lstFillRadX.Insert( 0, minX );
@@ -560,7 +560,7 @@ namespace LorroZa
 									{
 										for ( int k = 1; k < 5; k ++ )
 										{
-											arcX = minX + k * strepmerAmple;
+											arcX = minX + k * stepX;
 											if ( arcX < lstFillRadX[lstFillRadX.Count - 1] && arcX > lstFillRadX[0] ) 
 											{
 												lstFillRadX.Insert( 0, arcX );
@@ -577,7 +577,7 @@ namespace LorroZa
 									{
 										for ( int k = 1; k < 5; k ++ )
 										{
-											arcX = minX + k * strepmerAmple;
+											arcX = minX + k * stepX;
 											if ( arcX < myCoastX[closeI][myCoastX[closeI].Length - 1] && arcX > lstFillRadX[0] ) 
 											{
 												lstFillRadX.Insert( 0, arcX );
@@ -593,7 +593,7 @@ namespace LorroZa
 								{
 									for ( int k = 1; k < 5; k ++ )
 									{
-										arcX = minX + k * strepmerAmple;
+										arcX = minX + k * stepX;
 										if ( arcX < myCoastX[closeI][myCoastX[closeI].Length - 1] && arcX > lstFillRadX[0] ) 
 										{
 											lstFillRadX.Insert( 0, arcX );
@@ -608,7 +608,7 @@ namespace LorroZa
 								{
 									for ( int k = 1; k < 5; k ++ )
 									{
-										arcX = minX + k * strepmerAmple;
+										arcX = minX + k * stepX;
 										if ( arcX < maxX && arcX > lstFillRadX[0] ) 
 										{
 											lstFillRadX.Insert( 0, arcX );
@@ -645,7 +645,7 @@ namespace LorroZa
 									{
 										for ( int k = 1; k < 5; k ++ )
 										{
-											arcY = minY + k * strepmerAlt;
+											arcY = minY + k * stepY;
 											if ( arcY < lstFillRadY[lstFillRadY.Count - 1] && arcY > lstFillRadY[0] ) 
 											{
 												lstFillRadX.Insert( 0, maxX );
@@ -662,7 +662,7 @@ namespace LorroZa
 									{
 										for ( int k = 1; k < 5; k ++ )
 										{
-											arcY = minY + k * strepmerAlt;
+											arcY = minY + k * stepY;
 											if ( arcY < myCoastY[closeI][myCoastY[closeI].Length - 1] && arcY > lstFillRadY[0] ) 
 											{
 												lstFillRadX.Insert( 0, maxX );
@@ -678,7 +678,7 @@ namespace LorroZa
 								{
 									for ( int k = 1; k < 5; k ++ )
 									{
-										arcY = minY + k * strepmerAlt;
+										arcY = minY + k * stepY;
 										if ( arcY < myCoastY[closeI][myCoastY[closeI].Length - 1] && arcY > lstFillRadY[0] ) 
 										{
 											lstFillRadX.Insert( 0, maxX );
@@ -693,7 +693,7 @@ namespace LorroZa
 								{
 									for ( int k = 1; k < 5; k ++ )
 									{
-										arcY = minY + k * strepmerAlt;
+										arcY = minY + k * stepY;
 										if ( arcY < maxY && arcY > lstFillRadY[0] ) 
 										{
 											lstFillRadX.Insert( 0, maxX );
@@ -730,7 +730,7 @@ namespace LorroZa
 									{
 										for ( int k = 1; k < 5; k ++ )
 										{
-											arcX = maxX - k * strepmerAmple;
+											arcX = maxX - k * stepX;
 											if ( arcX < lstFillRadX[0] && arcX > lstFillRadX[lstFillRadX.Count - 1]) 
 											{
 												lstFillRadX.Insert( 0, arcX );
@@ -747,7 +747,7 @@ namespace LorroZa
 									{
 										for ( int k = 1; k < 5; k ++ )
 										{
-											arcX = maxX - k * strepmerAmple;
+											arcX = maxX - k * stepX;
 											if ( arcX < lstFillRadX[0] && arcX > myCoastX[closeI][myCoastX[closeI].Length - 1] ) 
 											{
 												lstFillRadX.Insert( 0, arcX );
@@ -763,7 +763,7 @@ namespace LorroZa
 								{
 									for ( int k = 1; k < 5; k ++ )
 									{
-										arcX = maxX - k * strepmerAmple;
+										arcX = maxX - k * stepX;
 										if ( arcX < lstFillRadX[0] && arcX > myCoastX[closeI][myCoastX[closeI].Length - 1] ) 
 										{
 											lstFillRadX.Insert( 0, arcX );
@@ -778,7 +778,7 @@ namespace LorroZa
 								{
 									for ( int k = 1; k < 5; k ++ )
 									{
-										arcX = maxX - k * strepmerAmple;
+										arcX = maxX - k * stepX;
 										if ( arcX < lstFillRadX[0] && arcX > minX ) 
 										{
 											lstFillRadX.Insert( 0, arcX );
