@@ -106,7 +106,7 @@ namespace LorroZa
         private void InitAttributes()
         {            
             Label YLable=null;
-            Int32 CurveIndex=0;
+            Int32 LabelTop=0;
             
             // Labels from a previous load are taken off the parent first, because InitAttributes
             // runs again after the settings dialog and the lists are cleared right after.
@@ -202,7 +202,7 @@ namespace LorroZa
                 this.GRParent.Controls.Add(this.myLabelList[i]);
                 // Labels are stacked downwards from the pane top, each placed one label height
                 // under the previous one.
-                this.myLabelList[i].Top = this.myTopLab + CurveIndex;
+                this.myLabelList[i].Top = this.myTopLab + LabelTop;
                 this.myLabelList[i].Left = 60;
                 this.myLabelList[i].AutoSize = true;
                 this.myLabelList[i].BackColor = Color.White;
@@ -211,7 +211,7 @@ namespace LorroZa
                 this.myLabelList[i].MouseLeave += new EventHandler(label_MouseLeave);
                 this.myLabelList[i].Click += new EventHandler(label_Click);
                 this.myLabelList[i].BringToFront();
-                CurveIndex += this.myLabelList[i].Height;
+                LabelTop += this.myLabelList[i].Height;
                 // The view and both band lists read from the same main list, so they all show one
                 // data source per channel.
                 this.myViewList[i].InitMainList(this.myMainList[i]);
