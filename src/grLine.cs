@@ -140,14 +140,14 @@ namespace LorroZa
             // Ang is a global angle and is turned into a base angle at the start point before use.
             float ang = GRParent.GlobalToBaseAngle(GLX1, GLY1, myAng);
             // The constant is pi/180, degrees to radians. Sin feeds X and Cos feeds Y, so 0
-            // degrees points along +Y. With Mod 10 and 30 degrees, phi = 5 and rho ≈ 8.66, giving
+            // degrees points along +Y. With Mod 10 and 30 degrees, dX = 5 and dY ≈ 8.66, giving
             // the end (X1+5, Y1+8.66) and the mirror end (X1-5, Y1-8.66).
-            double phi = myMod * Math.Sin(ang * 0.017453292519943295);
-            double rho = myMod * Math.Cos(ang * 0.017453292519943295);
-            myX2 = X1 + phi;
-            myY2 = Y1 + rho;
-            myX2M = X1 - phi;
-            myY2M = Y1 - rho;
+            double dX = myMod * Math.Sin(ang * 0.017453292519943295);
+            double dY = myMod * Math.Cos(ang * 0.017453292519943295);
+            myX2 = X1 + dX;
+            myY2 = Y1 + dY;
+            myX2M = X1 - dX;
+            myY2M = Y1 - dY;
             // With an empty Mod the bounds stay as base.CalculeBase left them, so the
             // diagonal-length line does not widen them.
             if (myModStr != "") {
