@@ -124,17 +124,17 @@ namespace LorroZa
 
         public override void Paint(Graphics gr)
         {
-            Brush Brush0;
+            Brush brFill;
             // A new brush is built on every paint so the alpha from the settings is combined with
             // the current fill colour.
-            Brush0 = new SolidBrush(Color.FromArgb(myAlpha, GRFillColor.R, GRFillColor.G, GRFillColor.B));
+            brFill = new SolidBrush(Color.FromArgb(myAlpha, GRFillColor.R, GRFillColor.G, GRFillColor.B));
 
             // Pie angles start 90 degrees earlier than the bearing convention; the mirrored pie
             // uses +90, half a turn further. Both sweep the short way round, within +-180 degrees.
             float fSweep = ((myAng2 - Ang1) % 360 + 540) % 360 - 180;
-            gr.FillPie(Brush0, GRX1 - myGrMod, GRY1 - myGrMod, 2 * myGrMod, 2 * myGrMod, Ang1 - 90, fSweep);
-            if (Mirror) gr.FillPie(Brush0, GRX1 - myGrMod, GRY1 - myGrMod, 2 * myGrMod, 2 * myGrMod, Ang1 + 90, fSweep);
-            Brush0.Dispose();
+            gr.FillPie(brFill, GRX1 - myGrMod, GRY1 - myGrMod, 2 * myGrMod, 2 * myGrMod, Ang1 - 90, fSweep);
+            if (Mirror) gr.FillPie(brFill, GRX1 - myGrMod, GRY1 - myGrMod, 2 * myGrMod, 2 * myGrMod, Ang1 + 90, fSweep);
+            brFill.Dispose();
 
             // Pies are filled before the base line is drawn so the fill does not cover it.
             base.Paint(gr);
