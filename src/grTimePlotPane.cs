@@ -673,8 +673,8 @@ namespace LorroZa
         private void label_Click(object sender, EventArgs e)
         {
             VelnonorForm myFrm;
-            myFrm = new VelnonorForm("ucTimePlotPane","TimePlot",(VelnonorItem)this.GRParent.UCParent);
-            ucTimePlotPane myUC = (ucTimePlotPane)(object)myFrm.UC;
+            myFrm = new VelnonorForm("ucTimePlotPane","TimePlot",this.GRParent.UCParent);
+            ucTimePlotPane myUC = (ucTimePlotPane)myFrm.UC;
             myUC.InitGRPane(this);
             if (DialogResult.OK == myFrm.Form.ShowDialog())
             {
