@@ -508,9 +508,9 @@ public class ccTimePlot : ccGraph {
  
 	private void editVariablesMenu_Click(object sender, EventArgs e) {
 		ResetSelect ();
-		VelnonorLog fl = new VelnonorLog ("VelnonorLog", UCName, (VelnonorItem) UCParent);
+		VelnonorLog fl = new VelnonorLog ("VelnonorLog", UCName, UCParent);
 		for(int i = 0; i < myTPPList.Count; i++) {
-			fl.AddComment(new VelnonorItem("#comment", myTPPList[i].GRProperties.ItemName, (VelnonorItem) UCParent));
+			fl.AddComment(new VelnonorItem("#comment", myTPPList[i].GRProperties.ItemName, UCParent));
 		}
 		string[] sCols = {"Name", "Type"};
 		int[] colW = {200, 100};
@@ -582,8 +582,8 @@ public class ccTimePlot : ccGraph {
 			if (myTPPList.Count > 0) {
 				// Only user scrolling while paused moves the window. It starts at the X of the
 				// MainList point at the scroll index and spans myPaneRange minutes.
-				if (ScrollTime.Value < ((List<PointPair>) myTPPList[0].MainList).Count) {
-					myMinDate.XLDate = ((PointPairBase) ((List<PointPair>) myTPPList[0].MainList)[ScrollTime.Value]).X;
+				if (ScrollTime.Value < myTPPList[0].MainList.Count) {
+					myMinDate.XLDate = myTPPList[0].MainList[ScrollTime.Value].X;
 					myMaxDate = myMinDate;
 					myMaxDate.AddMinutes(myPaneRange);
 					UpdatePanes();
