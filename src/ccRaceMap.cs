@@ -514,7 +514,7 @@ namespace LorroZa
                 // the chart. A failure here, such as Image not being a Bitmap, is ignored and the
                 // old background stays; a replaced one is released.
                 Image imgOld = pbDebug.BackgroundImage;
-                pbDebug.BackgroundImage = (Image)((Bitmap)Image).Clone(new Rectangle(pbDebug.Location, pbDebug.Size), ((Bitmap)Image).PixelFormat);
+                pbDebug.BackgroundImage = ((Bitmap)Image).Clone(new Rectangle(pbDebug.Location, pbDebug.Size), ((Bitmap)Image).PixelFormat);
                 if (imgOld != null) imgOld.Dispose();
             }
             catch
