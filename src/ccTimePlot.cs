@@ -96,10 +96,9 @@ public class ccTimePlot : ccGraph {
 	#region Childrens Methods
 
 	protected override void LoadChildrens() {
-		Panel p = panel2;
 		Controls.Remove(panel2);
 		base.LoadChildrens ();
-		Controls.Add (p);
+		Controls.Add (panel2);
 		// Each GRList entry must be a grTimePlotPane or the cast throws. myTPPList is appended to,
 		// so callers clear it first to keep indexes aligned with GRList.
 		for (int i = 0; i < GRList.Count; i++) {
