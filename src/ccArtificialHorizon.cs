@@ -21,10 +21,10 @@ namespace LorroZa
         private bool myYawVarLocal;
         private ToolStripMenuItem editSettingsMenu;
 
-        private Bitmap mybitmap1 = new Bitmap(LorroZa.Properties.Resources.horizon);
-        private Bitmap mybitmap2 = new Bitmap(LorroZa.Properties.Resources.bezel);
-        private Bitmap mybitmap3 = new Bitmap(LorroZa.Properties.Resources.heading);
-        private Bitmap mybitmap4 = new Bitmap(LorroZa.Properties.Resources.wings);
+        private Bitmap myHorizonBitmap = new Bitmap(LorroZa.Properties.Resources.horizon);
+        private Bitmap myBezelBitmap = new Bitmap(LorroZa.Properties.Resources.bezel);
+        private Bitmap myHeadingBitmap = new Bitmap(LorroZa.Properties.Resources.heading);
+        private Bitmap myWingsBitmap = new Bitmap(LorroZa.Properties.Resources.wings);
         private double myPitchAngle = 0.0;
         private double myRollAngle = 0.0;
         private double myYawAngle = 0.0;
@@ -60,9 +60,9 @@ namespace LorroZa
 
             // These colours become see-through here. Until OnLoad runs, the bitmaps draw fully
             // opaque over the layers beneath them.
-            mybitmap2.MakeTransparent(Color.Yellow);
-            mybitmap3.MakeTransparent(Color.Black);
-            mybitmap4.MakeTransparent(Color.Yellow);
+            myBezelBitmap.MakeTransparent(Color.Yellow);
+            myHeadingBitmap.MakeTransparent(Color.Black);
+            myWingsBitmap.MakeTransparent(Color.Yellow);
         }
 
         public override void UpdateGraph()
@@ -118,13 +118,13 @@ namespace LorroZa
 
             // Draw order sets the layering: horizon, then heading tape, then bezel, then wings on
             // top.
-            RotateAndTranslate(paintEvnt, mybitmap1, myRollAngle, 0, offsetBMP,
+            RotateAndTranslate(paintEvnt, myHorizonBitmap, myRollAngle, 0, offsetBMP,
               (4 * myPitchAngle), ptRot, x, y);
-            RotateAndTranslate2(paintEvnt, mybitmap3, myYawAngle, myRollAngle, 0, offsetBMP2,
+            RotateAndTranslate2(paintEvnt, myHeadingBitmap, myYawAngle, myRollAngle, 0, offsetBMP2,
                (4 * myPitchAngle), ptRot, x, y);
             
-                        g.DrawImage(mybitmap2, 0, 0, this.Width,this.Height);
-                        g.DrawImage(mybitmap4, 75*x,125*y,150*x, 50*y);
+                        g.DrawImage(myBezelBitmap, 0, 0, this.Width,this.Height);
+                        g.DrawImage(myWingsBitmap, 75*x,125*y,150*x, 50*y);
         }
 
         private void editSettingsMenu_Click(object sender, EventArgs e)
@@ -269,10 +269,10 @@ namespace LorroZa
             }
             if (disposing)
             {
-                mybitmap1.Dispose();
-                mybitmap2.Dispose();
-                mybitmap3.Dispose();
-                mybitmap4.Dispose();
+                myHorizonBitmap.Dispose();
+                myBezelBitmap.Dispose();
+                myHeadingBitmap.Dispose();
+                myWingsBitmap.Dispose();
                 if (myEditValueForm != null) myEditValueForm.Form.Dispose();
             }
             base.Dispose(disposing);
