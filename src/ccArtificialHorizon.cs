@@ -283,9 +283,9 @@ namespace LorroZa
             this.editSettingsMenu = new System.Windows.Forms.ToolStripMenuItem();
             this.SuspendLayout();
             // 
-            // editSetingsMenu
+            // editSettingsMenu
             // 
-            this.editSettingsMenu.Name = "editSetingsMenu";
+            this.editSettingsMenu.Name = "editSettingsMenu";
             this.editSettingsMenu.Size = new System.Drawing.Size(144, 22);
             this.editSettingsMenu.Text = "Settings";
             this.editSettingsMenu.Click += new System.EventHandler(this.editSettingsMenu_Click);
