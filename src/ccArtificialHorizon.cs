@@ -183,7 +183,7 @@ namespace LorroZa
                     beta = Math.Atan((double)ptRot.Y / (double)ptRot.X);
                 }
 
-                gamma = Math.Sqrt((double)(ptRot.X * ptRot.X + ptRot.Y * ptRot.Y));
+                gamma = Math.Sqrt(ptRot.X * ptRot.X + ptRot.Y * ptRot.Y);
 
                 // This offset is meant to make the origin rotation appear to pivot on ptRot. At
                 // alphaRot = 0 both terms reduce to 0.
@@ -221,7 +221,7 @@ namespace LorroZa
                     beta = Math.Atan((double)ptRot.Y / (double)ptRot.X);
                 }
 
-                gamma = Math.Sqrt((double)(ptRot.X * ptRot.X + ptRot.Y * ptRot.Y));
+                gamma = Math.Sqrt(ptRot.X * ptRot.X + ptRot.Y * ptRot.Y);
 
                 // Adding yawRot inside the gamma factor slides the heading tape sideways by
                 // gamma·yaw. At 300x300, gamma is about 212, so a yaw of π/2 shifts it about 333
