@@ -290,9 +290,9 @@ namespace LorroZa
                     {
                         //calculate new position in the grid
                         int pageCols = nPageWidth / (this.Width + this.Margin.Right + this.Margin.Left);
-                        int pageRows = newY / (this.Height + this.Margin.Top + this.Margin.Bottom);
-                        int insRow = newX / (this.Width + this.Margin.Right + this.Margin.Left);
-                        int newIndex = pageRows * pageCols + insRow;
+                        int dropRow = newY / (this.Height + this.Margin.Top + this.Margin.Bottom);
+                        int dropCol = newX / (this.Width + this.Margin.Right + this.Margin.Left);
+                        int newIndex = dropRow * pageCols + dropCol;
                         // Both the on-screen order and the stored item order are updated, so the
                         // new position persists.
                         this.Parent.Controls.SetChildIndex(this, newIndex);
