@@ -35,8 +35,7 @@ namespace LorroZa {
             toolTip1.ShowAlways = true;
             toolTip1.ReshowDelay = 20;
             toolTip1.AutoPopDelay = 10000;
-            string a = baseItem.GetAttribute("VarAlias");
-            toolTip1.SetToolTip(this.myValue, a);
+            toolTip1.SetToolTip(this.myValue, baseItem.GetAttribute("VarAlias"));
             // The "Variable" entry goes at index 2, so the base context menu must already hold at
             // least two items or Insert throws.
             contextMenu.Items.Insert(2, editVariableMenu);
