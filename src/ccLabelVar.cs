@@ -108,11 +108,11 @@ namespace LorroZa {
             {
                 // A local variable is written through Var directly, and no command is sent to the
                 // device.
-                string myNum = FMng.GetKeypadValue(VarName, VarDoubleValue.ToString(VarDecFormat), TextBoxNum.TextNumType.Float);
+                string keypadValue = FMng.GetKeypadValue(VarName, VarDoubleValue.ToString(VarDecFormat), TextBoxNum.TextNumType.Float);
                 // The comparison is with the displayed text, so re-entering the shown value
                 // changes nothing.
-                if ((Var != null) && (myNum != myValue.Text))
-                    Var.SetValue(myNum);
+                if ((Var != null) && (keypadValue != myValue.Text))
+                    Var.SetValue(keypadValue);
             }
             else
             {
@@ -144,9 +144,9 @@ namespace LorroZa {
                 else
                 {
                     // A name with no sub-child is handled like the default case above.
-                    string keypadvalue = FMng.GetKeypadValue(VarName, VarDoubleValue.ToString(VarDecFormat), TextBoxNum.TextNumType.Float);
-                    if (keypadvalue != myValue.Text) {
-                        FMng.FComm.SendCommand(UCName, "set", "VELNONOR.4." + VarName + ".set " + keypadvalue);
+                    string keypadValue = FMng.GetKeypadValue(VarName, VarDoubleValue.ToString(VarDecFormat), TextBoxNum.TextNumType.Float);
+                    if (keypadValue != myValue.Text) {
+                        FMng.FComm.SendCommand(UCName, "set", "VELNONOR.4." + VarName + ".set " + keypadValue);
                         FMng.FComm.SendCommand(UCName, "save", "VELNONOR.4." + VarName + ".save");
                     }
                 }
