@@ -728,14 +728,14 @@ namespace LorroZa
         {
             e.DrawBackground();
             Font extFont = new Font(e.Font, FontStyle.Underline);
-            float patoWidth = e.Bounds.Width;
+            float columnWidth = e.Bounds.Width;
             string strColumn = myVarList[e.ColumnIndex].GetAttribute("VarAlias");
             SizeF tSize = e.Graphics.MeasureString(strColumn, extFont);
-            if (tSize.Width > patoWidth)
+            if (tSize.Width > columnWidth)
             {
                 // The alias is cut in proportion to the overflow. A 20-character alias measuring
                 // 200 px in a 100-px column keeps 10 characters.
-                int iLen = (int)(strColumn.Length * (patoWidth / tSize.Width));
+                int iLen = (int)(strColumn.Length * (columnWidth / tSize.Width));
                 strColumn = strColumn.Substring(0, iLen);
             }
             e.Graphics.DrawString(strColumn, extFont, Brushes.Black, (RectangleF)e.Bounds);
