@@ -738,7 +738,7 @@ namespace LorroZa
                 int iLen = (int)(strColumn.Length * (columnWidth / tSize.Width));
                 strColumn = strColumn.Substring(0, iLen);
             }
-            e.Graphics.DrawString(strColumn, extFont, Brushes.Black, (RectangleF)e.Bounds);
+            e.Graphics.DrawString(strColumn, extFont, Brushes.Black, e.Bounds);
         }
 
         private void lv1_DrawItem(object sender, DrawListViewItemEventArgs e)
