@@ -384,8 +384,8 @@ namespace LorroZa
 
         private void UpdateTest()
         {
-            string iTest = myTestVar.Value;
-            if (iTest != myPrevTest)
+            string strTest = myTestVar.Value;
+            if (strTest != myPrevTest)
             {
                 // Save before myTestLine moves, so the values go to the row that was being filled.
                 SaveEvents();
@@ -396,25 +396,25 @@ namespace LorroZa
                 }
                 // A test value seen before reuses its row, so later values overwrite that earlier
                 // row.
-                if (lv1.Items.ContainsKey(iTest))
+                if (lv1.Items.ContainsKey(strTest))
                 {
-                    myTestLine = lv1.Items.IndexOfKey(iTest);
+                    myTestLine = lv1.Items.IndexOfKey(strTest);
                 }
                 else
                 {
                     ListViewItem newItem = new ListViewItem();
-                    newItem.Name = iTest;
+                    newItem.Name = strTest;
                     for (int f = 1; f < lv1.Columns.Count; f++)
                     {
                         newItem.SubItems.Add("");
                     }
                     lv1.Items.Insert(0, newItem);
-                    myEvents.InsertChild(0, new VelnonorItem(UCName, "sequence" + iTest, myEvents));
+                    myEvents.InsertChild(0, new VelnonorItem(UCName, "sequence" + strTest, myEvents));
                     myTestLine = 0;
                 }
                 lv1.Items[myTestLine].BackColor = lv1.ForeColor;
                 lv1.Items[myTestLine].ForeColor = lv1.BackColor;
-                myPrevTest = iTest;
+                myPrevTest = strTest;
             }
             for (int i = 0; i < lv1.Columns.Count; i++)
             {
@@ -427,12 +427,12 @@ namespace LorroZa
 
         private void UpdateFlagTest()
         {
-            string iTest = myTestVar.Value;
+            string strTest = myTestVar.Value;
             int iFlag;
-            if (iTest != myPrevTest)
+            if (strTest != myPrevTest)
             {
                 SaveEvents();
-                if (lv1.Items.ContainsKey(iTest))
+                if (lv1.Items.ContainsKey(strTest))
                 {
                     // Row 0 is skipped here because its colours follow the flag below. Any other
                     // selected row is marked in gray.
@@ -441,7 +441,7 @@ namespace LorroZa
                         lv1.Items[myTestLine].ForeColor = lv1.ForeColor;
                         lv1.Items[myTestLine].BackColor = lv1.BackColor;
                     }
-                    myTestLine = lv1.Items.IndexOfKey(iTest);
+                    myTestLine = lv1.Items.IndexOfKey(strTest);
                     if (myTestLine > 0)
                     {
                         lv1.Items[myTestLine].ForeColor = lv1.ForeColor;
@@ -451,16 +451,16 @@ namespace LorroZa
                 else
                 {
                     ListViewItem newItem = new ListViewItem();
-                    newItem.Name = iTest;
+                    newItem.Name = strTest;
                     for (int f = 1; f < lv1.Columns.Count; f++)
                     {
                         newItem.SubItems.Add("");
                     }
                     lv1.Items.Insert(0, newItem);
-                    myEvents.InsertChild(0, new VelnonorItem(UCName, "sequence" + iTest, myEvents));
+                    myEvents.InsertChild(0, new VelnonorItem(UCName, "sequence" + strTest, myEvents));
                     myTestLine = 0;
                 }
-                myPrevTest = iTest;
+                myPrevTest = strTest;
             }
             iFlag = myFlagVar.ToInt();
             // The flag only sets the colours of the top row, whichever row is current.
