@@ -22,25 +22,25 @@ namespace LorroZa
 
 		private void ReadTemplate(VelnonorItem tType)
 		{
-			VelnonorItem myTempLate=tType["Points"];
-			if (myTempLate!=null)
+			VelnonorItem templatePart=tType["Points"];
+			if (templatePart!=null)
 			{
-				myPoints=new VelnonorItem("tPoints",myTempLate.ItemName,this);
-				myPoints.Clone(myTempLate);
+				myPoints=new VelnonorItem("tPoints",templatePart.ItemName,this);
+				myPoints.Clone(templatePart);
 				this.AddChild(myPoints);
 			}
-			myTempLate=tType["Label"];
-			if (myTempLate!=null)
+			templatePart=tType["Label"];
+			if (templatePart!=null)
 			{
-				myLabel=new VelnonorItem("tLabel",myTempLate.ItemName,this);
-				myLabel.Clone(myTempLate);
+				myLabel=new VelnonorItem("tLabel",templatePart.ItemName,this);
+				myLabel.Clone(templatePart);
 				this.AddChild(myLabel);
 			}
-			myTempLate=tType["Inputs"];
-			if (myTempLate!=null)
+			templatePart=tType["Inputs"];
+			if (templatePart!=null)
 			{
-				myInputs=new VelnonorItem("tInputs",myTempLate.ItemName,this);
-				myInputs.Clone(myTempLate);
+				myInputs=new VelnonorItem("tInputs",templatePart.ItemName,this);
+				myInputs.Clone(templatePart);
 				this.AddChild(myInputs);
 			}
 		}
