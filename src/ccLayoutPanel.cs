@@ -60,20 +60,20 @@ namespace LorroZa {
 
                 //FlowLayout auto adjust when resizing laterally, so only fix the vertical size
                 if (this.Dock == DockStyle.Top || this.Dock == DockStyle.Bottom) {
-                    int ppW = 0, rows;
+                    int childrenWidth = 0, rows;
                     for (int i = 0; i < this.CCList.Count; i++)
-                        ppW += this.CCList[i].Width + this.CCList[i].Margin.Left + this.CCList[i].Margin.Right;
-                    ppW += 1;
-                    rows = ppW / this.myLayoutPanel.Width + 1;
+                        childrenWidth += this.CCList[i].Width + this.CCList[i].Margin.Left + this.CCList[i].Margin.Right;
+                    childrenWidth += 1;
+                    rows = childrenWidth / this.myLayoutPanel.Width + 1;
                     if (rows == 0) rows++;
                     this.Height = 1 + rows * (CCList[0].Height + CCList[0].Margin.Top + CCList[0].Margin.Bottom);
                 }
                 else if (this.Dock == DockStyle.Left || this.Dock == DockStyle.Right) {
-                    int ppH = 0, cols;
+                    int childrenHeight = 0, cols;
                     for (int i = 0; i < this.CCList.Count; i++)
-                        ppH += this.CCList[i].Height + this.CCList[i].Margin.Top + this.CCList[i].Margin.Bottom;
-                    ppH += 1;
-                    cols = ppH / this.myLayoutPanel.Height + 1;
+                        childrenHeight += this.CCList[i].Height + this.CCList[i].Margin.Top + this.CCList[i].Margin.Bottom;
+                    childrenHeight += 1;
+                    cols = childrenHeight / this.myLayoutPanel.Height + 1;
                     if (cols == 0) cols++;
                     this.Width = 1 + cols * (CCList[0].Width + CCList[0].Margin.Left + CCList[0].Margin.Right);
                 }
