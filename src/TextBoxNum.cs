@@ -175,7 +175,7 @@ namespace LorroZa
             }
         }//ChangeSig
         #endregion
-        #region Propietary
+        #region Properties
         public TextNumType NumType
         {
             get
