@@ -107,17 +107,17 @@ namespace LorroZa
             }
             else
             {
-                VelnonorItem retVal = FMng.CalcMng.FindSubChild(VarName);
-                if (retVal != null)
+                VelnonorItem subChild = FMng.CalcMng.FindSubChild(VarName);
+                if (subChild != null)
                 {
-                    switch (retVal.ItemType)
+                    switch (subChild.ItemType)
                     {
                         case "SpCurve1DVar":
                         case "SpCurve2DVar":
                         case "SpPolarVar":
                         case "SpWtpTableVar":
                         case "SpDynXCurve1DVar":
-                            FMng.NewWindow(retVal.ItemType, retVal.ItemName, false, retVal.ItemName);
+                            FMng.NewWindow(subChild.ItemType, subChild.ItemName, false, subChild.ItemName);
                             return;
                     }
                     string result = FMng.GetKeypadValue(VarName, VarDoubleValue.ToString(VarDecFormat), TextBoxNum.TextNumType.Float);
