@@ -36,7 +36,6 @@ namespace LorroZa
             InitializeComponent();
         }
 
-        #region here
         public ccArtificialHorizon(VelnonorUC fi, VelnonorItem baseItem) : base(fi, baseItem)
         {
             InitializeComponent();
@@ -92,7 +91,6 @@ namespace LorroZa
             if (myYawVarLocal) myYawVar = (VelnonorVar)FMng.LocalVars[myYawVarName];
             else myYawVar = (VelnonorVar)FMng.VelnonorVars[myYawVarName];
         }
-        #endregion
 
         private  void ccArtificialHorizon_Paint(object sender, PaintEventArgs paintEvnt)
         {
@@ -260,7 +258,6 @@ namespace LorroZa
             return dTemp;
         }
 
-        #region to here
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -297,7 +294,6 @@ namespace LorroZa
             
             this.ResumeLayout(false);
         }
-        #endregion
 
     }
 }
