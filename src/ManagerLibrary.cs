@@ -60,8 +60,7 @@ namespace LorroZa
                     // Log, network-log, display-server and settings types all share the VelnonorLog
                     // item class. The differences between them are handled by the panel and
                     // attribute factories below.
-                    VelnonorLog fl = new VelnonorLog(newNode, newParent);
-                    fi = fl;
+                    fi = new VelnonorLog(newNode, newParent);
                     break;
                 case "Average":
                 case "Average360":
@@ -72,14 +71,12 @@ namespace LorroZa
                 case "COG":
                     // Every averaging variant, including the 360 and 180 forms, shares VelnonorAvg.
                     // The variants differ only in their type string.
-                    VelnonorAvg fa = new VelnonorAvg(newNode, newParent);
-                    fi = fa;
+                    fi = new VelnonorAvg(newNode, newParent);
                     break;
                 case "StaticMenu":
                 case "DynamicMenu":
                     // Both menu kinds share one item class.
-                    VelnonorMenuItem fm = new VelnonorMenuItem(newNode, newParent);
-                    fi = fm;
+                    fi = new VelnonorMenuItem(newNode, newParent);
                     break;
             }
             // Still null here for any type not listed above.
