@@ -29,7 +29,7 @@ namespace LorroZa
         {
             // The parameterless constructor leaves MyListVars null. SetExpVars, UpdateLinkedVars
             // and Edit List all rely on this one.
-            MyListVars = new VelnonorItem("VelnonorItem", "ListVars", (VelnonorItem)FMng);
+            MyListVars = new VelnonorItem("VelnonorItem", "ListVars", FMng);
             InitializeComponent();
         }
 
@@ -117,7 +117,7 @@ namespace LorroZa
                     string namev = Cols[1];
 
                     myExpedList.AddChild(new VelnonorItem("#comment", name2, myExpedList));
-                    myExpedWrite.AddComment(new VelnonorItem("", namev, (VelnonorItem)myExpedWrite));
+                    myExpedWrite.AddComment(new VelnonorItem("", namev, myExpedWrite));
                     if (namev != "-_")
                     {
                         VelnonorItem fiVar = FMng.VelnonorVars[namev];
