@@ -109,14 +109,12 @@ namespace LorroZa
             string[] EVars = ListVars.Split('\n');
             for (int i = 0; i < EVars.Length; i++)
             {
-                string str = EVars[i];
-                string[] Cols = str.Split('\t');
+                string[] Cols = EVars[i].Split('\t');
                 if (Cols.Length == 5)                {
                     
-                    string name2 = Cols[2];
                     string namev = Cols[1];
 
-                    myExpedList.AddChild(new VelnonorItem("#comment", name2, myExpedList));
+                    myExpedList.AddChild(new VelnonorItem("#comment", Cols[2], myExpedList));
                     myExpedWrite.AddComment(new VelnonorItem("", namev, myExpedWrite));
                     if (namev != "-_")
                     {
