@@ -69,8 +69,7 @@ namespace LorroZa
         }
         public override bool IsCorrect()
         {
-            bool bReturn = base.IsCorrect();
-            return bReturn;
+            return base.IsCorrect();
         }
         private void cmbStreamVar_TextChanged(object sender, EventArgs e)
         {
