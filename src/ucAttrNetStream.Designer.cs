@@ -51,7 +51,7 @@ namespace LorroZa
             this.cmbInputStream.Name = "cmbInputStream";
             this.cmbInputStream.Size = new System.Drawing.Size(158, 21);
             this.cmbInputStream.TabIndex = 37;
-            this.cmbInputStream.TextChanged += new System.EventHandler(this.cmbStreamVar_TextChanged);
+            this.cmbInputStream.TextChanged += new System.EventHandler(this.cmbInputStream_TextChanged);
             // 
             // pbInputStream
             // 

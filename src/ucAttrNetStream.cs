@@ -71,7 +71,7 @@ namespace LorroZa
         {
             return base.IsCorrect();
         }
-        private void cmbStreamVar_TextChanged(object sender, EventArgs e)
+        private void cmbInputStream_TextChanged(object sender, EventArgs e)
         {
             OnChange();
         }
