@@ -31,10 +31,10 @@ namespace LorroZa
       try
       {
         FileStream fsFile = File.Open(sFilename, FileMode.Open, FileAccess.Read);
-        using (StreamReader swFile = new StreamReader(fsFile))
+        using (StreamReader srFile = new StreamReader(fsFile))
         {
-          swFile.Read(cPList, 0, 650000);
-          swFile.Close();
+          srFile.Read(cPList, 0, 650000);
+          srFile.Close();
         }
       }
       catch (Exception e)
