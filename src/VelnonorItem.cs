@@ -786,16 +786,14 @@ namespace LorroZa
                 {
                     for (int i = 0; i < Count; i++)
                     {
-                        XmlNode n = this[i].SaveXml(true);
-                        myNewNode.AppendChild(n);
+                        myNewNode.AppendChild(this[i].SaveXml(true));
                     }
                 }
                 if (myComments != null)
                 {
                     for (int i = 0; i < myComments.Count; i++)
                     {
-                        XmlComment com = doc.CreateComment(myComments[i].ItemName);
-                        myNewNode.AppendChild(com);
+                        myNewNode.AppendChild(doc.CreateComment(myComments[i].ItemName));
                     }
                 }
                 for (int i = 1; i < myName.SubItems.Count; i++)
@@ -855,16 +853,14 @@ namespace LorroZa
 
         public string SaveXmlToStream(bool withChildren)
         {
-            XmlNode n = SaveXml(withChildren);
-            return n.OuterXml;
+            return SaveXml(withChildren).OuterXml;
         }
 
         public void SaveXmlToFile()
         {
             SaveXml(true);
             XmlDocument doc = XmlNode.OwnerDocument;
-            string str = new Uri(doc.BaseURI).LocalPath;
-            doc.Save(str);
+            doc.Save(new Uri(doc.BaseURI).LocalPath);
         }
 
         public virtual void DecodeResponse(string strId, string strResponse)
