@@ -60,7 +60,7 @@ namespace LorroZa
 
     public class ucAttrNetNmea : ucAttributes
     {
-        public ucAttrNetNmea(VelnonorUC fi, bool b1)
+        public ucAttrNetNmea(VelnonorUC fi, bool bOut)
             : base(fi)
         {
         }
@@ -76,7 +76,7 @@ namespace LorroZa
 
     public class ucAttrNetLog : ucAttributes
     {
-        public ucAttrNetLog(VelnonorUC fi, bool b1)
+        public ucAttrNetLog(VelnonorUC fi, bool bServer)
             : base(fi)
         {
         }
@@ -116,7 +116,7 @@ namespace LorroZa
 
     public class ucAttrSerialNmea : ucAttributes
     {
-        public ucAttrSerialNmea(VelnonorUC fi, bool b1, bool b2)
+        public ucAttrSerialNmea(VelnonorUC fi, bool bOut, bool bNovatel)
             : base(fi)
         {
         }
@@ -132,7 +132,7 @@ namespace LorroZa
 
     public class ucAttrSerialLog : ucAttributes
     {
-        public ucAttrSerialLog(VelnonorUC fi, bool b1)
+        public ucAttrSerialLog(VelnonorUC fi, bool bServer)
             : base(fi)
         {
         }
