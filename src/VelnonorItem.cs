@@ -629,18 +629,18 @@ namespace LorroZa
             }
         }
 
-        public string ListAllChidlren()
+        public string ListAllChildren()
         {
             string strOut = "";
             for (int i = 0; i < Count; i++)
             {
                 strOut += "\n" + this[i].ItemName;
-                strOut += this[i].ListAllChidlren();
+                strOut += this[i].ListAllChildren();
             }
             return strOut;
         }
 
-        public string ListAllChidlrenByType(string strType)
+        public string ListAllChildrenByType(string strType)
         {
             string strOut = "";
             for (int i = 0; i < Count; i++)
@@ -649,7 +649,7 @@ namespace LorroZa
                 {
                     strOut += "\n" + this[i].ItemName;
                 }
-                strOut += this[i].ListAllChidlrenByType(strType);
+                strOut += this[i].ListAllChildrenByType(strType);
             }
             return strOut;
         }

@@ -820,7 +820,7 @@ namespace LorroZa
                     {
                         if (strDyn == "1")
                         {
-                            strls = myFMng.DynLocals.ListAllChidlrenByType(strType);
+                            strls = myFMng.DynLocals.ListAllChildrenByType(strType);
                             int iCount = menuItem.Count;
                             LoadLocalDynamicMenu(strls, (VelnonorMenuItem)menuItem[i], iPos);
                             // The placeholder has given way to its entries (none, one or more),
