@@ -105,7 +105,7 @@ namespace LorroZa
         }
         private void InitAttributes()
         {            
-            Label YLable=null;
+            Label YLabel=null;
             Int32 LabelTop=0;
             
             // Labels from a previous load are taken off the parent first, because InitAttributes
@@ -117,60 +117,60 @@ namespace LorroZa
             this.myAvg1List.Clear();
             this.myAvg2List.Clear();
             this.myLabelList.Clear();
-            YLable = new Label();
+            YLabel = new Label();
             // The first channel uses the item's own colour and name; channels 2–4 exist only when
             // their NameN attribute is not empty.
-            YLable.ForeColor = this.GRColor;
+            YLabel.ForeColor = this.GRColor;
             if (this.GRProperties.GetAttribute("PaneAlias") != "")
-                YLable.Text = this.GRProperties.GetAttribute("PaneAlias");
+                YLabel.Text = this.GRProperties.GetAttribute("PaneAlias");
             else
-                YLable.Text = this.GRProperties.ItemName;
+                YLabel.Text = this.GRProperties.ItemName;
             this.myMainList.Add(this.FMng.GetMainList(this.GRProperties.ItemName,this.Local));
             this.myViewList.Add(new VelnonorPPList("View"));
             this.myAvg1List.Add(new VelnonorPPList("Avg1"));
             this.myAvg2List.Add(new VelnonorPPList("Avg2"));
-            this.myLabelList.Add(YLable);
+            this.myLabelList.Add(YLabel);
             if (GRProperties.GetAttribute("Name2") != "")
             {
-                YLable = new Label();
-                YLable.ForeColor = this.GRParent.StringToColor(GRProperties.GetAttribute("Color2"));
+                YLabel = new Label();
+                YLabel.ForeColor = this.GRParent.StringToColor(GRProperties.GetAttribute("Color2"));
                 if (this.GRProperties.GetAttribute("PaneAlias2") != "")
-                    YLable.Text = this.GRProperties.GetAttribute("PaneAlias2");
+                    YLabel.Text = this.GRProperties.GetAttribute("PaneAlias2");
                 else
-                    YLable.Text = this.GRProperties.GetAttribute("Name2");
+                    YLabel.Text = this.GRProperties.GetAttribute("Name2");
                 this.myMainList.Add(this.FMng.GetMainList(this.GRProperties.GetAttribute("Name2"),this.GRProperties.GetAttribute("Local2")=="1"));
                 this.myViewList.Add(new VelnonorPPList("View2"));  
                 this.myAvg1List.Add(new VelnonorPPList("Avg12"));
                 this.myAvg2List.Add(new VelnonorPPList("Avg22"));
-                this.myLabelList.Add(YLable);
+                this.myLabelList.Add(YLabel);
             }
             if (GRProperties.GetAttribute("Name3") != "")
             {
-                YLable = new Label();
-                YLable.ForeColor = this.GRParent.StringToColor(GRProperties.GetAttribute("Color3"));
+                YLabel = new Label();
+                YLabel.ForeColor = this.GRParent.StringToColor(GRProperties.GetAttribute("Color3"));
                 if (this.GRProperties.GetAttribute("PaneAlias3") != "")
-                    YLable.Text = this.GRProperties.GetAttribute("PaneAlias3");
+                    YLabel.Text = this.GRProperties.GetAttribute("PaneAlias3");
                 else
-                    YLable.Text = this.GRProperties.GetAttribute("Name3");
+                    YLabel.Text = this.GRProperties.GetAttribute("Name3");
                 this.myMainList.Add(this.FMng.GetMainList(this.GRProperties.GetAttribute("Name3"),this.GRProperties.GetAttribute("Local3")=="1"));
                 this.myViewList.Add(new VelnonorPPList("View3")); 
                 this.myAvg1List.Add(new VelnonorPPList("Avg13"));
                 this.myAvg2List.Add(new VelnonorPPList("Avg23"));
-                this.myLabelList.Add(YLable);
+                this.myLabelList.Add(YLabel);
             }
             if (GRProperties.GetAttribute("Name4") != "")
             {
-                YLable = new Label();
-                YLable.ForeColor = this.GRParent.StringToColor(GRProperties.GetAttribute("Color4"));
+                YLabel = new Label();
+                YLabel.ForeColor = this.GRParent.StringToColor(GRProperties.GetAttribute("Color4"));
                 if (this.GRProperties.GetAttribute("PaneAlias4") != "")
-                    YLable.Text = this.GRProperties.GetAttribute("PaneAlias4");
+                    YLabel.Text = this.GRProperties.GetAttribute("PaneAlias4");
                 else
-                    YLable.Text = this.GRProperties.GetAttribute("Name4");
+                    YLabel.Text = this.GRProperties.GetAttribute("Name4");
                 this.myMainList.Add(this.FMng.GetMainList(this.GRProperties.GetAttribute("Name4"),this.GRProperties.GetAttribute("Local4")=="1"));
                 this.myViewList.Add(new VelnonorPPList("View4"));
                 this.myAvg1List.Add(new VelnonorPPList("Avg14"));
                 this.myAvg2List.Add(new VelnonorPPList("Avg24"));
-                this.myLabelList.Add(YLable);
+                this.myLabelList.Add(YLabel);
             }                
             String strDec = this.GRProperties.GetAttribute("PaneDec");
             String strMax = this.GRProperties.GetAttribute("PaneMax");
